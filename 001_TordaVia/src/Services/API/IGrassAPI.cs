@@ -20,7 +20,7 @@ using TordaVia.Models.APIModels.PPOB;
 using TordaVia.Models.APIModels.Flight;
 using TordaVia.Models.APIModels.Hotel;
 using TordaVia.Models.APIModels.Train;
-using TordaVia.Models.APIModels.Ship.ShipModel;
+using static TordaVia.Models.APIModels.Ship.ShipModel;
 using TordaVia.Models.APIModels.Ship;
 using TordaVia.Models.APIModels;
 using TordaVia.Models.APIModels.Login.PersonalProfile;

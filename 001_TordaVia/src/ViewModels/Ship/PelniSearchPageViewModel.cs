@@ -5,13 +5,13 @@ using Prism.Navigation;
 using TordaVia.Models;
 using TordaVia.Models.APIModels.Ship;
 using TordaVia.Services.APIClient;
-using TordaVia.Services.Constants;
+using static TordaVia.Services.Constants;
 using Prism.Commands;
 using TordaVia.Views;
 using TordaVia.Views.Ship;
 using TordaVia.ViewModels.Flight;
 using Acr.UserDialogs;
-using TordaVia.Models.APIModels.Ship.ShipModel;
+using static TordaVia.Models.APIModels.Ship.ShipModel;
 
 namespace TordaVia.ViewModels.Ship
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using TordaVia.Models.ApiModels;
 using TordaVia.Services;
 
 namespace TordaVia.Models.APIModels.Login

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using System.Collections.Generic;
-using TordaVia.Constant;
 
 namespace TordaVia.Models.APIModels.Product
 {

@@ -8,7 +8,6 @@ using Xamarin.Essentials;
 using Prism.Mvvm;
 using System;
 using Plugin.Multilingual;
-using TordaVia.Constant;
 
 namespace TordaVia.Models.APIModels.Product
 {

@@ -4,11 +4,9 @@ using System.Collections.Generic;
 using Prism;
 using Prism.Ioc;
 using Xamarin.Essentials;
-using TordaVia.Styles;
 using Prism.Mvvm;
 using System;
 using TordaVia.Models.APIModels.Login;
-using TordaVia.Constant;
 using TordaVia.Models.APIModels.Flight;
 using TordaVia.ViewModels;
 
