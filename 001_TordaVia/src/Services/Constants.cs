@@ -93,13 +93,14 @@ namespace TordaVia.Services
         }
 
         /// <summary>
-        /// Keeps the user, token and user config of a successful sign-in or token refresh. A
-        /// reply without a token or config keeps the ones held.
+        /// Keeps the user, token and user config of a successful sign-in or token refresh; a part
+        /// the reply leaves out keeps the one held. The upline sent beside the user is kept on it.
         /// </summary>
         public static void SaveLogin(LoginModel login, string password = null)
         {
             var details = login.Details;
-            Me = details.User;
+            if (details.User != null)
+                Me = details.User;
             if (Me != null && Me.Upline == null)
                 Me.Upline = details.Upline;
             if (details.Token != null)
