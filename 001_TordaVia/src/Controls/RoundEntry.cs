@@ -9,7 +9,7 @@ namespace TordaVia.Controls
     /// An Entry with no added members, so the rounded look depends on a renderer registered for
     /// this type.
     /// </summary>
-    public class RoundEntry : Entry
+    public class RoundEntry : Xamarin.Forms.Entry
     {
         public RoundEntry() : base()
         {

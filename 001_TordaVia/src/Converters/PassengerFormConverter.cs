@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Text;
 using TordaVia.Models;
-using TordaVia.Models.APIModels.Ship.ShipModel;
+using static TordaVia.Models.APIModels.Ship.ShipModel;
 using TordaVia.Resources;
 
 using Xamarin.Forms;
