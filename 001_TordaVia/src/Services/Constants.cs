@@ -40,7 +40,7 @@ namespace TordaVia.Services
             {
                 var dir = Environment.GetEnvironmentVariable("DEVICE_DATA_DIR");
                 if (string.IsNullOrWhiteSpace(dir))
-                    dir = Path.Combine(Path.GetTempPath(), "TordaVia");
+                    dir = Path.Combine(Path.GetTempPath(), "tordavia-device");
                 Directory.CreateDirectory(dir);
                 return Path.Combine(dir, "tordavia.db");
             }

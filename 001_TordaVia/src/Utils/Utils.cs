@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Text.RegularExpressions;
+using Microsoft.AppCenter.Crashes;
 using Xamarin.Forms;
 
 namespace TordaVia.Utils
@@ -8,13 +9,14 @@ namespace TordaVia.Utils
     public static class Utils
     {
         /// <summary>
-        /// Records an error report; it never throws and sends nothing over the network.
+        /// Records an error report with AppCenter Crashes and in the debug output.
         /// </summary>
         public static void SendErrReport(this Exception e)
         {
             if (e == null)
                 return;
             Debug.WriteLine("ERROR REPORT: " + e);
+            Crashes.TrackError(e);
         }
 
         /// <summary>
