@@ -41,7 +41,7 @@ namespace TordaVia.Droid.Effects
             var nativecontrol = (EditText)Control;
             // Now you can access all Native Android EditText properties
             
-            Drawable dr = ResourcesCompat.GetDrawable(nativecontrol.Context.Resources, Resource.Drawable.ic_visibility, null);
+            Drawable dr = ResourcesCompat.GetDrawable(nativecontrol.Context.Resources, Resource.Drawable.ic_eye, null);
             dr.SetColorFilter(Android.Graphics.Color.Orange, Android.Graphics.PorterDuff.Mode.SrcAtop);
             nativecontrol.SetCompoundDrawablesRelativeWithIntrinsicBounds(null, null, dr, null);
             // Replaces any touch listener already set on the EditText.
@@ -58,16 +58,16 @@ namespace TordaVia.Droid.Effects
             if (v is EditText && e.Action == Android.Views.MotionEventActions.Up)
             {//used to produce no affect if users simply hold down on drawable            
                 EditText editText = (EditText)v;
-                Drawable dr = ResourcesCompat.GetDrawable(editText.Context.Resources, Resource.Drawable.ic_visibility, null);
+                Drawable dr = ResourcesCompat.GetDrawable(editText.Context.Resources, Resource.Drawable.ic_eye, null);
                 dr.SetColorFilter(Android.Graphics.Color.Orange, Android.Graphics.PorterDuff.Mode.SrcAtop);
-                Drawable dro = ResourcesCompat.GetDrawable(editText.Context.Resources, Resource.Drawable.ic_hide, null);
+                Drawable dro = ResourcesCompat.GetDrawable(editText.Context.Resources, Resource.Drawable.ic_eye_off, null);
                 dro.SetColorFilter(Android.Graphics.Color.Orange, Android.Graphics.PorterDuff.Mode.SrcAtop);
                 // Index 2 is the end drawable, so only a tap within the icon's width of the right
                 // edge toggles.
                 if (e.RawX >= (editText.Right - editText.GetCompoundDrawables()[2].Bounds.Width()))
                 {
                     // A null transformation means the text is visible, so this tap masks it and
-                    // shows ic_visibility; otherwise it unmasks the text and shows ic_hide.
+                    // shows ic_eye; otherwise it unmasks the text and shows ic_eye_off.
                     if (editText.TransformationMethod == null)
                     {
 

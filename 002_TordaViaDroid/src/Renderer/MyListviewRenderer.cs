@@ -25,7 +25,7 @@ namespace TordaVia.Droid.Renderer
         {
         }
 
-        protected override void OnElementChanged(ElementChangedEventArgs<ListView> e)
+        protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.ListView> e)
         {
             base.OnElementChanged(e);
 

@@ -4,7 +4,7 @@ using TordaVia.Droid.Renderer;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: ExportRenderer(typeof(WebView), typeof(WebViewNoCacheRenderer))]
+[assembly: ExportRenderer(typeof(Xamarin.Forms.WebView), typeof(WebViewNoCacheRenderer))]
 namespace TordaVia.Droid.Renderer
 {
     /// <summary>
@@ -15,7 +15,7 @@ namespace TordaVia.Droid.Renderer
         public WebViewNoCacheRenderer(Context context) : base(context)
         {
         }
-        protected override void OnElementChanged(ElementChangedEventArgs<WebView> e)
+        protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.WebView> e)
         {
             base.OnElementChanged(e);
             // Runs after the base renderer has created the native WebView, and allows third-party

@@ -6,7 +6,7 @@ using TordaVia.Droid.Renderer;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: ExportRenderer(typeof(WebView), typeof(TordaVia.Droid.Renderer.ZoomableWebViewRenderer))]
+[assembly: ExportRenderer(typeof(Xamarin.Forms.WebView), typeof(TordaVia.Droid.Renderer.ZoomableWebViewRenderer))]
 namespace TordaVia.Droid.Renderer
 {
     /// <summary>
@@ -20,7 +20,7 @@ namespace TordaVia.Droid.Renderer
 
         }
 
-        protected override void OnElementChanged(ElementChangedEventArgs<WebView> e)
+        protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.WebView> e)
         {
             base.OnElementChanged(e);
 

@@ -227,7 +227,7 @@ namespace TordaVia.Droid.Services
 						break;
 					case Android.App.Result.Canceled:
 						if (_appUpdateAction != null)
-							_appUpdateAction(UpdateAppResult.Cancelled);
+							_appUpdateAction(UpdateAppResult.Cancel);
 						break;
 					// Play Core reports a failed in-app update with the FirstUser result code, so
 					// it is mapped to Failed.
