@@ -297,6 +297,14 @@ namespace Xamarin.Forms.Platform.Android
     {
         static List<Page> _visible = new List<Page>();
 
+        static readonly System.Reflection.PropertyInfo _platformEnabled = typeof(VisualElement).GetProperty("IsPlatformEnabled",
+            System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
+        static readonly Func<VisualElement, bool> _isEnabled = (Func<VisualElement, bool>)_platformEnabled.GetGetMethod(true).CreateDelegate(typeof(Func<VisualElement, bool>));
+        static readonly Action<VisualElement, bool> _setEnabled = (Action<VisualElement, bool>)_platformEnabled.GetSetMethod(true).CreateDelegate(typeof(Action<VisualElement, bool>));
+
+        /// <summary>Other roots shown over the pages (popups, slide menus), added by whoever shows them.</summary>
+        public static readonly List<Func<IEnumerable<Element>>> ExtraRoots = new List<Func<IEnumerable<Element>>>();
+
         public static double Density => AndroidHost.Density;
 
         public static Size ScreenSize => new Size(AndroidHost.ScreenWidthPx / Density, (AndroidHost.ScreenHeightPx - AndroidHost.StatusBarPx) / Density);
@@ -351,14 +359,30 @@ namespace Xamarin.Forms.Platform.Android
             return list;
         }
 
+        /// <summary>
+        /// Marks an element and everything under it as shown by the platform (IsPlatformEnabled), as renderers do:
+        /// measuring and page dialogs wait for it.
+        /// </summary>
+        public static void Enable(Element root)
+        {
+            if (root is VisualElement ve && !_isEnabled(ve))
+                _setEnabled(ve, true);
+            foreach (var child in ((IElementController)root).LogicalChildren.ToList())
+                Enable(child);
+        }
+
         /// <summary>After each main-thread message: lay out the visible root page and send Appearing/Disappearing.</summary>
         public static void Update()
         {
+            foreach (var roots in ExtraRoots.ToList())
+                foreach (var root in roots() ?? Enumerable.Empty<Element>())
+                    Enable(root);
             for (int round = 0; round < 5; round++)
             {
                 var now = VisiblePages();
                 if (now.Count > 0)
                 {
+                    Enable(now[0]);
                     var size = ScreenSize;
                     if (now[0].Bounds.Width != size.Width || now[0].Bounds.Height != size.Height)
                         now[0].Layout(new Rectangle(0, 0, size.Width, size.Height));
