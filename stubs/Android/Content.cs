@@ -20,6 +20,9 @@ namespace Android.Content
         public ContentResolver ContentResolver => ContentResolver.Instance;
         public PM.PackageManager PackageManager => PM.PackageManager.Instance;
 
+        /// <summary>The app's package: no manifest names it here, so it is the head assembly's name in lower case, as the build makes it.</summary>
+        public string PackageName => AndroidHost.PackageName;
+
         public Java.IO.File CacheDir
         {
             get
@@ -280,11 +283,28 @@ namespace Android.Content.PM
     public enum PackageInfoFlags
     {
         Activities = 1,
+        Signatures = 64,
     }
 
     public class PackageInfo : Java.Lang.Object
     {
         public string PackageName { get; internal set; }
+
+        /// <summary>The signing certificate (only filled for the app itself, with Signatures asked for).</summary>
+        public Signature[] Signatures { get; internal set; }
+    }
+
+    public class Signature : Java.Lang.Object
+    {
+        readonly byte[] _cert;
+
+        internal Signature(byte[] cert)
+        {
+            _cert = cert;
+        }
+
+        /// <summary>The certificate's bytes as hex characters, as android.content.pm.Signature.toCharsString.</summary>
+        public string ToCharsString() => Convert.ToHexString(_cert).ToLowerInvariant();
     }
 
     public class PackageManager : Java.Lang.Object
@@ -299,6 +319,11 @@ namespace Android.Content.PM
         /// <summary>Answers for the apps installed on the phone played here (AndroidHost.InstalledPackages).</summary>
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
         {
+            if (packageName == AndroidHost.PackageName)
+            {
+                var sigs = (flags & PackageInfoFlags.Signatures) != 0 ? new[] { new Signature(AndroidHost.SigningCertificate()) } : null;
+                return new PackageInfo { PackageName = packageName, Signatures = sigs };
+            }
             if (!AndroidHost.IsInstalled(packageName))
                 throw new NameNotFoundException(packageName);
             return new PackageInfo { PackageName = packageName };

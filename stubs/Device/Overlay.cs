@@ -42,6 +42,18 @@ namespace DeviceStandIn
             remove.Invoke(nav, args);
         }
 
+        /// <summary>
+        /// Back on a popup: Rg's PopupPage keeps it (returns true) only where the popup's own class overrides
+        /// OnBackButtonPressed; else the popup closes.
+        /// </summary>
+        public static bool KeepsBack(Page popup)
+        {
+            var method = popup.GetType().GetMethod("OnBackButtonPressed", BindingFlags.Instance | BindingFlags.NonPublic);
+            if (method == null || method.DeclaringType == typeof(Page) || method.DeclaringType.Assembly.GetName().Name == "Rg.Plugins.Popup")
+                return false;
+            return popup.SendBackButtonPressed();
+        }
+
         /// <summary>The slide menu (SlideOverKit MenuContainerPage.SlideMenu) of the visible page when it is shown.</summary>
         public static View OpenMenu()
         {

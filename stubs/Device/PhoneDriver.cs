@@ -343,7 +343,7 @@ namespace DeviceStandIn
             var popup = Overlay.TopPopup();
             if (popup != null)
             {
-                if (!popup.SendBackButtonPressed())
+                if (!Overlay.KeepsBack(popup))
                     Overlay.RemovePopup(popup);
                 return null;
             }

@@ -61,9 +61,9 @@ namespace TordaVia.Droid.Renderer
     /// <summary>
     /// Only logs when an EditText is attached to a TextInputLayout.
     /// </summary>
-    public class OnAttact : Java.Lang.Object, TextInputLayout.IOnEditTextAttachedListener
+    public class OnAttact : Java.Lang.Object, Google.Android.Material.TextField.TextInputLayout.IOnEditTextAttachedListener
     {
-        public void OnEditTextAttached(TextInputLayout il)
+        public void OnEditTextAttached(Google.Android.Material.TextField.TextInputLayout il)
         {
             System.Console.WriteLine("---------> saya disinix");
         }

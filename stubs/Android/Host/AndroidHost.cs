@@ -111,6 +111,28 @@ namespace Android.Runtime
 
         public static Android.App.Application Application { get; private set; }
 
+        /// <summary>The app's package name (see Context.PackageName).</summary>
+        public static string PackageName { get; private set; }
+
+        /// <summary>
+        /// The certificate the app is signed with on this machine (like a debug keystore): random bytes made once and kept
+        /// in the device folder.
+        /// </summary>
+        public static byte[] SigningCertificate()
+        {
+            var path = System.IO.Path.Combine(DataDir, "signing.cert");
+            lock (Sender)
+            {
+                if (!System.IO.File.Exists(path))
+                {
+                    var cert = new byte[256];
+                    System.Security.Cryptography.RandomNumberGenerator.Fill(cert);
+                    System.IO.File.WriteAllBytes(path, cert);
+                }
+                return System.IO.File.ReadAllBytes(path);
+            }
+        }
+
         public static Activity TopActivity => Activities.Count > 0 ? Activities[Activities.Count - 1] : null;
 
         public static event Action<NativeDialog> DialogOpened;
@@ -135,6 +157,7 @@ namespace Android.Runtime
         /// </summary>
         public static void Start(Assembly head)
         {
+            PackageName = head.GetName().Name.ToLowerInvariant();
             var types = head.GetTypes();
             var appType = types.FirstOrDefault(t => typeof(Android.App.Application).IsAssignableFrom(t) && !t.IsAbstract) ?? typeof(Android.App.Application);
             var launcher = types.FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
