@@ -376,7 +376,11 @@ namespace Xamarin.Forms.Platform.Android
         {
             foreach (var roots in ExtraRoots.ToList())
                 foreach (var root in roots() ?? Enumerable.Empty<Element>())
+                {
                     Enable(root);
+                    if (root is Page shown && (shown.Bounds.Width != ScreenSize.Width || shown.Bounds.Height != ScreenSize.Height))
+                        shown.Layout(new Rectangle(0, 0, ScreenSize.Width, ScreenSize.Height));
+                }
             for (int round = 0; round < 5; round++)
             {
                 var now = VisiblePages();

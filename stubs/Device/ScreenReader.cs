@@ -59,6 +59,7 @@ namespace DeviceStandIn
         readonly Dictionary<Element, Func<string>> _itemTaps = new Dictionary<Element, Func<string>>();
         readonly Dictionary<Element, Dictionary<object, string>> _fieldNames = new Dictionary<Element, Dictionary<object, string>>();
         int _layer;
+        View _menu;
         bool _bullet;
 
         public ScreenReader(List<string> dialogs, string loading)
@@ -80,9 +81,11 @@ namespace DeviceStandIn
             else
             {
                 var pages = FormsPlatform.VisiblePages();
+                var menu = Overlay.OpenMenu();
+                _menu = menu;
                 if (pages.Count > 0)
                     ReadPages(pages);
-                var menu = Overlay.OpenMenu();
+                _menu = null;
                 if (menu != null)
                 {
                     _layer = 1;
@@ -149,7 +152,7 @@ namespace DeviceStandIn
 
         void Read(Element element, int depth)
         {
-            if (element is VisualElement ve && !ve.IsVisible)
+            if ((element is VisualElement ve && !ve.IsVisible) || (_menu != null && element == _menu))
                 return;
             var name = NameOf(element);
             var label = name != null ? name + ": " : "";
