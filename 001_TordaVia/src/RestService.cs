@@ -9,7 +9,12 @@ namespace TordaVia
     /// </summary>
     internal static class RestService
     {
-        private static readonly RefitSettings Settings = new RefitSettings(new NewtonsoftJsonContentSerializer());
+        private static readonly RefitSettings Settings = new RefitSettings(new NewtonsoftJsonContentSerializer())
+        {
+            // Network failures reach the callers as HttpClient raised them (HttpRequestException,
+            // TaskCanceledException), which is what they catch; Refit would wrap them otherwise.
+            TransportExceptionFactory = (request, exception, cancellationToken) => exception
+        };
 
         public static T For<T>(string hostUrl)
         {

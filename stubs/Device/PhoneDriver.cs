@@ -1,7 +1,7 @@
 // The phone, in-process: starts the head on the Android stand-in (Application, then the launcher activity),
 // takes the device commands (show, tap, type, pick, date, answer, back, wait), answers the page dialogs that
 // Xamarin.Forms sends and the native ones the host opens, collects the lines stand-ins show (DEVICE-CHANNEL),
-// and waits for the app to settle after each command. One phone per process.
+// and waits for the app to settle after each command. One phone per process; Start again relaunches the app in it.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -78,9 +78,18 @@ namespace DeviceStandIn
         public string Start(Assembly head = null, TimeSpan? timeout = null)
         {
             head = head ?? Assembly.Load("TordaVia.Droid");
-            AndroidHost.Start(head);
             var until = DateTime.UtcNow + (timeout ?? TimeSpan.FromSeconds(20));
-            while (FormsPlatform.Application == null && DateTime.UtcNow < until && !Events.Any(e => e.StartsWith("[crash]", StringComparison.Ordinal)))
+            var previous = FormsPlatform.Application;
+            if (previous != null)
+            {
+                // Launched again in the same process: the running app is closed first, as after Back at its root.
+                AndroidHost.FinishAll();
+                while (AndroidHost.Activities.Count > 0 && DateTime.UtcNow < until)
+                    Thread.Sleep(20);
+            }
+            AndroidHost.Start(head);
+            while ((FormsPlatform.Application == null || FormsPlatform.Application == previous) && DateTime.UtcNow < until
+                && !Events.Any(e => e.StartsWith("[crash]", StringComparison.Ordinal)))
                 Thread.Sleep(20);
             Settle();
             return TakeOutput();
@@ -124,7 +133,7 @@ namespace DeviceStandIn
                         Thread.Sleep(ms);
                     break;
                 default:
-                    error = "commands: show, tap TEXT, type NAME TEXT, pick NAME ITEM, date NAME yyyy-MM-dd, answer TEXT, back, wait MS, quit";
+                    error = "commands: show, tap TEXT, type NAME TEXT (NAME may be \"quoted\"), pick NAME ITEM, date NAME yyyy-MM-dd, answer TEXT, back, wait MS, quit";
                     break;
             }
             if (error != null)
@@ -351,11 +360,15 @@ namespace DeviceStandIn
             return null;
         }
 
+        // NAME is the first word, or a "quoted name" with spaces.
         static (string name, string text) SplitName(string args)
         {
-            var space = args.IndexOf(' ');
             if (args.Length == 0)
                 return (null, null);
+            var quoted = args[0] == '"' ? args.IndexOf('"', 1) : -1;
+            if (quoted > 0)
+                return (args.Substring(1, quoted - 1), args.Substring(quoted + 1).TrimStart());
+            var space = args.IndexOf(' ');
             return space < 0 ? (args, "") : (args.Substring(0, space), args.Substring(space + 1));
         }
     }

@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 using System.Threading.Tasks;
 using System.Net.Http;
 using TordaVia.Services.API;
-using TordaVia.Services.Database;
 using Prism.Services;
 using System.Linq;
 using TordaVia.Services;

@@ -1,6 +1,6 @@
 // Stands in for the rest of the Play Install Referrer binding (InstallReferrerClient with its Builder,
-// ReferrerDetails, InstallReferrerResponse). It sits beside the binding's listener interface rather than in
-// stubs/Android because StartConnection takes that listener, which is compiled into the head assembly.
+// ReferrerDetails, InstallReferrerResponse). StartConnection takes the binding's listener interface (003_Com), which
+// is compiled into the head assembly, so the head's project compiles this file too rather than stubs/Android.
 // The Play Store of the phone played here keeps no referrer for the app: setup ends with SERVICE_UNAVAILABLE.
 namespace Com.Android.Installreferrer.Api;
 

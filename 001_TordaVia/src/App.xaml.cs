@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using Prism;
+using Prism.Ioc;
+using Prism.Unity;
+using TordaVia.Models.APIModels.Login;
+using TordaVia.Services;
+using TordaVia.ViewModels;
+using TordaVia.Views;
+using TordaVia.Views.Dashboard;
+using Xamarin.Forms;
+
+namespace TordaVia
+{
+    public partial class App : PrismApplication
+    {
+        public static bool IsFirstLogin;
+        public static bool AllowConnectInternet;
+        public static bool IsRefreshTokenRunning;
+        public static string NikRequiredForThisAirline;
+        public static ShareChannerHome ShareChannelBanner;
+        public static string IndosatComBanner;
+        public static IDictionary<string, object> PendingNotifData;
+        public static DateTime lefttime;
+        public static TimeSpan HotelWaitingTs;
+        public static bool TestimoniShareUsingTemp;
+
+        public App(IPlatformInitializer initializer = null) : base(initializer)
+        {
+        }
+
+        /// <summary>
+        /// Opens the login page, or the dashboard when a login is stored.
+        /// </summary>
+        protected override async void OnInitialized()
+        {
+            InitializeComponent();
+            await NavigationService.NavigateAsync(Constants.Me == null ? "NavigationPage/LoginPage" : "NavigationPage/DashboardTabbed");
+        }
+
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterForNavigation<NavigationPage>();
+            containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
+            containerRegistry.RegisterForNavigation<DashboardTabbed>();
+        }
+    }
+}
