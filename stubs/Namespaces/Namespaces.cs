@@ -2,8 +2,9 @@
 // Stormlion.PhotoBrowser, Naxam.TopTabbedPage.Forms, UI.Transitions, PopupContacts.Shared.Controls and
 // Xam.Plugin.WebView (Xam.Plugin.WebView.Abstractions, .Delegates). No type of theirs is used except
 // DecisionHandlerDelegate, the argument type of an empty handler. A namespace needs a type to exist, hence
-// the placeholders. CarouselView.FormsPlugin.Abstractions is left out on purpose: a root namespace named
-// CarouselView would hide Xamarin.Forms.CarouselView from the app's code.
+// the placeholders. CarouselView.FormsPlugin.Abstractions (CarouselView.FormsPlugin) holds CarouselViewControl,
+// the parameter type of an empty method of TabHomePage; mind that its root namespace CarouselView hides
+// Xamarin.Forms.CarouselView from code that writes the bare name.
 namespace DeepCopy
 {
     internal static class NamespacePlaceholder
@@ -57,6 +58,13 @@ namespace Xam.Plugin.WebView.Abstractions.Delegates
 {
     // Handed to a web view's navigation-started handler.
     public class DecisionHandlerDelegate : System.EventArgs
+    {
+    }
+}
+
+namespace CarouselView.FormsPlugin.Abstractions
+{
+    public class CarouselViewControl
     {
     }
 }

@@ -1,0 +1,18 @@
+using Newtonsoft.Json;
+
+namespace TordaVia.Services.API
+{
+    /// <summary>
+    /// A request body holding only the client id, where other callers send new { client_id = ... }.
+    /// </summary>
+    public class aa<T>
+    {
+        public aa(T clientId)
+        {
+            ClientId = clientId;
+        }
+
+        [JsonProperty("client_id")]
+        public T ClientId { get; set; }
+    }
+}
