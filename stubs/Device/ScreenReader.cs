@@ -210,7 +210,7 @@ namespace DeviceStandIn
                 case ListView list:
                     ReadList(list, depth);
                     break;
-                case CarouselView carousel:
+                case Xamarin.Forms.CarouselView carousel:
                     if (carousel.CurrentItem != null)
                         ReadItem(carousel, carousel.CurrentItem, carousel.ItemTemplate, depth);
                     break;
