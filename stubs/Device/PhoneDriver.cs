@@ -86,6 +86,9 @@ namespace DeviceStandIn
                 AndroidHost.FinishAll();
                 while (AndroidHost.Activities.Count > 0 && DateTime.UtcNow < until)
                     Thread.Sleep(20);
+                MainLooper.Main.Invoke(() => _dialogs.Clear());
+                lock (_lock)
+                    _loading = null;
             }
             AndroidHost.Start(head);
             while ((FormsPlatform.Application == null || FormsPlatform.Application == previous) && DateTime.UtcNow < until

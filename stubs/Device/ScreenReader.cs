@@ -211,8 +211,10 @@ namespace DeviceStandIn
                     ReadList(list, depth);
                     break;
                 case Xamarin.Forms.CarouselView carousel:
-                    if (carousel.CurrentItem != null)
-                        ReadItem(carousel, carousel.CurrentItem, carousel.ItemTemplate, depth);
+                    // The item at Position: a platform would set CurrentItem from it.
+                    var current = carousel.CurrentItem ?? carousel.ItemsSource?.Cast<object>().ElementAtOrDefault(carousel.Position);
+                    if (current != null)
+                        ReadItem(carousel, current, carousel.ItemTemplate, depth);
                     break;
                 case ItemsView items:
                     ReadItems(items, depth);

@@ -11,9 +11,9 @@ using Xunit;
 namespace TordaVia.Tests
 {
     /// <summary>
-    /// The in-process phone and backend stand-in shared by the tests (one phone per process). Each Start gives a fresh
-    /// backend (its seed data) and launches the app again; without keepData the phone's data is wiped first, so no login
-    /// is stored.
+    /// The in-process phone and backend stand-in shared by the tests (one phone per process). Each Start launches the app
+    /// again, on a fresh backend (its seed data) unless keepBackend; without keepData the phone's data is wiped first, so
+    /// no login is stored. The phone's location is on.
     /// </summary>
     static class Phone
     {
@@ -26,7 +26,7 @@ namespace TordaVia.Tests
 
         public static PhoneDriver Driver => _driver;
 
-        public static string Start(bool keepData = false)
+        public static string Start(bool keepData = false, bool keepBackend = false)
         {
             lock (Gate)
             {
@@ -38,10 +38,14 @@ namespace TordaVia.Tests
                     listener.Stop();
                     Environment.SetEnvironmentVariable("GRASSAPI_URL", _url);
                     Environment.SetEnvironmentVariable("DEVICE_DATA_DIR", DataDir);
+                    Environment.SetEnvironmentVariable("DEVICE_LOCATION", "-6.2,106.8");
                     _driver = new PhoneDriver();
                 }
-                Backend?.StopAsync().GetAwaiter().GetResult();
-                Backend = GrassApi.Server.StartAsync(_url).GetAwaiter().GetResult();
+                if (Backend == null || !keepBackend)
+                {
+                    Backend?.StopAsync().GetAwaiter().GetResult();
+                    Backend = GrassApi.Server.StartAsync(_url).GetAwaiter().GetResult();
+                }
                 if (!keepData)
                 {
                     Directory.CreateDirectory(DataDir);
@@ -50,6 +54,15 @@ namespace TordaVia.Tests
                 }
                 return _driver.Start();
             }
+        }
+
+        /// <summary>Starts the app and signs in with a phone number whose user needs no OTP; returns once the dashboard shows.</summary>
+        public static void SignIn(string phoneNumber)
+        {
+            Start();
+            Driver.Execute("type \"Nomor Telepon\" " + phoneNumber);
+            Driver.Execute("tap MASUK");
+            Assert.True(Driver.WaitFor("Tabs:", TimeSpan.FromSeconds(10)), Driver.Screen());
         }
     }
 }

@@ -14,7 +14,6 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using Plugin.FirebasePushNotification;
 using System.Windows.Input;
-using TordaVia.ViewModels.Base;
 using TordaVia.Models;
 using Prism.Commands;
 using Microsoft.AppCenter;
@@ -501,6 +500,7 @@ namespace TordaVia.ViewModels.Dashboard
             App.IsRefreshTokenRunning = true;
             if (App.IsFirstLogin && !refreshonly)
             {
+                App.IsRefreshTokenRunning = false;
                 FetchHomeSettings();
                 return;
             }
@@ -604,6 +604,7 @@ namespace TordaVia.ViewModels.Dashboard
                 }
                 else
                 {
+                    App.IsRefreshTokenRunning = false;
                     UserDialogs.Instance.HideLoading();
                     
                     // "TUTUP" is the accept button and "UPDATE" the cancel button. The call
@@ -704,6 +705,8 @@ namespace TordaVia.ViewModels.Dashboard
             }
             catch (Exception e)
             {
+                App.IsRefreshTokenRunning = false;
+                UserDialogs.Instance.HideLoading();
                 if (e.Message?.ToLower().Contains("the ssl") ?? false)
                 {
                     await _dialogService.DisplayAlertAsync("KESALAHAN", "Tidak dapat terhubung ke jaringn. Periksa koneksi internet dan coba lagi.", "OK");

@@ -1,6 +1,4 @@
-using TordaVia.Models.APIModels.AccountData;
 using TordaVia.Models.APIModels.Login;
-using TordaVia.Models.APIModels.Refund;
 using TordaVia.Models.Dashboard;
 using TordaVia.Services;
 using TordaVia.Services.API;
@@ -18,7 +16,6 @@ using Refit;
 using System;
 using System.Collections.ObjectModel;
 using Xamarin.Forms;
-using TordaVia.Models.APIModels.Register;
 using TordaVia.Utils;
 using System.Diagnostics;
 using System.Runtime.ExceptionServices;

@@ -10,6 +10,14 @@ namespace TordaVia.Views.Dashboard
     [XamlFilePath("Views/Dashboard/TabHomePage.xaml")]
     public partial class TabHomePage : SlideOverKit.MenuContainerPage
     {
+        TabHomePage TabHomePages;
+        Xamarin.Forms.CarouselView BannerSlider;
+        FFImageLoading.Forms.CachedImage UserAvatar;
+        StackLayout mentorArea;
+        Label mentorName;
+        Frame baruLabel;
+        Frame baruLabelz;
+
         void InitializeComponent ()
         {
             // Named sizes are read once here. Changes to the system font size after construction

@@ -81,6 +81,37 @@ namespace TordaVia.Views.Dashboard
             return grid;
         }
 
+        class BannerItemTemplate
+        {
+            internal TabHomePage root;
+
+            // A banner image; a tap passes its SpecialOffer to the page's BannerClicked.
+            internal object LoadDataTemplate()
+            {
+                var tapGesture = new TapGestureRecognizer();
+                tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+                tapGesture.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.BannerClicked", source: root));
+                var image = new CachedImage { Aspect = Aspect.AspectFill };
+                image.SetBinding(CachedImage.SourceProperty, "ImageUri");
+                image.GestureRecognizers.Add(tapGesture);
+                return image;
+            }
+        }
+
+        class SponsorshipItemTemplate
+        {
+            internal TabHomePage root;
+
+            internal object LoadDataTemplate() => root.LoadSponsorItemTemplate();
+        }
+
+        class NewsItemTemplate
+        {
+            internal TabHomePage root;
+
+            internal object LoadDataTemplate() => LoadContentCardTemplate();
+        }
+
         private static View LoadContentCardTemplate()
         {
             var thumbnail = new CachedImage
