@@ -6,8 +6,11 @@ using Prism.Unity;
 using TordaVia.Models.APIModels.Login;
 using TordaVia.Services;
 using TordaVia.ViewModels;
+using TordaVia.ViewModels.Help;
 using TordaVia.Views;
 using TordaVia.Views.Dashboard;
+using TordaVia.Views.Flight;
+using TordaVia.Views.Help;
 using Xamarin.Forms;
 
 namespace TordaVia
@@ -43,6 +46,8 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<NavigationPage>();
             containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
             containerRegistry.RegisterForNavigation<DashboardTabbed>();
+            containerRegistry.RegisterForNavigation<FlightSearchPage>();
+            containerRegistry.RegisterForNavigation<AddressManagementListPage, AddressManagementListPageVM>();
         }
     }
 }

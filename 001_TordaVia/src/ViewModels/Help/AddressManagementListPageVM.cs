@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Acr.UserDialogs;
 using TordaVia.Helpers;
-using TordaVia.Models.APIModels.Order;
 using TordaVia.Models.APIModels.Product;
 using TordaVia.Services;
 using TordaVia.Services.API;
