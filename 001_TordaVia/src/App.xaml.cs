@@ -6,7 +6,9 @@ using Prism.Unity;
 using TordaVia.Models.APIModels.Login;
 using TordaVia.Services;
 using TordaVia.ViewModels;
+using TordaVia.ViewModels.Associate;
 using TordaVia.Views;
+using TordaVia.Views.Associate;
 using TordaVia.Views.Dashboard;
 using Xamarin.Forms;
 
@@ -43,6 +45,9 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<NavigationPage>();
             containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
             containerRegistry.RegisterForNavigation<DashboardTabbed>();
+            containerRegistry.RegisterForNavigation<FeedbackFormPop>();
+            containerRegistry.RegisterForNavigation<AssociateEtikPage>();
+            containerRegistry.RegisterForNavigation<UpgradeLevelPage, UpgradeLevelPageVM>();
         }
     }
 }
