@@ -7,7 +7,9 @@ using TordaVia.Models.APIModels.Login;
 using TordaVia.Services;
 using TordaVia.ViewModels;
 using TordaVia.ViewModels.Help;
+using TordaVia.ViewModels.Associate;
 using TordaVia.Views;
+using TordaVia.Views.Associate;
 using TordaVia.Views.Dashboard;
 using TordaVia.Views.Flight;
 using TordaVia.Views.Help;
@@ -48,6 +50,9 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<DashboardTabbed>();
             containerRegistry.RegisterForNavigation<FlightSearchPage>();
             containerRegistry.RegisterForNavigation<AddressManagementListPage, AddressManagementListPageVM>();
+            containerRegistry.RegisterForNavigation<FeedbackFormPop>();
+            containerRegistry.RegisterForNavigation<AssociateEtikPage>();
+            containerRegistry.RegisterForNavigation<UpgradeLevelPage, UpgradeLevelPageVM>();
         }
     }
 }
