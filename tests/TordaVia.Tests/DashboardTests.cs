@@ -22,6 +22,15 @@ namespace TordaVia.Tests
             Assert.Contains("Tabs:", again);
         }
 
+        // A guest gets the travel menu; its services ask for a login first.
+        [Fact]
+        public void AGuestSeesTheTravelMenuAndIsAskedToLogIn()
+        {
+            Phone.Start();
+            Assert.Contains("Pelni", Phone.Driver.Execute("tap MASUK SEBAGAI TAMU"));
+            Assert.Contains("[alert] Login Diperlukan", Phone.Driver.Execute("tap Pesawat"));
+        }
+
         // The home tab shows the balance, the banners and the latest news from the backend; the $home campaign pops up;
         // a news item opens through /supports/news/detail.
         [Fact]
@@ -73,6 +82,19 @@ namespace TordaVia.Tests
             Assert.Null(Constants.Me);
 
             Assert.Contains("== Login ==", Phone.Start(keepData: true, keepBackend: true));
+        }
+
+        // When the backend says an update is out, the dashboard offers it and UPDATE opens the store.
+        [Fact]
+        public void AnUpdateOnTheBackendIsOfferedAtTheDashboard()
+        {
+            Phone.Start();
+            lock (Phone.Backend.Store.Sync)
+                Phone.Backend.Store.Home.UpdateApp = true;
+            Phone.Driver.Execute("type \"Nomor Telepon\" " + Reseller);
+            Phone.Driver.Execute("tap MASUK");
+            Assert.True(Phone.Driver.WaitFor("[alert] UPDATE TERSEDIA", TimeSpan.FromSeconds(10)), Phone.Driver.Screen());
+            Assert.Contains("[intent] store market://details", Phone.Driver.Execute("answer UPDATE"));
         }
 
         // After a fresh sign-in the phone's location reaches /locations/update.
