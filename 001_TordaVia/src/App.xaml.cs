@@ -8,6 +8,7 @@ using TordaVia.Services;
 using TordaVia.ViewModels;
 using TordaVia.Views;
 using TordaVia.Views.Dashboard;
+using TordaVia.Views.Train;
 using Xamarin.Forms;
 
 namespace TordaVia
@@ -43,6 +44,7 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<NavigationPage>();
             containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
             containerRegistry.RegisterForNavigation<DashboardTabbed>();
+            containerRegistry.RegisterForNavigation<TrainSearchPage, TrainSearchPageViewModel>();
         }
     }
 }
