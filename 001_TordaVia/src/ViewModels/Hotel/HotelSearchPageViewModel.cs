@@ -4,9 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 
 using TordaVia.Models.APIModels.Hotel;
-using TordaVia.Models.APIModels.UserDatas;
 using TordaVia.Models.Hotel;
-using TordaVia.Resx;
 using TordaVia.ViewModels.Flight;
 using TordaVia.Views.Flight;
 using TordaVia.Views.Hotel;
@@ -319,6 +317,19 @@ namespace TordaVia.ViewModels.Hotel
                 + "-" + hsi.code + "," + hsi.id;
 
             return query.GetHashCode();
+        }
+
+        /// <summary>
+        /// Fills the form from a query, as the search being changed.
+        /// </summary>
+        public void SetSearchInit(HotelSearchQuery query)
+        {
+            HotelSelected = query.City;
+            CheckinDate = query.CheckinDate;
+            CheckoutDate = query.CheckoutDate;
+            Night = query.Nights - 1;
+            TamuHotel = new HotelGuest() { GuestAdult = query.Adult, GuestChild = query.Child, Room = query.Room };
+            TamuHotelPop = FlightSearchPageViewModel.Clone(TamuHotel);
         }
 
         private DelegateCommand _calendarSelector;

@@ -16,7 +16,6 @@ using TordaVia.Services.API;
 using TordaVia.Utils;
 using TordaVia.ViewModels.Flight;
 using TordaVia.Views.Hotel;
-using TordaVia.Views.Popup;
 using Newtonsoft.Json;
 using Plugin.Multilingual;
 using Prism.Commands;

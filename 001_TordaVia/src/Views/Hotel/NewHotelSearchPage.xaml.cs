@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using TordaVia.Models.APIModels.Hotel;
-using TordaVia.Models.Core;
 using TordaVia.Models.Hotel;
 using TordaVia.Services;
 using TordaVia.Services.API;
