@@ -13,6 +13,8 @@ using TordaVia.Views.Associate;
 using TordaVia.Views.Dashboard;
 using TordaVia.Views.Flight;
 using TordaVia.Views.Help;
+using TordaVia.Views.Hotel;
+using TordaVia.Views.Train;
 using Xamarin.Forms;
 
 namespace TordaVia
@@ -53,6 +55,8 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<FeedbackFormPop>();
             containerRegistry.RegisterForNavigation<AssociateEtikPage>();
             containerRegistry.RegisterForNavigation<UpgradeLevelPage, UpgradeLevelPageVM>();
+            containerRegistry.RegisterForNavigation<TrainSearchPage, TrainSearchPageViewModel>();
+            containerRegistry.RegisterForNavigation<HotelSearchPage>();
         }
     }
 }
