@@ -6,8 +6,10 @@ using Prism.Unity;
 using TordaVia.Models.APIModels.Login;
 using TordaVia.Services;
 using TordaVia.ViewModels;
+using TordaVia.ViewModels.SubAgent;
 using TordaVia.Views;
 using TordaVia.Views.Dashboard;
+using TordaVia.Views.SubAgent;
 using Xamarin.Forms;
 
 namespace TordaVia
@@ -43,6 +45,7 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<NavigationPage>();
             containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
             containerRegistry.RegisterForNavigation<DashboardTabbed>();
+            containerRegistry.RegisterForNavigation<FreeUserRegPage, FreeUserRegPageViewModel>();
         }
     }
 }

@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace TordaVia.Views.SubAgent
+{
+    public partial class FreeUserRegPage : ContentPage
+    {
+        public FreeUserRegPage()
+        {
+            InitializeComponent();
+        }
+    }
+}
