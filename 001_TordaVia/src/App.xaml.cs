@@ -8,6 +8,7 @@ using TordaVia.Services;
 using TordaVia.ViewModels;
 using TordaVia.ViewModels.Help;
 using TordaVia.ViewModels.Associate;
+using TordaVia.ViewModels.SubAgent;
 using TordaVia.Views;
 using TordaVia.Views.Associate;
 using TordaVia.Views.Dashboard;
@@ -15,6 +16,7 @@ using TordaVia.Views.Flight;
 using TordaVia.Views.Help;
 using TordaVia.Views.Hotel;
 using TordaVia.Views.Train;
+using TordaVia.Views.SubAgent;
 using Xamarin.Forms;
 
 namespace TordaVia
@@ -57,6 +59,7 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<UpgradeLevelPage, UpgradeLevelPageVM>();
             containerRegistry.RegisterForNavigation<TrainSearchPage, TrainSearchPageViewModel>();
             containerRegistry.RegisterForNavigation<HotelSearchPage>();
+            containerRegistry.RegisterForNavigation<FreeUserRegPage, FreeUserRegPageViewModel>();
         }
     }
 }

@@ -86,7 +86,14 @@ namespace DeviceStandIn
                 AndroidHost.FinishAll();
                 while (AndroidHost.Activities.Count > 0 && DateTime.UtcNow < until)
                     Thread.Sleep(20);
-                MainLooper.Main.Invoke(() => _dialogs.Clear());
+                // The closed app's dialogs and popups went with its activity: whatever waited on them gets a cancel.
+                MainLooper.Main.Invoke(() =>
+                {
+                    while (_dialogs.Count > 0)
+                        Dismiss(_dialogs[_dialogs.Count - 1]);
+                    for (var popup = Overlay.TopPopup(); popup != null; popup = Overlay.TopPopup())
+                        Overlay.RemovePopup(popup);
+                });
                 lock (_lock)
                     _loading = null;
             }
@@ -344,12 +351,7 @@ namespace DeviceStandIn
         {
             if (_dialogs.Count > 0)
             {
-                var d = _dialogs[_dialogs.Count - 1];
-                _dialogs.Remove(d);
-                d.Alert?.SetResult(false);
-                d.Sheet?.SetResult(d.Sheet.Cancel);
-                d.Prompt?.SetResult(null);
-                d.Native?.Cancel();
+                Dismiss(_dialogs[_dialogs.Count - 1]);
                 return null;
             }
             var popup = Overlay.TopPopup();
@@ -361,6 +363,16 @@ namespace DeviceStandIn
             }
             AndroidHost.BackPressed();
             return null;
+        }
+
+        // Closes a dialog without a choice, as Back does.
+        void Dismiss(Dialog d)
+        {
+            _dialogs.Remove(d);
+            d.Alert?.SetResult(false);
+            d.Sheet?.SetResult(d.Sheet.Cancel);
+            d.Prompt?.SetResult(null);
+            d.Native?.Cancel();
         }
 
         // NAME is the first word, or a "quoted name" with spaces.

@@ -14,6 +14,7 @@ namespace Android.Runtime
             public DateTime Due;
             public long Seq;
             public Action Work;
+            public bool Delayed;
         }
 
         static readonly Lazy<MainLooper> _main = new Lazy<MainLooper>(() => new MainLooper());
@@ -24,6 +25,7 @@ namespace Android.Runtime
         long _seq;
         int _pendingOperations;
         bool _running;
+        Message _current;
         DateTime _lastWork = DateTime.UtcNow;
 
         /// <summary>The one main looper of the process (its thread starts on first use).</summary>
@@ -52,7 +54,13 @@ namespace Android.Runtime
         {
             lock (_lock)
             {
-                var msg = new Message { Due = DateTime.UtcNow + (delay < TimeSpan.Zero ? TimeSpan.Zero : delay), Seq = _seq++, Work = work };
+                var msg = new Message
+                {
+                    Due = DateTime.UtcNow + (delay < TimeSpan.Zero ? TimeSpan.Zero : delay),
+                    Seq = _seq++,
+                    Work = work,
+                    Delayed = delay > TimeSpan.Zero || (IsMainThread && _current != null && _current.Delayed),
+                };
                 int i = _queue.Count;
                 while (i > 0 && (_queue[i - 1].Due > msg.Due))
                     i--;
@@ -96,7 +104,8 @@ namespace Android.Runtime
         public override void OperationCompleted() => Interlocked.Decrement(ref _pendingOperations);
 
         /// <summary>
-        /// True when no message is due or running and the last one finished at least <paramref name="quiet"/> ago.
+        /// True when no message is due or running and the last one finished at least <paramref name="quiet"/> ago. A timer's
+        /// tick (delayed work), and what it posts, don't count as the app being busy.
         /// </summary>
         public bool IsQuietFor(TimeSpan quiet)
         {
@@ -133,6 +142,7 @@ namespace Android.Runtime
                             Monitor.Wait(_lock);
                     }
                 }
+                _current = msg;
                 try
                 {
                     msg.Work();
@@ -147,7 +157,8 @@ namespace Android.Runtime
                     lock (_lock)
                     {
                         _running = false;
-                        _lastWork = DateTime.UtcNow;
+                        if (!msg.Delayed)
+                            _lastWork = DateTime.UtcNow;
                     }
                 }
             }
