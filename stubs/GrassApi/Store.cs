@@ -114,7 +114,7 @@ namespace GrassApi
         public string Text { get; set; }
     }
 
-    public sealed class Store
+    public sealed partial class Store
     {
         static readonly JsonSerializerOptions SeedJson = new JsonSerializerOptions
         {
