@@ -60,6 +60,7 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<TrainSearchPage, TrainSearchPageViewModel>();
             containerRegistry.RegisterForNavigation<HotelSearchPage>();
             containerRegistry.RegisterForNavigation<FreeUserRegPage, FreeUserRegPageViewModel>();
+            containerRegistry.RegisterForNavigation<CalendarSelectorPage>();
         }
     }
 }
