@@ -12,6 +12,7 @@ using TordaVia.ViewModels.SubAgent;
 using TordaVia.Views;
 using TordaVia.Views.Associate;
 using TordaVia.Views.Dashboard;
+using TordaVia.Views.Deposite;
 using TordaVia.Views.Flight;
 using TordaVia.Views.Help;
 using TordaVia.Views.Hotel;
@@ -60,6 +61,10 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<TrainSearchPage, TrainSearchPageViewModel>();
             containerRegistry.RegisterForNavigation<HotelSearchPage>();
             containerRegistry.RegisterForNavigation<FreeUserRegPage, FreeUserRegPageViewModel>();
+            containerRegistry.RegisterForNavigation<DepositeTopupPage>();
+            containerRegistry.RegisterForNavigation<TopupDetailPage>();
+            containerRegistry.RegisterForNavigation<DepositeDataTopupPage>();
+            containerRegistry.RegisterForNavigation<DepositeBukuSaldoPage>();
         }
     }
 }

@@ -170,6 +170,7 @@ namespace GrassApi
                 News = Read<List<NewsRecord>>("news.json"),
                 Banners = Read<List<BannerRecord>>("banners.json"),
                 Home = Read<HomeSettings>("home.json"),
+                Deposit = Read<DepositSettings>("deposit.json"),
             };
         }
 

@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace TordaVia.Views.Deposite
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class DepositeDataTopupPage : ContentPage
+    {
+        public DepositeDataTopupPage()
+        {
+            InitializeComponent();
+        }
+    }
+}
