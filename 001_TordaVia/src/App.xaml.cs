@@ -8,6 +8,7 @@ using TordaVia.Services;
 using TordaVia.ViewModels;
 using TordaVia.ViewModels.Help;
 using TordaVia.ViewModels.Associate;
+using TordaVia.ViewModels.PPOB;
 using TordaVia.ViewModels.SubAgent;
 using TordaVia.Views;
 using TordaVia.Views.Associate;
@@ -15,6 +16,7 @@ using TordaVia.Views.Dashboard;
 using TordaVia.Views.Flight;
 using TordaVia.Views.Help;
 using TordaVia.Views.Hotel;
+using TordaVia.Views.PPOB;
 using TordaVia.Views.Train;
 using TordaVia.Views.SubAgent;
 using Xamarin.Forms;
@@ -60,6 +62,13 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<TrainSearchPage, TrainSearchPageViewModel>();
             containerRegistry.RegisterForNavigation<HotelSearchPage>();
             containerRegistry.RegisterForNavigation<FreeUserRegPage, FreeUserRegPageViewModel>();
+            containerRegistry.RegisterForNavigation<PulsaInquiryPage>();
+            containerRegistry.RegisterForNavigation<PPOBInquiryPage, PPOBInquiryPageViewModel>();
+            containerRegistry.RegisterForNavigation<PPOBInquiryPop>();
+            containerRegistry.RegisterForNavigation<PurcaseConfirmationPage>();
+            containerRegistry.RegisterForNavigation<PPOBTransDetailPage>();
+            containerRegistry.RegisterForNavigation<PPOBTransDetail>();
+            containerRegistry.RegisterForNavigation<PurchaseHistoryPage>();
         }
     }
 }

@@ -11,6 +11,7 @@ using TordaVia.Services;
 using TordaVia.Services.API;
 using TordaVia.ViewModels.Flight;
 using TordaVia.Views.Dashboard;
+using TordaVia.Views.PPOB;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -133,8 +134,11 @@ namespace TordaVia.ViewModels.Dashboard
         public DelegateCommand TravelMenuClick => _travelMenuClick ?? (_travelMenuClick = new DelegateCommand(() =>
             DashboardTabbed.GlobalTabbedPage.CurrentPage = DashboardTabbed.GlobalTabbedPage.Children[1]));
 
+        /// <summary>
+        /// The "Pulsa &amp; PPOB" tile opens the services, as the side menu's PPOB entry does.
+        /// </summary>
         DelegateCommand _comingSoon;
         public DelegateCommand ComingSoon => _comingSoon ?? (_comingSoon = new DelegateCommand(async () =>
-            await _dialogService.DisplayAlertAsync("Pulsa & PPOB", "Segera Hadir :)", "OK")));
+            await Application.Current.MainPage.Navigation.PushAsync(new PPOBMainPage())));
     }
 }
