@@ -33,6 +33,7 @@ namespace DeviceStandIn
         readonly List<Dialog> _dialogs = new List<Dialog>();
         readonly HttpWatch _http = new HttpWatch();
         string _loading;
+        InputView _focused;
 
         public PhoneDriver()
         {
@@ -259,6 +260,13 @@ namespace DeviceStandIn
             var input = (InputView)node.Element;
             if (!input.IsEnabled || input.IsReadOnly)
                 return name + " is not editable";
+            // Typing goes into the entry tapped first, which takes the focus from the one that had it.
+            if (_focused != input)
+            {
+                _focused?.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+                _focused = input;
+                input.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+            }
             input.Text = input.MaxLength >= 0 && text.Length > input.MaxLength ? text.Substring(0, input.MaxLength) : text;
             switch (input)
             {
