@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
 using Prism.Commands;
@@ -219,7 +220,7 @@ namespace TordaVia.ViewModels.PPOB
         /// <summary>
         /// The server's message of a refused call, else the error's.
         /// </summary>
-        async System.Threading.Tasks.Task ShowError(Exception e)
+        async Task ShowError(Exception e)
         {
             e.SendErrReport();
             var message = e.Message;

@@ -7,15 +7,24 @@ using Xamarin.Forms;
 namespace TordaVia.Views.Help
 {
     /// <summary>
-    /// Asks what a shared receipt image shows: the price, the profit rows and, when the member price is lower than
-    /// the paid price, the member price in place of the paid one. GetSSMode gives the choice, or null on BATAL.
+    /// Asks what a shared receipt image shows: the booker, the price, the profit rows and, when the member price is
+    /// lower than the paid price, the member price in place of the paid one. GetSSMode gives the choice, or null on
+    /// BATAL.
     /// </summary>
     public class ShareReportDialog : PopupPage
     {
         readonly TaskCompletionSource<ShareOptions> _result = new TaskCompletionSource<ShareOptions>();
+        readonly Switch _booker = new Switch { IsToggled = true };
         readonly Switch _price = new Switch { IsToggled = true };
         readonly Switch _profit = new Switch { IsToggled = false };
         readonly Switch _memberPrice = new Switch { IsToggled = false };
+
+        /// <summary>
+        /// A ticket's receipt (Pelni) offers the booker.
+        /// </summary>
+        public ShareReportDialog() : this(true, false)
+        {
+        }
 
         /// <summary>
         /// The PPOB receipt shows no booker (bookerOption false); memberPriceOption offers the member price.
@@ -27,6 +36,7 @@ namespace TordaVia.Views.Help
             var share = new Button { Text = "BAGIKAN", BackgroundColor = (Color)Application.Current.Resources["Accent"], TextColor = Color.White };
             share.Clicked += (s, e) => Close(new ShareOptions
             {
+                IsBookerShow = bookerOption && _booker.IsToggled,
                 IsPriceShow = _price.IsToggled,
                 IsProfitShow = _profit.IsToggled,
                 IsShowAsPriceMember = _memberPrice.IsToggled
@@ -34,6 +44,8 @@ namespace TordaVia.Views.Help
 
             var rows = new StackLayout { Padding = 20, BackgroundColor = Color.White, VerticalOptions = LayoutOptions.Center, Margin = 20 };
             rows.Children.Add(new Label { Text = "Bagikan Struk", FontAttributes = FontAttributes.Bold, FontSize = 18 });
+            if (bookerOption)
+                rows.Children.Add(Row("Tampilkan pemesan", _booker));
             rows.Children.Add(Row("Tampilkan harga", _price));
             rows.Children.Add(Row("Tampilkan profit", _profit));
             if (memberPriceOption)
@@ -77,6 +89,7 @@ namespace TordaVia.Views.Help
 
         public class ShareOptions
         {
+            public bool IsBookerShow { get; set; }
             public bool IsPriceShow { get; set; }
             public bool IsProfitShow { get; set; }
             public bool IsShowAsPriceMember { get; set; }
