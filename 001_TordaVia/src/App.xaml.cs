@@ -8,6 +8,7 @@ using TordaVia.Services;
 using TordaVia.ViewModels;
 using TordaVia.ViewModels.Help;
 using TordaVia.ViewModels.Associate;
+using TordaVia.ViewModels.PPOB;
 using TordaVia.ViewModels.SubAgent;
 using TordaVia.Views;
 using TordaVia.Views.Associate;
@@ -16,6 +17,7 @@ using TordaVia.Views.Deposite;
 using TordaVia.Views.Flight;
 using TordaVia.Views.Help;
 using TordaVia.Views.Hotel;
+using TordaVia.Views.PPOB;
 using TordaVia.Views.Train;
 using TordaVia.Views.SubAgent;
 using Xamarin.Forms;
@@ -66,6 +68,13 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<TopupDetailPage>();
             containerRegistry.RegisterForNavigation<DepositeDataTopupPage>();
             containerRegistry.RegisterForNavigation<DepositeBukuSaldoPage>();
+            containerRegistry.RegisterForNavigation<PulsaInquiryPage>();
+            containerRegistry.RegisterForNavigation<PPOBInquiryPage, PPOBInquiryPageViewModel>();
+            containerRegistry.RegisterForNavigation<PPOBInquiryPop>();
+            containerRegistry.RegisterForNavigation<PurcaseConfirmationPage>();
+            containerRegistry.RegisterForNavigation<PPOBTransDetailPage>();
+            containerRegistry.RegisterForNavigation<PPOBTransDetail>();
+            containerRegistry.RegisterForNavigation<PurchaseHistoryPage>();
         }
     }
 }
