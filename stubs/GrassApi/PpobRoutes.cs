@@ -279,7 +279,7 @@ namespace GrassApi
                     lines.AddRange(t.Detail.Select(d => CultureInfo.InvariantCulture.TextInfo.ToTitleCase(d.Key.Replace("_", " ")) + ": " + d.Value));
                     lines.Add("Total Bayar: " + Rupiah(q.Price));
                     lines.Add("Status: " + t.Status);
-                    return Results.File(Pdf(lines), "application/pdf", "struk-ppob-" + t.Id + ".pdf");
+                    return Results.File(Wire.Pdf(lines), "application/pdf", "struk-ppob-" + t.Id + ".pdf");
                 }
             });
         }
@@ -352,33 +352,5 @@ namespace GrassApi
         /// <summary>
         /// A one-page PDF (Helvetica) with one text line per entry.
         /// </summary>
-        static byte[] Pdf(IEnumerable<string> lines)
-        {
-            var text = new StringBuilder("BT /F1 11 Tf 50 800 Td 16 TL\n");
-            foreach (var line in lines)
-                text.Append('(').Append(line.Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)")).Append(") '\n");
-            text.Append("ET");
-            var objects = new[]
-            {
-                "<< /Type /Catalog /Pages 2 0 R >>",
-                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
-                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 4 0 R >> >> /Contents 5 0 R >>",
-                "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>",
-                $"<< /Length {Encoding.Latin1.GetByteCount(text.ToString())} >>\nstream\n{text}\nendstream",
-            };
-            var pdf = new StringBuilder("%PDF-1.4\n");
-            var offsets = new List<int>();
-            for (int i = 0; i < objects.Length; i++)
-            {
-                offsets.Add(Encoding.Latin1.GetByteCount(pdf.ToString()));
-                pdf.Append($"{i + 1} 0 obj\n{objects[i]}\nendobj\n");
-            }
-            var xref = Encoding.Latin1.GetByteCount(pdf.ToString());
-            pdf.Append($"xref\n0 {objects.Length + 1}\n0000000000 65535 f \n");
-            foreach (var o in offsets)
-                pdf.Append($"{o:D10} 00000 n \n");
-            pdf.Append($"trailer\n<< /Size {objects.Length + 1} /Root 1 0 R >>\nstartxref\n{xref}\n%%EOF\n");
-            return Encoding.Latin1.GetBytes(pdf.ToString());
-        }
     }
 }

@@ -2,8 +2,10 @@
 // host on loopback serving the app's calls from the seed data in data/ with the state in memory. Program.cs runs it
 // on its own; tests start it in-process with Server.StartAsync.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -181,6 +183,38 @@ namespace GrassApi
         public static string Rupiah(decimal amount)
         {
             return "Rp " + decimal.Round(amount).ToString("#,0", System.Globalization.CultureInfo.InvariantCulture).Replace(",", ".");
+        }
+
+        /// <summary>
+        /// A one-page PDF (Helvetica) with the lines given: the receipts, e-tickets and vouchers made from a record.
+        /// </summary>
+        public static byte[] Pdf(IEnumerable<string> lines)
+        {
+            var text = new StringBuilder("BT /F1 11 Tf 50 800 Td 16 TL\n");
+            foreach (var line in lines)
+                text.Append('(').Append(line.Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)")).Append(") '\n");
+            text.Append("ET");
+            var objects = new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 4 0 R >> >> /Contents 5 0 R >>",
+                "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>",
+                $"<< /Length {Encoding.Latin1.GetByteCount(text.ToString())} >>\nstream\n{text}\nendstream",
+            };
+            var pdf = new StringBuilder("%PDF-1.4\n");
+            var offsets = new List<int>();
+            for (int i = 0; i < objects.Length; i++)
+            {
+                offsets.Add(Encoding.Latin1.GetByteCount(pdf.ToString()));
+                pdf.Append($"{i + 1} 0 obj\n{objects[i]}\nendobj\n");
+            }
+            var xref = Encoding.Latin1.GetByteCount(pdf.ToString());
+            pdf.Append($"xref\n0 {objects.Length + 1}\n0000000000 65535 f \n");
+            foreach (var o in offsets)
+                pdf.Append($"{o:D10} 00000 n \n");
+            pdf.Append($"trailer\n<< /Size {objects.Length + 1} /Root 1 0 R >>\nstartxref\n{xref}\n%%EOF\n");
+            return Encoding.Latin1.GetBytes(pdf.ToString());
         }
     }
 }
