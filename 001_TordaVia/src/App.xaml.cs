@@ -18,6 +18,7 @@ using TordaVia.Views.Flight;
 using TordaVia.Views.Help;
 using TordaVia.Views.Hotel;
 using TordaVia.Views.PPOB;
+using TordaVia.Views.Product;
 using TordaVia.Views.Train;
 using TordaVia.Views.SubAgent;
 using Xamarin.Forms;
@@ -75,6 +76,8 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<PPOBTransDetailPage>();
             containerRegistry.RegisterForNavigation<PPOBTransDetail>();
             containerRegistry.RegisterForNavigation<PurchaseHistoryPage>();
+            containerRegistry.RegisterForNavigation<ProductOrderManagementPage>();
+            containerRegistry.RegisterForNavigation<ProductTrackingPage>();
         }
     }
 }

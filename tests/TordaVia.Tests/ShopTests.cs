@@ -54,5 +54,75 @@ namespace TordaVia.Tests
             Assert.Contains("== Produk Stokis ==", P.Execute("answer OK"));
             Assert.Equal(3000, aluze.PostageSubsidy);
         }
+    
+        /// <summary>The stockist's "Kelola Orderan" with its two seed orders listed.</summary>
+        static string OpenOrders()
+        {
+            SignIn(Stockist);
+            OpenFromMenu("Produk Stockist", "TEH ANUGERAH");
+            var orders = P.Execute("tap Kelola Orderan");
+            Assert.True(P.WaitFor("#7001", TimeSpan.FromSeconds(5)), orders + P.Screen());
+            return P.Screen();
+        }
+
+        // The orders list newest first; a row opens its detail with the buyer to call, to WhatsApp and to find on the
+        // map; the unpaid order is cancelled (its stock goes back); the filter and the period narrow the list.
+        [Fact]
+        public void TheStockistOpensCallsCancelsAndFiltersItsOrders()
+        {
+            var list = OpenOrders();
+            Assert.True(list.IndexOf("#7002") < list.IndexOf("#7001"), list);
+            var paid = P.Execute("tap #7001");
+            Assert.Contains("ORDER PROCESSES", paid);
+            Assert.Contains("Siti Rahmawati", paid);
+            Assert.Contains("Jl. Tubagus Ismail No. 21 Coblong, Bandung Jawa Barat 40134", paid);
+            Assert.Contains("[Button INPUT RESI]", paid);
+            Assert.DoesNotContain("CANCEL TRANSASI", paid);
+            Assert.Contains("[dial] 6285712345678", P.Execute("tap \uF3F2"));
+            Assert.Contains("[link] https://api.whatsapp.com/send?phone=6285712345678", P.Execute("tap \uF5A3"));
+            Assert.Contains("[map]", P.Execute("tap 旅"));
+
+            var tea = Store.Shop.Stockist.Stock.Single(s => s.ProductId == 6);
+            var before = tea.Stock;
+            P.Execute("tap #7002");
+            Assert.Contains("[alert] CANCEL ORDER: Yakin", P.Execute("tap CANCEL TRANSASI"));
+            Assert.Contains("[alert] CANCEL ORDER: Pesanan #7002 dibatalkan", P.Execute("answer Ya"));
+            Assert.Contains("CANCELED", P.Execute("answer OK"));
+            Assert.Equal(before + 1, tea.Stock);
+
+            P.Execute("tap \uF232");
+            P.Execute("pick Status Diproses");
+            var processed = P.Execute("tap TERAPKAN");
+            Assert.Contains("- #7001", processed);
+            Assert.DoesNotContain("- #7002", processed);
+            var period = P.Execute("date pick_start " + DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"));
+            Assert.Contains(DateTime.Today.AddDays(-1).ToString("dd/MM/yyyy"), period);
+            Assert.Contains("- #7002", period);
+            Assert.DoesNotContain("- #7001", period);
+        }
+
+        // A waybill number too short is refused; a good one sends the order and starts its manifests, which the
+        // tracking page shows.
+        [Fact]
+        public void TheWaybillSendsTheOrderAndItsParcelIsTracked()
+        {
+            OpenOrders();
+            P.Execute("tap #7001");
+            Assert.Contains("[prompt] MASUKAN RESI", P.Execute("tap INPUT RESI"));
+            Assert.Contains("[alert] KESALAHAN: Nomor resi tidak valid", P.Execute("answer SIMPAN abc"));
+            P.Execute("answer OK");
+            P.Execute("tap INPUT RESI");
+            Assert.Contains("[alert] KIRIM NOMOR RESI: Nomor resi JNE0012345678 tersimpan, pesanan #7001 dikirim", P.Execute("answer SIMPAN jne0012345678"));
+            P.Execute("answer OK");
+            Assert.True(P.WaitFor("ORDER DELIVERED", TimeSpan.FromSeconds(5)), P.Screen());
+            var order = Store.Orders.Single(o => o.Id == 7001);
+            Assert.Equal("order-delivered", order.Status);
+
+            var tracking = P.Execute("tap LACAK PAKET");
+            Assert.Contains("== Lacak Paket ==", tracking);
+            Assert.Contains("No. Resi JNE0012345678", tracking);
+            Assert.Contains("SHIPMENT RECEIVED BY JNE COUNTER OFFICE AT [JAKARTA SELATAN]", tracking);
+            Assert.Contains(order.AwbAt.Value.ToString("yyyy-MM-dd HH:mm") + " • JAKARTA SELATAN", tracking);
+        }
     }
 }

@@ -1,4 +1,3 @@
-using TordaVia.Exceptions;
 using TordaVia.Models.APIModels.Product;
 using TordaVia.Services;
 using TordaVia.Services.API;
@@ -259,10 +258,10 @@ namespace TordaVia.ViewModels.Product
             var num = new string(input.Where(c => char.IsDigit(c)).ToArray());
             Regex regex = new Regex("^628");
             // Worked example: "+62 812-345" keeps only digits, giving "62812345". A leading "628"
-            // becomes "08", so "0812345", and then a leading "08" becomes "62", so "62812345".
+            // becomes "08", so "0812345", and then a leading "08" becomes "628", so "62812345".
             // Input "0812345" likewise ends as "62812345", so both local and international forms
             // leave as one digit string starting with 62.
-            return new Regex("^08").Replace(regex.Replace(num, "08").Trim(), "62");
+            return new Regex("^08").Replace(regex.Replace(num, "08").Trim(), "628");
 
         }
         public ICommand TellBuyer =>

@@ -25,6 +25,8 @@ namespace TordaVia.Views.Product
         public ProductOrderManagementPage()
         {
             InitializeComponent();
+            pick_start.DateSelected += Period_DateSelected;
+            pick_end.DateSelected += Period_DateSelected;
         }
 
         private void InitializeComponent()
@@ -217,7 +219,7 @@ namespace TordaVia.Views.Product
             };
             ((IDataTemplate)orderTemplate).LoadTemplate = orderTemplateLoader.LoadDataTemplate;
             orderList.ItemTemplate = orderTemplate;
-            relativeLayout.Children.Add(orderList);
+            ((System.Collections.Generic.ICollection<View>)relativeLayout.Children).Add(orderList);
 
             bottoms = new BottomDrawer
             {
@@ -232,7 +234,7 @@ namespace TordaVia.Views.Product
             var overlayTap = new TapGestureRecognizer();
             overlayTap.SetBinding(TapGestureRecognizer.CommandProperty, "DismissDetailProduct");
             overlay.GestureRecognizers.Add(overlayTap);
-            relativeLayout.Children.Add(overlay);
+            ((System.Collections.Generic.ICollection<View>)relativeLayout.Children).Add(overlay);
 
             bottoms.SetBinding(BottomDrawer.IsExpandedProperty, "IsExpand");
             RelativeLayout.SetHeightConstraint(bottoms, Constraint.RelativeToParent(parent => parent.Height));
@@ -635,7 +637,7 @@ namespace TordaVia.Views.Product
             drawerScroll.Content = detailGrid;
             drawerStack.Children.Add(drawerScroll);
             bottoms.Content = drawerStack;
-            relativeLayout.Children.Add(bottoms);
+            ((System.Collections.Generic.ICollection<View>)relativeLayout.Children).Add(bottoms);
 
             mainGrid.Children.Add(relativeLayout);
 
