@@ -53,6 +53,10 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
             containerRegistry.RegisterForNavigation<DashboardTabbed>();
             containerRegistry.RegisterForNavigation<FlightSearchPage>();
+            containerRegistry.RegisterForNavigation<AirportSelectionPage>();
+            containerRegistry.RegisterForNavigation<FlightSearchResult>();
+            containerRegistry.RegisterForNavigation<FlightsDetailPage>();
+            containerRegistry.RegisterForNavigation<ClassSelectorPage>();
             containerRegistry.RegisterForNavigation<AddressManagementListPage, AddressManagementListPageVM>();
             containerRegistry.RegisterForNavigation<FeedbackFormPop>();
             containerRegistry.RegisterForNavigation<AssociateEtikPage>();

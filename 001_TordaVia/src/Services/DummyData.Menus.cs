@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using TordaVia.Models.Dashboard;
+using TordaVia.Models.Flight;
 using Xamarin.Forms;
 
 namespace TordaVia.Services
@@ -38,6 +40,20 @@ namespace TordaVia.Services
                 new MenuCircle { Id = 25, Title = "Reward", Color = Color.FromHex("#F44336"), Icon = "ic_associate_award.png" },
                 new MenuCircle { Id = 26, Title = "Kode Etik", Color = Color.FromHex("#607D8B"), Icon = "ic_leftmenu_tos.png" }
             };
+            TicketSortBy = new ObservableCollection<AirlineFilter>
+            {
+                new AirlineFilter { Name = "Harga Terendah" },
+                new AirlineFilter { Name = "Berangkat Paling Awal" },
+                new AirlineFilter { Name = "Berangkat Paling Akhir" },
+                new AirlineFilter { Name = "Durasi Tercepat" }
+            };
+            TransitFilters = new List<AirlineFilter>
+            {
+                new AirlineFilter { Name = "Langsung" },
+                new AirlineFilter { Name = "1 Transit" },
+                new AirlineFilter { Name = "2+ Transit" }
+            };
+            FlightTravelers = new List<FlightTraveler>();
         }
     }
 }

@@ -7,14 +7,8 @@ using Xamarin.Forms.Xaml;
 
 namespace TordaVia.Views.Flight
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ClassSelectorPage : ContentPage
     {
-        public ClassSelectorPage()
-        {
-            this.InitializeComponent();
-        }
-
         /// <summary>
         /// Builds one flight row: a white card with logo, route, times, flight number and price,
         /// then a sideways-scrolling strip of fare classes.

@@ -1,4 +1,3 @@
-using TordaVia.DataModel;
 using TordaVia.Controls;
 using TordaVia.Converters;
 using AiForms.Layouts;

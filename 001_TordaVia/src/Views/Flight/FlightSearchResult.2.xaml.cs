@@ -1,22 +1,15 @@
-using TordaVia.Popups;
 using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Navigation;
 using Prism.Events;
 using System;
-using System.Diagnostics;
-using TordaVia.Events;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.StyleSheets;
-using TordaVia.Common;
-using TordaVia.Constants;
 using TordaVia.Controls;
 using TordaVia.Converters;
 using TordaVia.Extensions;
 using TordaVia.ViewModels.Flight;
-using TordaVia.Models.Request.Flight;
-using TordaVia.Models.Response.Flight;
 using Newtonsoft.Json;
 using Plugin.Multilingual;
 using Prism.AppModel;
@@ -41,19 +34,6 @@ namespace TordaVia.Views.Flight
         private Label SortPopTitle;
         private StackLayout FilterPop;
         private Label FilterPopTitle;
-
-        public FlightSearchResult()
-        {
-            InitializeComponent();
-            Common.Constants.SearchFlight = false;
-
-            if (Common.Constants.TargetPlatform == Enums.TargetPlatformList.iOSNative)
-            {
-                // Runs after InitializeComponent because TicketLs only exists once that has run;
-                // on iOS native every ticket row gets a fixed 225 height.
-                TicketLs.RowHeight = 225;
-            }
-        }
 
         private static Color AppColor(string key)
         {
@@ -93,7 +73,7 @@ namespace TordaVia.Views.Flight
             RootPage = this;
             ViewModelLocator.SetAutowireViewModel(this, true);
             BackgroundColor = Color.FromHex("#F3F3F3");
-            SetBinding(TitleProperty, "Title");
+            this.SetBinding(TitleProperty, "Title");
             NavigationPage.SetBackButtonTitle(this, "");
 
             Resources.Add("selectionColor", new AirlineFilterSelectionConverter());
@@ -564,97 +544,6 @@ namespace TordaVia.Views.Flight
             rootGrid.Children.Add(FilterPopDim);
 
             Content = rootGrid;
-        }
-
-        protected override void OnSizeAllocated(double width, double height)
-        {
-            base.OnSizeAllocated(width, height);
-
-            // BindingContext can still be null or another type here, so size is only pushed to the
-            // view model once it is a FlightSearchResultViewModel.
-            var flightSearchResultVM = (this.BindingContext as FlightSearchResultViewModel);
-            if (flightSearchResultVM != null)
-            {
-                flightSearchResultVM.Width = width;
-                flightSearchResultVM.Height = height;
-            }
-        }
-
-        private void SortBy_OnClicked(object sender, EventArgs e)
-        {
-            // Opening one popup always hides the other, and the dim layer follows the popup being
-            // toggled, so a second tap closes both.
-            this.SortPop.IsVisible = !this.SortPop.IsVisible;
-            this.FilterPop.IsVisible = false;
-            this.FilterPopDim.IsVisible = this.SortPop.IsVisible;
-            this.SortPopTitle.Text = this.Translate(Placeholders.SortUpper);
-        }
-
-        private void FilterBtn_OnClicked(object sender, EventArgs e)
-        {
-            this.FilterPop.IsVisible = !this.FilterPop.IsVisible;
-            this.SortPop.IsVisible = false;
-            this.FilterPopDim.IsVisible = this.FilterPop.IsVisible;
-            this.FilterPopTitle.Text = this.Translate(Placeholders.FilterUpper);
-        }
-
-        private void FilterPopDim_OnClicked(object sender, EventArgs e)
-        {
-            this.SortPop.IsVisible = false;
-            this.FilterPop.IsVisible = false;
-            (sender as ContentView).IsVisible = false;
-        }
-
-        private void PopCancel_OnClicked(object sender, EventArgs e)
-        {
-            this.FilterPop.IsVisible = false;
-            this.FilterPopDim.IsVisible = false;
-            var viewModel = this.BindingContext as FlightSearchResultViewModel;
-            // Cancel passes false and Done passes true; the bound CancelFilter and DoFiltering
-            // commands fire from the same button as well.
-            viewModel.SetFilterChange(false);
-        }
-
-        private void PopSave_OnClicked(object sender, EventArgs e)
-        {
-            this.FilterPop.IsVisible = false;
-            this.FilterPopDim.IsVisible = false;
-            var viewModel = this.BindingContext as FlightSearchResultViewModel;
-            viewModel.SetFilterChange(true);
-        }
-
-        private void SortPopCancel_OnClicked(object sender, EventArgs e)
-        {
-            this.SortPop.IsVisible = false;
-            this.FilterPopDim.IsVisible = false;
-            var viewModel = this.BindingContext as FlightSearchResultViewModel;
-            viewModel.SetSortChange(false);
-        }
-
-        private void SortPopSave_OnClicked(object sender, EventArgs e)
-        {
-            this.SortPop.IsVisible = false;
-            this.FilterPopDim.IsVisible = false;
-            var viewModel = this.BindingContext as FlightSearchResultViewModel;
-            viewModel.SetSortChange(true);
-        }
-
-        /// <summary>
-        /// Clearing the selection lets the same row be picked again; this handler runs once more
-        /// with a null item.
-        /// </summary>
-        private void SortBy_OnItemSelected(object sender, SelectedItemChangedEventArgs e)
-        {
-            (sender as ListView).SelectedItem = null;
-        }
-
-        /// <summary>
-        /// Ticket taps reach the view model through the ItemTapped behaviour, so selection is
-        /// cleared to leave no highlighted row.
-        /// </summary>
-        private void TicketLs_OnItemSelected(object sender, SelectedItemChangedEventArgs e)
-        {
-            (sender as ListView).SelectedItem = null;
         }
     }
 }

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace TordaVia.Views.Flight
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FlightSearchResult : ContentPage
     {
         private DataTemplate CreateSelectableItemTemplate()
