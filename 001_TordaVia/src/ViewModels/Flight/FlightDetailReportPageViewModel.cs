@@ -16,7 +16,6 @@ using TordaVia.Services.API;
 using TordaVia.Utils;
 using TordaVia.Views.Flight;
 using TordaVia.Views.Help;
-using TordaVia.Views.NTS;
 using Newtonsoft.Json;
 using Prism.Commands;
 using Prism.Mvvm;

@@ -68,8 +68,8 @@ namespace TordaVia.Views.Flight
                     WidthRequest = 15d
                 };
                 // The return icon is hidden for one-way bookings. Its opacity binding only matters
-                // when IsReturn is true.
-                returnImage.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsReturn"));
+                // when Pivot.IsReturn is true.
+                returnImage.SetBinding(VisualElement.IsVisibleProperty, new Binding("Pivot.IsReturn"));
                 returnImage.SetBinding(VisualElement.OpacityProperty, new Binding("Pivot.ReturnModeOpacity"));
                 modeLayout.Children.Add(returnImage);
 
@@ -79,7 +79,7 @@ namespace TordaVia.Views.Flight
                 StackLayout ticketLayout = new StackLayout();
                 // Ticket numbers show only once the booking is issued. This outer flag overrides
                 // the per-label visibility below.
-                ticketLayout.SetBinding(VisualElement.IsVisibleProperty, new Binding("CurrentTransaction.IsIssued"));
+                ticketLayout.SetBinding(VisualElement.IsVisibleProperty, new Binding("BindingContext.CurrentTransaction.IsIssued", source: System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.OfType<FlightDetailReportPage>(parentValues))));
 
                 Label departureTicketLabel = new Label
                 {

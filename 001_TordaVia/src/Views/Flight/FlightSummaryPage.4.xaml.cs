@@ -22,14 +22,8 @@ using SlideOverKit;
 
 namespace TordaVia.Views.Flight
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class FlightSummaryPage : ContentPage
 	{
-		public FlightSummaryPage()
-		{
-			InitializeComponent();
-		}
-
 		/// <summary>
 		/// Page resources take precedence over application resources; a key missing from both
 		/// throws from the application lookup.
