@@ -63,6 +63,8 @@ namespace GrassApi
             var rest = app.MapGroup("/rest");
             AuthRoutes.Map(rest, store);
             HomeRoutes.Map(rest, store);
+            DepositRoutes.Map(rest, store);
+            PpobRoutes.Map(rest, store, app);
             FlightRoutes.Map(rest, store, app);
 
             await app.StartAsync();
