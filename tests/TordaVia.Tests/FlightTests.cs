@@ -131,5 +131,25 @@ namespace TordaVia.Tests
                 Phone.Backend.Store.Flight.Legs.Single(l => l.No == "GA402").Fares.Single(f => f.Sub == "C").Seats = 0;
             Assert.Contains("[alert] KESALAHAN: Kursi kelas C penerbangan GA402 tidak mencukupi", Run("tap LANJUTKAN"));
         }
+
+        // The international tab lists the international airports; its search reads the international schedule
+        // shape, and a ticket opens its detail.
+        [Fact]
+        public void InternationalSearchListsTheIntlSchedules()
+        {
+            OpenSearch();
+            Run("tap Internasional");
+            Run("wait 1000");
+            var form = PickAirport("Denpasar (DPS)", "Singapura (SIN)");
+            Assert.Contains("Singapura (SIN)", form);
+            var result = Run("tap CARI");
+            Assert.Contains("GA826", result);
+            Assert.Contains("2.450.000", result);
+            Assert.DoesNotContain("JT34", result);
+            var detail = Run("tap 08:40 LT");
+            Assert.Contains("== Detail Penerbangan ==", detail);
+            Assert.Contains("GA826", detail);
+            Assert.DoesNotContain("PILIH PENERBANGAN", detail);
+        }
     }
 }
