@@ -61,6 +61,7 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<HotelSearchPage>();
             containerRegistry.RegisterForNavigation<FreeUserRegPage, FreeUserRegPageViewModel>();
             containerRegistry.RegisterForNavigation<CalendarSelectorPage>();
+            containerRegistry.RegisterForNavigation<LocationSelectorPage, LocationSelectorPageViewModel>();
         }
     }
 }

@@ -25,7 +25,12 @@ namespace TordaVia.Services
             ? u.Trim() : "http://localhost:5080").TrimEnd('/');
 
         public static readonly string API_ENDPOINT = BaseUrl + "/rest";
-        public static readonly string API_ENDPOINT2 = API_ENDPOINT;
+        /// <summary>
+        /// The lists' service (provinces, cities and subdistricts; airports; hotel cities), from the
+        /// LISTS_API_URL setting, a base address like GRASSAPI_URL; unset, the backend's.
+        /// </summary>
+        public static readonly string API_ENDPOINT2 = (Environment.GetEnvironmentVariable("LISTS_API_URL") is string l && l.Trim().Length > 0
+            ? l.Trim().TrimEnd('/') : BaseUrl) + "/rest";
         public static readonly string _API_ENDPOINT = API_ENDPOINT;
         public static readonly string _API_ENDPOINT22 = API_ENDPOINT;
 
