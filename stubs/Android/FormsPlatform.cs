@@ -367,6 +367,8 @@ namespace Xamarin.Forms.Platform.Android
         {
             if (root is VisualElement ve && !_isEnabled(ve))
                 _setEnabled(ve, true);
+            if (root is WebView web)
+                WebLoad.Shown(web);
             foreach (var child in ((IElementController)root).LogicalChildren.ToList())
                 Enable(child);
         }

@@ -64,6 +64,7 @@ namespace GrassApi
             AuthRoutes.Map(rest, store);
             HomeRoutes.Map(rest, store);
             LocationRoutes.Map(rest, store);
+            PaymentRoutes.Map(store, app);
 
             await app.StartAsync();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
