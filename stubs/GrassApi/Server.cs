@@ -67,6 +67,8 @@ namespace GrassApi
             HomeRoutes.Map(rest, store);
             DepositRoutes.Map(rest, store);
             PpobRoutes.Map(rest, store, app);
+            LocationRoutes.Map(rest, store);
+            PaymentRoutes.Map(store, app);
 
             await app.StartAsync();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
