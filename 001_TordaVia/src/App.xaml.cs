@@ -79,6 +79,7 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<PPOBTransDetailPage>();
             containerRegistry.RegisterForNavigation<PPOBTransDetail>();
             containerRegistry.RegisterForNavigation<PurchaseHistoryPage>();
+            containerRegistry.RegisterForNavigation<LocationSelectorPage, LocationSelectorPageViewModel>();
         }
     }
 }
