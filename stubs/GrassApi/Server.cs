@@ -67,6 +67,9 @@ namespace GrassApi
             HomeRoutes.Map(rest, store);
             DepositRoutes.Map(rest, store);
             PpobRoutes.Map(rest, store, app);
+            LocationRoutes.Map(rest, store);
+            PaymentRoutes.Map(store, app);
+            FlightRoutes.Map(rest, store, app);
             ShopRoutes.Map(rest, store, app);
 
             await app.StartAsync();
