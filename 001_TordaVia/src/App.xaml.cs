@@ -83,6 +83,7 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<LocationSelectorPage, LocationSelectorPageViewModel>();
             containerRegistry.RegisterForNavigation<ProductOrderManagementPage>();
             containerRegistry.RegisterForNavigation<ProductTrackingPage>();
+            containerRegistry.RegisterForNavigation<AddressEditorPage, AddressEditorPageVM>();
         }
     }
 }

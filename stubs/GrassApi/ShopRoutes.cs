@@ -1,6 +1,7 @@
 // Part of the stand-in for the app's REST backend: the product shop. Products, the cart, the saved addresses, courier
 // fares computed from the parcel's weight and destination, orders (from the cart, by courier or picked up at an office)
-// paid from the deposit with the user's PIN (status 405 asks for it, 404 when no PIN is set), the order's detail, and
+// paid with the user's PIN (status 405 asks for it, 404 when no PIN is set) from the deposit, or on the payment
+// gateway's page when the deposit is short, the order's detail, and
 // the stockist's side: its stock with the postage subsidy it grants, the orders it sends, the waybill number that
 // starts the parcel's manifests, and cancelling an unpaid order.
 using System;
@@ -194,10 +195,15 @@ namespace GrassApi
                     return Reply(405, "Masukkan PIN untuk melanjutkan pembayaran");
                 if (Str(b, "pin") != s.User.Pin)
                     return Reply(405, "PIN yang Anda masukkan salah");
-                if (!store.Charge(s.User, order.Total, "order|Belanja produk #" + order.Id + "|" + order.Id))
-                    return Reply(400, "Saldo deposit Anda tidak mencukupi untuk pesanan ini");
-                store.Paid(order, "deposit", DateTimeOffset.Now);
-                return Reply(200, "Pembayaran berhasil", new JsonObject { ["url"] = $"{req.Scheme}://{req.Host}/orders/paid/{order.Id}" });
+                if (store.Charge(s.User, order.Total, "order|Belanja produk #" + order.Id + "|" + order.Id))
+                {
+                    store.Paid(order, "deposit", DateTimeOffset.Now);
+                    return Reply(200, "Pembayaran berhasil", new JsonObject { ["url"] = $"{req.Scheme}://{req.Host}/orders/paid/{order.Id}" });
+                }
+                // The deposit is short: the order is paid on the gateway's page.
+                var payment = store.CreatePayment(req, order.Id.ToString(), order.Total, "Belanja produk #" + order.Id,
+                    () => store.Paid(order, "gateway", DateTimeOffset.Now));
+                return Reply(200, "Selesaikan pembayaran pesanan #" + order.Id, new JsonObject { ["url"] = payment.Url });
             });
 
             // The page a deposit payment hands over: straight on to the return address the app watches.

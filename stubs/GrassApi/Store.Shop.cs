@@ -382,13 +382,14 @@ namespace GrassApi
         }
 
         /// <summary>
-        /// Cancels an unpaid order: its stock goes back.
+        /// Cancels an unpaid order: its stock goes back and its open payment is cancelled.
         /// </summary>
         internal void CancelOrder(ShopOrder order)
         {
             order.Status = "canceled";
             foreach (var l in order.Lines)
                 TakeStock(order, l.ProductId, -l.Quantity);
+            CancelPayment(order.Id.ToString());
         }
 
         /// <summary>

@@ -158,7 +158,7 @@ namespace TordaVia.ViewModels.Help
                 if (IsEditMode)
                 {
                     // IsPrimary true sends 1 and false sends 0.
-                    var requestEdit = new { Id = address.Id, ClientId = Constants.ClientId, Name = address.NamaPenerima, Phone = address.Phone, AddressDescription = address.DetailAlamat.Replace("\n", " "), ZipCode = address.KodePos, Label = address.NamaAlamat, LocationId = address.Location.Id, PrimaryFlag = address.IsPrimary? 0 : 1 }; // 0 = true;
+                    var requestEdit = new { Id = address.Id, ClientId = Constants.ClientId, Name = address.NamaPenerima, Phone = address.Phone, AddressDescription = address.DetailAlamat.Replace("\n", " "), ZipCode = address.KodePos, Label = address.NamaAlamat, LocationId = address.Location.Id, PrimaryFlag = address.IsPrimary? 1 : 0 };
                     response = await _api.UpdateAddress(requestEdit, Constants.Authorization);
                 }
                 else
