@@ -10,6 +10,7 @@ using TordaVia.ViewModels.Help;
 using TordaVia.ViewModels.Associate;
 using TordaVia.ViewModels.SubAgent;
 using TordaVia.Views;
+using TordaVia.Views.Academy;
 using TordaVia.Views.Associate;
 using TordaVia.Views.Dashboard;
 using TordaVia.Views.Flight;
@@ -60,6 +61,8 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<TrainSearchPage, TrainSearchPageViewModel>();
             containerRegistry.RegisterForNavigation<HotelSearchPage>();
             containerRegistry.RegisterForNavigation<FreeUserRegPage, FreeUserRegPageViewModel>();
+            containerRegistry.RegisterForNavigation<BRABEVIOAcademyPage>();
+            containerRegistry.RegisterForNavigation<ContactUsPage>();
         }
     }
 }

@@ -200,7 +200,21 @@ namespace Prism.Navigation
             }
         }
 
+        /// <summary>
+        /// The page registered under name; one that doesn't set AutowireViewModel itself gets its view model, as
+        /// Prism autowires the pages it navigates to unless they opt out.
+        /// </summary>
         internal static Page CreatePage(string name)
+        {
+            var page = NewPage(name);
+            if (!page.IsSet(Prism.Mvvm.ViewModelLocator.AutowireViewModelProperty))
+            {
+                Prism.Mvvm.ViewModelLocator.SetAutowireViewModel(page, true);
+            }
+            return page;
+        }
+
+        private static Page NewPage(string name)
         {
             if (!Pages.TryGetValue(name, out var type))
             {

@@ -29,6 +29,13 @@ namespace TordaVia.Services
         public static readonly string _API_ENDPOINT = API_ENDPOINT;
         public static readonly string _API_ENDPOINT22 = API_ENDPOINT;
 
+        /// <summary>
+        /// The script behind the academy media lists and the feedback form (its "/exec"), from the SCRIPT_URL
+        /// setting; unset, the backend's "/script".
+        /// </summary>
+        public static readonly string SCRIPT_ENDPOINT = (Environment.GetEnvironmentVariable("SCRIPT_URL") is string s && s.Trim().Length > 0
+            ? s.Trim().TrimEnd('/') : BaseUrl + "/script");
+
         public static readonly string AppVersion = typeof(Constants).Assembly.GetName().Version.ToString();
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace TordaVia.ViewModels
         {
             _dialogService = dialogService;
             // A separate client from the location API, pointed at its own base address.
-            _trelloapi = RestService.For<IGrassAPI>("https://script.google.com/macros/s/YOUR_SCRIPT_ID"); 
+            _trelloapi = RestService.For<IGrassAPI>(Constants.SCRIPT_ENDPOINT); 
         }
         
         public string SendBtnTitle

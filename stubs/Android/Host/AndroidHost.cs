@@ -80,6 +80,7 @@ namespace Android.Runtime
             "com.android.contacts",
             "com.android.dialer",
             "com.android.settings",
+            "com.google.android.gm",
         };
 
         /// <summary>Native dialogs open now, the last on top (main thread).</summary>
@@ -263,6 +264,7 @@ namespace Android.Runtime
                         case "google.streetview": return Need("com.google.android.apps.maps", "[map] " + data);
                         case "vnd.youtube": return Need("com.google.android.youtube", "[intent] youtube " + data);
                         case "tel": return Need("com.android.dialer", "[dial] " + data.Substring(4));
+                        case "mailto": return Need("com.google.android.gm", "[mail] " + data.Substring(7));
                         case "content":
                         case "file":
                             var type = intent.Type ?? "";

@@ -62,7 +62,7 @@ namespace TordaVia.ViewModels.Academy
             _navigationService = navigationService;
             _dialogService = dialogService;
             
-            _api = RestService.For<IGrassAPI>("https://script.google.com/macros/s/YOUR_SCRIPT_ID");
+            _api = RestService.For<IGrassAPI>(Constants.SCRIPT_ENDPOINT);
         }
 
         /// <summary>

@@ -9,6 +9,7 @@ using TordaVia.Models.APIModels.Login;
 using TordaVia.Models.Dashboard;
 using TordaVia.Services;
 using TordaVia.Services.API;
+using TordaVia.ViewModels.Academy;
 using TordaVia.ViewModels.Flight;
 using TordaVia.Views.Dashboard;
 using Xamarin.Essentials;
@@ -21,6 +22,7 @@ namespace TordaVia.ViewModels.Dashboard
     /// </summary>
     public class TabHomePageViewModel : BindableBase
     {
+        private readonly INavigationService _navigationService;
         private readonly IPageDialogService _dialogService;
         private readonly IGrassAPI _api;
         private User _currentUser;
@@ -30,6 +32,7 @@ namespace TordaVia.ViewModels.Dashboard
 
         public TabHomePageViewModel(INavigationService navigationService, IPageDialogService dialogService)
         {
+            _navigationService = navigationService;
             _dialogService = dialogService;
             _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT);
             CurrentUser = Constants.Me;
@@ -128,6 +131,21 @@ namespace TordaVia.ViewModels.Dashboard
             if (!string.IsNullOrEmpty(offer?.Link))
                 await Browser.OpenAsync(offer.Link);
         }));
+
+        /// <summary>
+        /// The "Video Tutorial" and "Digital Marketing" tiles open the media library of their type; "Contact Us"
+        /// opens the contacts, as the travel menu's help does.
+        /// </summary>
+        DelegateCommand _ekitClicked, _acadClicked, _contactUsClicked;
+        public DelegateCommand EkitClicked => _ekitClicked ?? (_ekitClicked = new DelegateCommand(() => OpenMedia(BRABEVIOAcademyPageViewModel.TYPE_DIGITAL_TUTS)));
+        public DelegateCommand AcadClicked => _acadClicked ?? (_acadClicked = new DelegateCommand(() => OpenMedia(BRABEVIOAcademyPageViewModel.TYPE_DIGITAL_EDU)));
+        public DelegateCommand ContactUsClicked => _contactUsClicked ?? (_contactUsClicked = new DelegateCommand(async () =>
+            await _navigationService.NavigateAsync("ContactUsPage")));
+
+        async void OpenMedia(int type)
+        {
+            await _navigationService.NavigateAsync("BRABEVIOAcademyPage", new NavigationParameters { { BRABEVIOAcademyPageViewModel.CONTENT_TYPE, type } });
+        }
 
         DelegateCommand _travelMenuClick;
         public DelegateCommand TravelMenuClick => _travelMenuClick ?? (_travelMenuClick = new DelegateCommand(() =>
