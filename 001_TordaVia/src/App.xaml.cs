@@ -63,6 +63,7 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<FreeUserRegPage, FreeUserRegPageViewModel>();
             containerRegistry.RegisterForNavigation<BRABEVIOAcademyPage>();
             containerRegistry.RegisterForNavigation<ContactUsPage>();
+            containerRegistry.RegisterForNavigation<PhotoViewSlider>();
         }
     }
 }

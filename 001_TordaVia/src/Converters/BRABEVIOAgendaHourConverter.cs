@@ -10,7 +10,8 @@ namespace TordaVia.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // The agenda's start time with its time zone label, e.g. "19:00 WIB".
-            var agenda = (BRABEVIOAgenda)value;
+            if (!(value is BRABEVIOAgenda agenda))
+                return null;
             return (agenda.Date.ToString("HH:mm") + " " + agenda.TzLabel).Trim();
         }
 
