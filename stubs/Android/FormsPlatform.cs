@@ -361,12 +361,14 @@ namespace Xamarin.Forms.Platform.Android
 
         /// <summary>
         /// Marks an element and everything under it as shown by the platform (IsPlatformEnabled), as renderers do:
-        /// measuring and page dialogs wait for it.
+        /// measuring and page dialogs wait for it. A WebView gets its web engine.
         /// </summary>
         public static void Enable(Element root)
         {
             if (root is VisualElement ve && !_isEnabled(ve))
                 _setEnabled(ve, true);
+            if (root is WebView web)
+                WebEngine.Attach(web);
             foreach (var child in ((IElementController)root).LogicalChildren.ToList())
                 Enable(child);
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Android.Runtime;
 using Xunit;
 
 namespace TordaVia.Tests
@@ -87,6 +88,34 @@ namespace TordaVia.Tests
             Assert.Contains("[link] http://www.travel-company.example", phone.Execute("tap www.travel-company.example"));
             Assert.Contains("[link] https://www.google.com/maps?cid=", phone.Execute("tap View On Map"));
             Assert.Contains("[Button KIRIM]", phone.Execute("tap Berikan Ulasan"));
+        }
+
+        // The live chat shows the chat site once it has loaded; with no chat on, Close leaves at once. Once the site says a
+        // chat is on, the title counts its time and Close asks how to leave: ending the chat, confirmed, closes it.
+        [Fact]
+        public void TheLiveChatCountsTheChatsTimeAndAsksHowToLeaveIt()
+        {
+            var phone = Home();
+            phone.Execute("tap Contact Us");
+            phone.Execute("tap Live Chat");
+            Assert.True(phone.WaitFor("[Web https://tawk.to/chat/YOUR_PROPERTY_ID/default]", TimeSpan.FromSeconds(5)), phone.Screen());
+            Assert.Contains("== Contact Us ==", phone.Execute("tap Close"));
+
+            phone.Execute("tap Live Chat");
+            Assert.True(phone.WaitFor("[Web ", TimeSpan.FromSeconds(5)), phone.Screen());
+            WebEngine.Answers["$_Tawk.isChatOngoing()"] = "true";
+            try
+            {
+                Assert.True(phone.WaitFor("== Terhubung - Contoso Support ==", TimeSpan.FromSeconds(3)), phone.Screen());
+                Assert.True(phone.WaitFor("== 00:01 - Contoso Support ==", TimeSpan.FromSeconds(3)), phone.Screen());
+                Assert.Contains("[sheet] Keluar Dari Percakapan", phone.Execute("tap Close"));
+                Assert.Contains("[alert] Akhiri Percakapan", phone.Execute("answer Akhiri Percakapan"));
+                Assert.Contains("== Contact Us ==", phone.Execute("answer Ya"));
+            }
+            finally
+            {
+                WebEngine.Answers.Clear();
+            }
         }
 
         // The side menu's feedback form: an empty comment is refused by the script and the form stays; a comment with
