@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Android.Runtime;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace TordaVia.Tests
@@ -103,7 +103,7 @@ namespace TordaVia.Tests
 
             phone.Execute("tap Live Chat");
             Assert.True(phone.WaitFor("[Web ", TimeSpan.FromSeconds(5)), phone.Screen());
-            WebEngine.Answers["$_Tawk.isChatOngoing()"] = "true";
+            WebLoad.Answers["$_Tawk.isChatOngoing()"] = "true";
             try
             {
                 Assert.True(phone.WaitFor("== Terhubung - Contoso Support ==", TimeSpan.FromSeconds(3)), phone.Screen());
@@ -114,7 +114,7 @@ namespace TordaVia.Tests
             }
             finally
             {
-                WebEngine.Answers.Clear();
+                WebLoad.Answers.Clear();
             }
         }
 

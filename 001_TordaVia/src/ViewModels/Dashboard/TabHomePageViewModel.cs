@@ -12,6 +12,7 @@ using TordaVia.Services.API;
 using TordaVia.ViewModels.Academy;
 using TordaVia.ViewModels.Flight;
 using TordaVia.Views.Dashboard;
+using TordaVia.Views.PPOB;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -151,8 +152,11 @@ namespace TordaVia.ViewModels.Dashboard
         public DelegateCommand TravelMenuClick => _travelMenuClick ?? (_travelMenuClick = new DelegateCommand(() =>
             DashboardTabbed.GlobalTabbedPage.CurrentPage = DashboardTabbed.GlobalTabbedPage.Children[1]));
 
+        /// <summary>
+        /// The "Pulsa &amp; PPOB" tile opens the services, as the side menu's PPOB entry does.
+        /// </summary>
         DelegateCommand _comingSoon;
         public DelegateCommand ComingSoon => _comingSoon ?? (_comingSoon = new DelegateCommand(async () =>
-            await _dialogService.DisplayAlertAsync("Pulsa & PPOB", "Segera Hadir :)", "OK")));
+            await Application.Current.MainPage.Navigation.PushAsync(new PPOBMainPage())));
     }
 }
