@@ -8,9 +8,9 @@
 using System;
 using System.Collections.Concurrent;
 using System.Net.Http;
-using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Android.Runtime;
 
 namespace Xamarin.Forms.Platform.Android
