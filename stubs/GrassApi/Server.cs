@@ -70,6 +70,7 @@ namespace GrassApi
             LocationRoutes.Map(rest, store);
             PaymentRoutes.Map(store, app);
             FlightRoutes.Map(rest, store, app);
+            AcademyRoutes.Map(rest, store, app);
 
             await app.StartAsync();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
