@@ -124,5 +124,54 @@ namespace TordaVia.Tests
             Assert.Contains("SHIPMENT RECEIVED BY JNE COUNTER OFFICE AT [JAKARTA SELATAN]", tracking);
             Assert.Contains(order.AwbAt.Value.ToString("yyyy-MM-dd HH:mm") + " • JAKARTA SELATAN", tracking);
         }
+    
+        // "Data Alamat": a new address refuses a short postcode and takes its subdistrict from the location lists
+        // (searched); "Set utama" moves the primary flag, "Hapus" deletes; editing the primary address keeps it primary.
+        [Fact]
+        public void AddressesAreAddedWithTheirLocationMadePrimaryEditedAndDeleted()
+        {
+            SignIn(Reseller);
+            OpenFromMenu("Data Alamat", "Jl. Dago No. 45");
+            Assert.Contains("== Tambah Baru ==", P.Execute("tap \uF148"));
+            P.Execute("type \"LABEL ALAMAT\" Gudang");
+            P.Execute("type \"NAMA PENERIMA\" Andi");
+            P.Execute("type \"NOMOR TELEPON\" 0811223344");
+            P.Execute("type \"DETAIL ALAMAT\" Jl. Pantai Kuta No. 1");
+            P.Execute("type \"KODE POS\" 803");
+            Assert.Contains("[alert] DETAIL SALAH: Mohon isi kode pos dengan benar", P.Execute("tap Simpan"));
+            P.Execute("answer OK");
+            P.Execute("type \"KODE POS\" 80361");
+            P.Execute("tap PilihLokasi");
+            P.Execute("tap Bali");
+            P.Execute("tap Badung");
+            var found = P.Execute("type Cari... Utara");
+            Assert.DoesNotContain("- Kuta\n", found.Replace("\r", ""));
+            Assert.Contains("[Entry Kuta Utara, Badung, Bali]", P.Execute("tap Kuta Utara"));
+            P.Execute("tap Simpan");
+            Assert.Contains("Alamat berhasil ditambahkan", P.Execute("answer Ya"));
+            var list = P.Execute("answer OK");
+            Assert.Contains("Kuta Utara, Badung", list);
+            var gudang = Store.AddressesOf(1).Single(a => a.Title == "Gudang");
+            Assert.Equal(259, gudang.SubdistrictId);
+            Assert.Equal(0, gudang.Flag);
+
+            P.Execute("tap Set utama");
+            Assert.Equal(1, Store.AddressesOf(1).Single(a => a.Title == "Kantor").Flag);
+            Assert.Equal(0, Store.AddressesOf(1).Single(a => a.Title == "Rumah").Flag);
+            Assert.Contains("[alert] KONFIRMASI HAPUS: Yakin ingin menghapus Rumah", P.Execute("tap Hapus"));
+            P.Execute("answer Ya");
+            Assert.Contains("Alamat Rumah berhasil dihapus", P.Execute("show"));
+            P.Execute("answer OK");
+            Assert.DoesNotContain(Store.AddressesOf(1), a => a.Title == "Rumah");
+
+            Assert.Contains("== Edit Alamat ==", P.Execute("tap Jl. Dago No. 45"));
+            P.Execute("type \"NOMOR TELEPON\" 0812000111");
+            P.Execute("tap Simpan");
+            Assert.Contains("Alamat berhasil diperbarui", P.Execute("answer Ya"));
+            P.Execute("answer OK");
+            var kantor = Store.AddressesOf(1).Single(a => a.Title == "Kantor");
+            Assert.Equal("0812000111", kantor.Phone);
+            Assert.Equal(1, kantor.Flag);
+        }
     }
 }
