@@ -88,6 +88,10 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<ProductOrderManagementPage>();
             containerRegistry.RegisterForNavigation<ProductTrackingPage>();
             containerRegistry.RegisterForNavigation<AddressEditorPage, AddressEditorPageVM>();
+            containerRegistry.RegisterForNavigation<ProductCartPage>();
+            containerRegistry.RegisterForNavigation<ProductCheckoutPage>();
+            containerRegistry.RegisterForNavigation<CourierSelectorPage>();
+            containerRegistry.RegisterForNavigation<ProductReportDetailPage>();
         }
     }
 }

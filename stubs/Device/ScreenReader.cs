@@ -5,9 +5,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using Android.Runtime;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -202,6 +204,8 @@ namespace DeviceStandIn
                 case WebView web:
                     var src = web.Source is UrlWebViewSource u ? u.Url : web.Source is HtmlWebViewSource ? "html" : "";
                     Shown(web, depth, "[Web " + src + "]", src);
+                    if (web.Source is HtmlWebViewSource html)
+                        ReadHtml(web, html.Html ?? "", depth + 1);
                     break;
                 case Image img:
                     if (TapHandler(img) != null)
@@ -222,6 +226,37 @@ namespace DeviceStandIn
                 default:
                     ReadChildren(element, depth);
                     break;
+            }
+        }
+
+        /// <summary>
+        /// The text of a page the app wrote into a WebView, a line a block; a link is tappable by its text, and a tap
+        /// raises Navigating to its address as the platform's web view does.
+        /// </summary>
+        void ReadHtml(WebView web, string html, int depth)
+        {
+            html = Regex.Replace(html, @"<(script|style)[^>]*>.*?</\1>", "", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+            html = Regex.Replace(html, @"<br\s*/?>|</(p|div|h\d|li|tr)>", "\n", RegexOptions.IgnoreCase);
+            foreach (var block in html.Split('\n'))
+            {
+                foreach (Match part in Regex.Matches(block, @"<a\s[^>]*href=""([^""]*)""[^>]*>(.*?)</a>|((?:(?!<a\s).)+)", RegexOptions.Singleline | RegexOptions.IgnoreCase))
+                {
+                    var text = OneLine(WebUtility.HtmlDecode(Regex.Replace(part.Groups[2].Success ? part.Groups[2].Value : part.Value, "<[^>]*>", "")));
+                    if (text.Length == 0)
+                        continue;
+                    if (!part.Groups[1].Success)
+                    {
+                        Line(depth, text);
+                        continue;
+                    }
+                    var href = WebUtility.HtmlDecode(part.Groups[1].Value);
+                    Line(depth, "[link " + text + "]");
+                    Add(web, text, () =>
+                    {
+                        web.SendNavigating(new WebNavigatingEventArgs(WebNavigationEvent.NewPage, web.Source, href));
+                        return null;
+                    });
+                }
             }
         }
 

@@ -178,8 +178,8 @@ namespace GrassApi
                 return Reply(200, "Pesanan berhasil dibuat", OrderJson(store, order));
             });
 
-            // Body: client_id, transaction_id, mobile, pin. Pays the order from the deposit; the address handed back
-            // sends the payment page on to the return address.
+            // Body: client_id, transaction_id, mobile, pin, method ("gateway" to pay on the gateway's page). Pays the
+            // order from the deposit; the address handed back sends the payment page on to the return address.
             rest.MapSignedIn("/orders/payments/url", store, (s, b, req) =>
             {
                 var order = store.Orders.FirstOrDefault(o => o.UserId == s.User.Id && o.Id.ToString() == Str(b, "transaction_id"));
@@ -189,18 +189,13 @@ namespace GrassApi
                     return Reply(400, "Pesanan ini tidak menunggu pembayaran");
                 if (order.Expired <= DateTimeOffset.Now)
                     return Reply(400, "Batas waktu pembayaran pesanan ini sudah lewat");
-                if (s.User.Pin == null)
-                    return Reply(404, "Anda belum mengatur PIN");
-                if (string.IsNullOrEmpty(Str(b, "pin")))
-                    return Reply(405, "Masukkan PIN untuk melanjutkan pembayaran");
-                if (Str(b, "pin") != s.User.Pin)
-                    return Reply(405, "PIN yang Anda masukkan salah");
-                if (store.Charge(s.User, order.Total, "order|Belanja produk #" + order.Id + "|" + order.Id))
+                if (Str(b, "method") != "gateway")
                 {
-                    store.Paid(order, "deposit", DateTimeOffset.Now);
-                    return Reply(200, "Pembayaran berhasil", new JsonObject { ["url"] = $"{req.Scheme}://{req.Host}/orders/paid/{order.Id}" });
+                    var refused = PayFromDeposit(store, s.User, order, Str(b, "pin"));
+                    if (refused != null || order.Status != "process-payment")
+                        return refused ?? Reply(200, "Pembayaran berhasil", new JsonObject { ["url"] = $"{req.Scheme}://{req.Host}/orders/paid/{order.Id}" });
                 }
-                // The deposit is short: the order is paid on the gateway's page.
+                // The deposit is short, or the gateway is asked for: the order is paid on the gateway's page.
                 var payment = store.CreatePayment(req, order.Id.ToString(), order.Total, "Belanja produk #" + order.Id,
                     () => store.Paid(order, "gateway", DateTimeOffset.Now));
                 return Reply(200, "Selesaikan pembayaran pesanan #" + order.Id, new JsonObject { ["url"] = payment.Url });
@@ -328,6 +323,23 @@ namespace GrassApi
                 store.CancelOrder(o);
                 return Reply(200, "Pesanan #" + o.Id + " dibatalkan", OrderJson(store, o));
             });
+        }
+
+        /// <summary>
+        /// Pays the order from the deposit with the user's PIN: the refusal, or null (the order paid, or left unpaid
+        /// when the deposit is short).
+        /// </summary>
+        static IResult PayFromDeposit(Store store, UserRecord user, ShopOrder order, string pin)
+        {
+            if (user.Pin == null)
+                return Reply(404, "Anda belum mengatur PIN");
+            if (string.IsNullOrEmpty(pin))
+                return Reply(405, "Masukkan PIN untuk melanjutkan pembayaran");
+            if (pin != user.Pin)
+                return Reply(405, "PIN yang Anda masukkan salah");
+            if (store.Charge(user, order.Total, "order|Belanja produk #" + order.Id + "|" + order.Id))
+                store.Paid(order, "deposit", DateTimeOffset.Now);
+            return null;
         }
 
         static ShopOrder StockistOrder(Store store, UserRecord user, string id, out IResult refused)

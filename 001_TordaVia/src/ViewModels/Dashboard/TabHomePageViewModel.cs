@@ -153,6 +153,13 @@ namespace TordaVia.ViewModels.Dashboard
             DashboardTabbed.GlobalTabbedPage.CurrentPage = DashboardTabbed.GlobalTabbedPage.Children[1]));
 
         /// <summary>
+        /// The "Produk" tile opens the shop's products.
+        /// </summary>
+        DelegateCommand _productClicked;
+        public DelegateCommand ProductClicked => _productClicked ?? (_productClicked = new DelegateCommand(async () =>
+            await Application.Current.MainPage.Navigation.PushAsync(new Views.Product.ProductListPage())));
+
+        /// <summary>
         /// The "Pulsa &amp; PPOB" tile opens the services, as the side menu's PPOB entry does.
         /// </summary>
         DelegateCommand _comingSoon;

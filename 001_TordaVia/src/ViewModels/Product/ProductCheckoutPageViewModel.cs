@@ -22,6 +22,7 @@ using TordaVia.Utils;
 using Prism.Commands;
 using TordaVia.Models.APIModels.Flight;
 using TordaVia.Views.Help;
+using TordaVia.Views.Deposite;
 using TordaVia.Helpers;
 using TordaVia.Models.APIModels.Login;
 
@@ -531,7 +532,7 @@ namespace TordaVia.ViewModels.Product
                         detail_alamat = CurAddr.DetailAlamat,
                         receiver = CurAddr.NamaPenerima,
                         phone = CurAddr.Phone,
-                        kodepos = ""
+                        kodepos = CurAddr.KodePos
                     });
                 }
             }
@@ -816,7 +817,7 @@ namespace TordaVia.ViewModels.Product
             }
         }
 
-        internal static string CARTDETAIL;
+        internal static string CARTDETAIL = "product.cart.detail";
         /// <summary>
         /// Handles every return to this page: the cart and its details from the cart page, a
         /// province location, a courier, or a saved address. A new location or a new address clears

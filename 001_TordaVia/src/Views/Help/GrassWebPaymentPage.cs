@@ -14,6 +14,7 @@ namespace TordaVia.Views.Help
     {
         readonly TaskCompletionSource<bool> _result = new TaskCompletionSource<bool>();
         bool _modal;
+        bool _leaving;
 
         public GrassWebPaymentPage(string url)
         {
@@ -47,17 +48,21 @@ namespace TordaVia.Views.Help
                 return;
             }
             e.Cancel = true;
-            if (_result.TrySetResult(HttpUtility.ParseQueryString(uri.Query).Get("success") == "true"))
+            if (_result.Task.IsCompleted || _leaving)
             {
-                if (_modal)
-                {
-                    await Navigation.PopModalAsync();
-                }
-                else
-                {
-                    await Navigation.PopAsync();
-                }
+                return;
             }
+            // The page goes first, so that what the caller opens next isn't the page popped.
+            _leaving = true;
+            if (_modal)
+            {
+                await Navigation.PopModalAsync();
+            }
+            else
+            {
+                await Navigation.PopAsync();
+            }
+            _result.TrySetResult(HttpUtility.ParseQueryString(uri.Query).Get("success") == "true");
         }
 
         protected override bool OnBackButtonPressed()

@@ -16,6 +16,7 @@ namespace TordaVia.Views.Product
         public ProductCheckoutPage()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(CartList, CreateCartItemTemplate());
         }
         void AcceptTerms_Tapped(object sender, EventArgs e)
         {

@@ -9,6 +9,8 @@ namespace TordaVia.Views.Product
 {
 	public partial class ProductDetailWebPage : ContentPage
 	{
+		private object LoadDataTemplate() => CreateImageTemplate().CreateContent();
+
 		private DataTemplate CreateImageTemplate()
 		{
 			return new DataTemplate(() =>

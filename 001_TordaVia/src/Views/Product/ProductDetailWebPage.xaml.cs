@@ -7,12 +7,10 @@ using System.Threading;
 using System.Threading.Tasks;
 using TordaVia.Models.APIModels;
 using TordaVia.Models.APIModels.Product;
-using TordaVia.Models.APIModels.User;
 using TordaVia.Models.Dashboard;
 using TordaVia.Models.Products;
 using TordaVia.Services;
 using TordaVia.Services.API;
-using TordaVia.ViewModels.Account;
 using Newtonsoft.Json;
 using Prism;
 using Prism.Navigation;
@@ -29,8 +27,20 @@ namespace TordaVia.Views.Product
         private TordaVia.Models.APIModels.Product.ProductDetails Product;
 
         private ContentPage thiz;
-        private CarouselView caroo;
+        private Xamarin.Forms.CarouselView caroo;
         private WebView webz;
+
+        /// <summary>
+        /// The detail of the product with this id; View shows it.
+        /// </summary>
+        public ProductDetailWebPage(string ids)
+        {
+            BindingContext = new ProductDetViewModel(this);
+            htmlpage = "<html><head><meta name=\"viewport\" content=\"width=device-width\"/></head><body>"
+                + "<h3>$title$</h3><p><b>IDR $price$</b></p><div>$desc$</div>"
+                + "<p><a href=\"https://checkout.example/cart\">BELI SEKARANG</a></p></body></html>";
+            LoadDetail(ids);
+        }
 
         /// <summary>
         /// Builds the page in code: a share button in the toolbar, a 270-unit carousel row for
@@ -57,7 +67,7 @@ namespace TordaVia.Views.Product
             grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(270) });
             grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
 
-            caroo = new CarouselView
+            caroo = new Xamarin.Forms.CarouselView
             {
                 VerticalScrollBarVisibility = ScrollBarVisibility.Never,
                 ItemTemplate = new DataTemplate(LoadDataTemplate)

@@ -1,5 +1,4 @@
 using TordaVia.Controls;
-using TordaVia.Views.Forum;
 using Prism.Navigation;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
