@@ -173,5 +173,231 @@ namespace TordaVia.Tests
             Assert.Equal("0812000111", kantor.Phone);
             Assert.Equal(1, kantor.Flag);
         }
+    
+        static GrassApi.UserRecord Budi => Store.Users.Single(u => u.MemberPhone == Reseller);
+
+        /// <summary>The home tile's products, then the detail of one; arrange runs once signed in.</summary>
+        static string OpenProduct(string name, Action arrange = null)
+        {
+            SignIn(Reseller);
+            arrange?.Invoke();
+            var list = P.Execute("tap Produk");
+            Assert.True(P.WaitFor("TEH ANUGERAH", TimeSpan.FromSeconds(5)), list + P.Screen());
+            var detail = P.Execute("tap " + name);
+            Assert.True(P.WaitFor("BELI SEKARANG", TimeSpan.FromSeconds(5)), detail + P.Screen());
+            return P.Screen();
+        }
+
+        /// <summary>A product bought from its detail, the cart's BELI: the checkout with the primary address.</summary>
+        static string OpenCheckout(string name, Action arrange = null)
+        {
+            OpenProduct(name, arrange);
+            Assert.Contains("== Keranjang ==", P.Execute("tap BELI SEKARANG"));
+            P.Execute("tap BELI");
+            Assert.True(P.WaitFor("Jl. Cikini Raya No. 7", TimeSpan.FromSeconds(5)), P.Screen());
+            return P.Screen();
+        }
+
+        /// <summary>By courier (the first JNE service), terms ticked, Bayar and Ya: the PIN dialog.</summary>
+        static string OrderByCourier()
+        {
+            P.Execute("tap Pilih Tipe Pesanan");
+            P.Execute("answer Dikirim Ekspedisi");
+            P.Execute("tap Pilih Kurir");
+            Assert.True(P.WaitFor("Jalur Nugraha Ekakurir (JNE) REG", TimeSpan.FromSeconds(5)), P.Screen());
+            P.Execute("tap Jalur Nugraha Ekakurir (JNE) REG");
+            P.Execute("tap SetujuSyarat");
+            P.Execute("tap Bayar");
+            var pin = P.Execute("answer Ya");
+            Assert.Contains("[Entry PinEntry", pin);
+            return pin;
+        }
+
+        static string Pin(string pin)
+        {
+            P.Execute("type PinEntry " + pin);
+            return P.Execute("tap KIRIM");
+        }
+
+        static string Idr(long amount) => amount.ToString("N2", new System.Globalization.CultureInfo("id-ID"));
+
+        // The tile "Produk" lists the products; a product's detail shows its price and description, its photo opens
+        // full screen, and its buy link puts it in the cart; a product out of stock is refused.
+        [Fact]
+        public void AProductsDetailShowsItAndItsBuyLinkFillsTheCart()
+        {
+            var detail = OpenProduct("ELPLUS");
+            Assert.Contains("IDR 197.000,00", detail);
+            Assert.Contains("[alert] KESALAHAN: Stok ELPLUS habis", P.Execute("tap BELI SEKARANG"));
+            P.Execute("answer OK");
+
+            detail = P.Execute("tap TEH ANUGERAH");
+            Assert.Contains("Teh hitam dari tiga daun pucuk terpilih perkebunan Jawa Barat.", detail);
+            var photo = P.Execute("tap tehanugerah.jpg");
+            Assert.Contains("== TEH ANUGERAH ==", photo);
+            Assert.Contains("1 / 1", photo);
+            P.Execute("back");
+            var cart = P.Execute("tap BELI SEKARANG");
+            Assert.Contains("== Keranjang ==", cart);
+            Assert.Contains("TEH ANUGERAH", cart);
+            Assert.Equal(1, Store.CartOf(Budi.Id).Single(c => c.ProductId == 6).Quantity);
+        }
+
+        // The cart's + and - change a line's quantity and the total; down to 0 the line goes and BELI is off.
+        [Fact]
+        public void TheCartChangesQuantitiesUntilItIsEmpty()
+        {
+            OpenProduct("BIOCE SILVER SPRAY");
+            P.Execute("tap BELI SEKARANG");
+            var more = P.Execute("tap +");
+            Assert.Contains("IDR 200.000,00", more);
+            Assert.Equal(2, Store.CartOf(Budi.Id).Single().Quantity);
+            P.Execute("tap -");
+            var empty = P.Execute("tap -");
+            Assert.Contains("Keranjang belanja kosong", empty);
+            Assert.Contains("[Button BELI (disabled)]", empty);
+            Assert.Empty(Store.CartOf(Budi.Id));
+        }
+
+        // The checkout shows the balance and the primary address; the stockist's subsidy comes off the courier fare;
+        // Bayar wants the terms ticked, a wrong PIN is refused, the right one pays the total from the deposit; the
+        // order's detail follows, and the stockist has it to send.
+        [Fact]
+        public void ACourierOrderIsPaidFromTheDepositWithThePin()
+        {
+            var checkout = OpenCheckout("TEH ANUGERAH");
+            Assert.Contains("Saldo Deposit IDR 1.250.000,00", checkout);
+            Assert.Contains("Jl. Cikini Raya No. 7  Menteng, Jakarta Pusat, DKI Jakarta", checkout);
+            P.Execute("tap Pilih Tipe Pesanan");
+            P.Execute("answer Dikirim Ekspedisi");
+            var couriers = P.Execute("tap Pilih Kurir");
+            // Jakarta Selatan (the stockist) to Jakarta Pusat: 1 kg at 150% of JNE REG's 9.000, less 5.000 subsidy.
+            Assert.Contains("IDR 8.500,00", couriers);
+            Assert.Contains("Subsidi ongkir Rp 5.000", couriers);
+            var chosen = P.Execute("tap Jalur Nugraha Ekakurir (JNE) REG");
+            Assert.Contains("IDR 146.500,00", chosen);
+            Assert.Contains("[alert] PERHATIAN: Mohon ceklis syarat dan ketentuan", P.Execute("tap Bayar"));
+            P.Execute("answer OK");
+            P.Execute("tap SetujuSyarat");
+            P.Execute("tap Bayar");
+            P.Execute("answer Ya");
+            Assert.Contains("[alert] KESALAHAN: PIN yang Anda masukkan salah", Pin("111111"));
+            P.Execute("answer OK");
+            Assert.Contains("[alert] PEMESANAN BERHASIL", Pin("123456"));
+            P.Execute("answer BAYAR");
+            Assert.True(P.WaitFor("== Detail Transaksi ==", TimeSpan.FromSeconds(5)), P.Screen());
+            var order = Store.Orders.Single(o => o.UserId == Budi.Id);
+            Assert.Equal(1250000 - 146500, Budi.Balance);
+            Assert.Equal("order-processes", order.Status);
+            Assert.Equal("10330", order.Postalcode);
+            var shown = P.Screen();
+            Assert.Contains(order.Id.ToString(), shown);
+            Assert.Contains("JNE REG", shown);
+            Assert.Contains("IDR 146.500,00", shown);
+            Assert.DoesNotContain("== Ringkasan ==", P.Execute("back"));
+            Assert.Equal(0, order.Sender);
+            Assert.Equal(15, order.StockistId);
+        }
+
+        // Picked up at an office: no courier, the office chosen from the cart's pickup addresses.
+        [Fact]
+        public void APickupOrderTakesTheOfficeChosenAndNoFare()
+        {
+            OpenCheckout("BIOCE SILVER SPRAY");
+            P.Execute("tap Pilih Tipe Pesanan");
+            Assert.Contains("Kantor Pusat Jakarta", P.Execute("answer Ambil di Kantor Pusat"));
+            Assert.Contains("[sheet] Alamat Pickup", P.Execute("tap Pilih Alamat"));
+            Assert.Contains("Jl. Ir. H. Juanda No. 88, Coblong", P.Execute("answer Gudang Bandung"));
+            P.Execute("tap SetujuSyarat");
+            Assert.Contains("IDR 100.000,00", P.Execute("show"));
+            P.Execute("tap Bayar");
+            P.Execute("answer Ya");
+            Pin("123456");
+            P.Execute("answer BAYAR");
+            Assert.True(P.WaitFor("Siap diambil di Gudang Bandung", TimeSpan.FromSeconds(5)), P.Screen());
+            var order = Store.Orders.Single(o => o.UserId == Budi.Id);
+            Assert.Equal(2, order.Pickup.Id);
+            Assert.Equal(0, order.CourierCost);
+            Assert.Equal(1250000 - 100000, Budi.Balance);
+        }
+
+        // A deposit short of the total offers the top-up; the order is then paid on the gateway's page, which waits
+        // unpaid: closed, the order waits on its detail, where LANJUT PEMBAYARAN opens it again until it is paid.
+        [Fact]
+        public void AShortDepositOffersTheTopupAndPaysOnTheGateway()
+        {
+            OpenCheckout("TEH ANUGERAH", () => Budi.Balance = 100000);
+            P.Execute("tap Pilih Tipe Pesanan");
+            P.Execute("answer Dikirim Ekspedisi");
+            P.Execute("tap Pilih Kurir");
+            P.WaitFor("Jalur Nugraha Ekakurir (JNE) REG", TimeSpan.FromSeconds(5));
+            Assert.Contains("Saldo tidak mencukupi", P.Execute("tap Jalur Nugraha Ekakurir (JNE) REG"));
+            var topup = P.Execute("tap TOPUP");
+            Assert.True(P.WaitFor("MANDIRI", TimeSpan.FromSeconds(5)), topup + P.Screen());
+            P.Execute("back");
+            P.Execute("tap SetujuSyarat");
+            P.Execute("tap Bayar");
+            P.Execute("answer Ya");
+            Pin("123456");
+            var gateway = P.Execute("answer BAYAR");
+            Assert.True(gateway.Contains("[web] Menunggu Pembayaran") || P.WaitFor("[web] Menunggu Pembayaran", TimeSpan.FromSeconds(5)), gateway + P.Screen());
+            var waiting = P.Execute("back");
+            Assert.True(P.WaitFor("LANJUT PEMBAYARAN", TimeSpan.FromSeconds(5)), waiting + P.Screen());
+            Assert.Contains("Menunggu Pembayaran", P.Screen());
+            var order = Store.Orders.Single(o => o.UserId == Budi.Id);
+            Assert.Equal("process-payment", order.Status);
+
+            P.Execute("tap LANJUT PEMBAYARAN");
+            Pin("123456");
+            Assert.True(P.WaitFor("== Pembayaran ==", TimeSpan.FromSeconds(5)), P.Screen());
+            Assert.True(Store.MarkPaid(order.Id.ToString()));
+            Assert.True(P.WaitFor("Pesanan Diproses", TimeSpan.FromSeconds(10)), P.Screen());
+            Assert.Equal("gateway", order.PaymentMethod);
+            Assert.Equal(100000, Budi.Balance);
+        }
+
+        // An order left unpaid is cancelled on its detail: the stock it took goes back.
+        [Fact]
+        public void AnUnpaidOrderIsCancelledOnItsDetail()
+        {
+            OpenCheckout("BIOCE SILVER SPRAY", () => Budi.Balance = 0);
+            OrderByCourier();
+            Pin("123456");
+            P.Execute("answer BAYAR");
+            P.WaitFor("== Pembayaran ==", TimeSpan.FromSeconds(5));
+            P.Execute("back");
+            Assert.True(P.WaitFor("[Button CANCEL]", TimeSpan.FromSeconds(5)), P.Screen());
+            var bioce = Store.Product(3);
+            Assert.Equal(59, bioce.Stock);
+            Assert.Contains("[alert] CANCEL ORDER: Yakin", P.Execute("tap CANCEL"));
+            var order = Store.Orders.Single(o => o.UserId == Budi.Id);
+            Assert.Contains("[alert] CANCEL ORDER: Pesanan #" + order.Id + " dibatalkan", P.Execute("answer Ya"));
+            Assert.Contains("Pesanan Dibatalkan", P.Execute("answer OK"));
+            Assert.Equal("canceled", order.Status);
+            Assert.Equal(60, bioce.Stock);
+            Assert.Equal("cancelled", Store.Payment(order.Id.ToString()).Status);
+        }
+
+        // A buyer without a PIN sets one up (typed twice) before paying, then pays with it.
+        [Fact]
+        public void WithoutAPinTheBuyerSetsOneUpToPay()
+        {
+            OpenCheckout("AKUARINE COLLAGEN BODY SOAP 60 ML");
+            Budi.Pin = null;
+            P.Execute("tap Pilih Tipe Pesanan");
+            P.Execute("answer Dikirim Ekspedisi");
+            P.Execute("tap Pilih Kurir");
+            P.WaitFor("Jalur Nugraha Ekakurir (JNE) REG", TimeSpan.FromSeconds(5));
+            P.Execute("tap Jalur Nugraha Ekakurir (JNE) REG");
+            P.Execute("tap SetujuSyarat");
+            P.Execute("tap Bayar");
+            Assert.Contains("[alert] KESALAHAN: Anda belum mengatur PIN", P.Execute("answer Ya"));
+            P.Execute("answer ATUR PIN");
+            Pin("246810");
+            Assert.Contains("[Entry PinEntry", Pin("246810"));
+            Assert.Equal("246810", Budi.Pin);
+            Assert.Contains("[alert] PEMESANAN BERHASIL", Pin("246810"));
+            Assert.Equal("order-processes", Store.Orders.Single(o => o.UserId == Budi.Id).Status);
+        }
     }
 }

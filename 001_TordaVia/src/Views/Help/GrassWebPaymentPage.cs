@@ -12,7 +12,7 @@ namespace TordaVia.Views.Help
     /// </summary>
     public class GrassWebPaymentPage : ContentPage
     {
-        readonly TaskCompletionSource<bool> _result = new TaskCompletionSource<bool>();
+        readonly TaskCompletionSource<bool> _result = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
         bool _modal;
         bool _leaving;
 

@@ -203,12 +203,13 @@ namespace TordaVia.Views.Product
 
         /// <summary>
         /// Any exit that did not pass through the checkout link, such as back navigation, reports
-        /// false. If the checkout link already set true, that value is kept.
+        /// false. If the checkout link already set true, that value is kept. A page opened over this
+        /// one (the photos) is no exit.
         /// </summary>
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
-            if (!_result.Task.IsCompleted)
+            if (!_result.Task.IsCompleted && !System.Linq.Enumerable.Contains(Navigation.NavigationStack, this))
             {
                 _result.SetResult(false);
             }
