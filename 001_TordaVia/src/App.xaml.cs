@@ -84,6 +84,7 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<BRABEVIOAcademyPage>();
             containerRegistry.RegisterForNavigation<ContactUsPage>();
             containerRegistry.RegisterForNavigation<PhotoViewSlider>();
+            containerRegistry.RegisterForNavigation<TravelerEditPagePop>();
         }
     }
 }

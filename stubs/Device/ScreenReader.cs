@@ -141,6 +141,8 @@ namespace DeviceStandIn
                     return null;
                 });
             }
+            if (NavigationPage.GetTitleView(leaf) is View titleView)
+                Read(titleView, 1);
             ReadChildren(leaf, 1);
         }
 

@@ -70,6 +70,7 @@ namespace GrassApi
             LocationRoutes.Map(rest, store);
             PaymentRoutes.Map(store, app);
             FlightRoutes.Map(rest, store, app);
+            FlightAfterSalesRoutes.Map(rest, store, app);
             AcademyRoutes.Map(rest, store, app);
 
             await app.StartAsync();

@@ -2,21 +2,11 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using TordaVia.Controls;
-using TordaVia.View;
-using TordaVia.Services.Service;
-using TordaVia.ViewModel.AccountVMs;
 using TordaVia.ViewModels;
 using TordaVia.Extensions;
-using TordaVia.Services.DataModels.Account;
 using TordaVia.Resources;
-using TordaVia.Services.Bll.Api;
-using TordaVia.Services.DataAccess.ApiAccess;
 using UI.Transitions;
-using TordaVia.Converter;
-using TordaVia.Services.DataAccess.Local;
 using PopupContacts.Shared.Controls;
-using TordaVia.Services.DataModels.Traveler;
-using TordaVia.Services.Helpers;
 
 namespace TordaVia.Views.Help
 {
