@@ -34,6 +34,19 @@ namespace TordaVia.Tests
             return Run("wait 500");
         }
 
+        // Travel -> "Web Checkin" lists the airlines; a row opens its check-in page, "Bantuan" its help page.
+        [Fact]
+        public void WebCheckinOpensTheAirlinesLinks()
+        {
+            Home();
+            Run("tap Travel");
+            var list = Run("tap Web Checkin");
+            Assert.Contains("Checkin Tiket Garuda Indonesia", list);
+            Assert.Contains("Checkin Tiket AirAsia", list);
+            Assert.Contains("[link] https://www.citilink.example/web-checkin", Run("tap Citilink"));
+            Assert.Contains("[link] https://www.garuda-indonesia.example/bantuan/check-in", Run("tap Bantuan"));
+        }
+
         // Side menu "Data Penumpang" lists the saved travelers; a row edits one (/passengers/store), "Tambah" adds one,
         // the trash deletes one (/passengers/destroy); the list reloads after each.
         [Fact]
