@@ -85,6 +85,8 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<ContactUsPage>();
             containerRegistry.RegisterForNavigation<PhotoViewSlider>();
             containerRegistry.RegisterForNavigation<TravelerEditPagePop>();
+            containerRegistry.RegisterForNavigation<FlightReportRefundPage>();
+            containerRegistry.RegisterForNavigation<FlightRefundDetailpage>();
         }
     }
 }

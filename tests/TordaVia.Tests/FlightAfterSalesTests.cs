@@ -1,8 +1,15 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
+using GrassApi;
+using Prism.Navigation;
 using TordaVia.Models.APIModels.Flight;
+using TordaVia.ViewModels.Flight;
+using TordaVia.Views.Dashboard;
 using TordaVia.Views.Help;
 using Xamarin.Forms;
 using Xunit;
@@ -32,6 +39,106 @@ namespace TordaVia.Tests
             Run("tap Data Penumpang");
             Assert.True(Phone.Driver.WaitFor("Rina Wijaya", TimeSpan.FromSeconds(5)), Phone.Driver.Screen());
             return Run("wait 500");
+        }
+
+        /// <summary>
+        /// An issued round trip CGK-DPS (GA402, back GA403) of the seed reseller for two passengers, with a refund of
+        /// the first passenger's departure and a rebook of both passengers' trip, both made now, and an older refund;
+        /// as the flight detail's requests would leave them.
+        /// </summary>
+        static FlightTransaction SeedRequests()
+        {
+            var store = Phone.Backend.Store;
+            FlightSegment Seg(string no, int days)
+            {
+                var leg = store.Flight.Legs.Single(l => l.No == no);
+                return new FlightSegment { Leg = leg, Fare = leg.Fares[0], Etd = DateTime.Today.AddDays(days) + TimeSpan.Parse(leg.Etd) };
+            }
+            JsonObject Pax(string title, string first, string last) => new JsonObject { ["type"] = "adt", ["title"] = title, ["first_name"] = first, ["last_name"] = last };
+            var tx = new FlightTransaction
+            {
+                Id = 24901, User = store.Users.Single(u => u.MemberPhone == Reseller), Adt = 2, Status = "issued", Pnr = "TV9001",
+                Departure = { Seg("GA402", 10) }, Return = { Seg("GA403", 14) },
+                Passengers = new JsonArray(Pax("MR", "Andi", "Wijaya"), Pax("MRS", "Rina", "Wijaya")),
+                TotalFare = 4200000, Created = DateTime.Now.AddDays(-12),
+            };
+            store.FlightTransactions.Add(tx);
+            var now = Store.JakartaNow;
+            store.FlightRefunds.Add(new FlightRequestRecord { Id = 1, TransactionId = tx.Id, Passengers = { tx.Id * 10 + 1 }, Legs = { "d" }, Reason = "Sakit", Created = now });
+            store.FlightRebooks.Add(new FlightRequestRecord { Id = 2, TransactionId = tx.Id, Passengers = { tx.Id * 10 + 1, tx.Id * 10 + 2 }, Legs = { "d", "r" }, Reason = "GA404,GA405", Created = now });
+            store.FlightRefunds.Add(new FlightRequestRecord { Id = 3, TransactionId = tx.Id, Passengers = { tx.Id * 10 + 2 }, Legs = { "r" }, Reason = "Batal", Status = "refunded", Created = now.AddDays(-10) });
+            return tx;
+        }
+
+        /// <summary>The report page as a page of the app opens it by its name (nothing in the app opens it yet).</summary>
+        static string OpenReport(string refundOrRebook)
+        {
+            Device.InvokeOnMainThreadAsync(() => new PageNavigationService(DashboardTabbed.GlobalTabbedPage)
+                .NavigateAsync("FlightReportRefundPage", new NavigationParameters { { FlightReportRefundPageViewModel.REFUND_OR_REBOOK, refundOrRebook } })).Wait();
+            Assert.True(Phone.Driver.WaitFor("RB00002", TimeSpan.FromSeconds(5)) || Phone.Driver.WaitFor("RF00001", TimeSpan.FromSeconds(5)), Phone.Driver.Screen());
+            return Run("wait 300");
+        }
+
+        // The refund report lists this run's refund requests (newest first), the dates narrow it; a row opens the
+        // request's detail. The rebook report's row opens its detail with both legs and its receipt, a PDF of the
+        // request.
+        [Fact]
+        public void RefundAndRebookReportsListTheRequestsWithTheirDetailAndReceipt()
+        {
+            Home();
+            var tx = SeedRequests();
+            var report = OpenReport("refund");
+            Assert.Contains("== Laporan Refund ==", report);
+            Assert.True(report.IndexOf("RF00001", StringComparison.Ordinal) < report.IndexOf("RF00003", StringComparison.Ordinal), report);
+            Assert.Contains("DIREFUND", report);
+            Assert.DoesNotContain("RB00002", report);
+            Run("date DateFrom " + DateTime.Today.AddDays(-3).ToString("yyyy-MM-dd"));
+            Run("date DateTo " + DateTime.Today.ToString("yyyy-MM-dd"));
+            Assert.DoesNotContain("RF00003", Run("wait 1500"));
+
+            var detail = Run("tap RF00001");
+            Assert.True(Phone.Driver.WaitFor("GA402", TimeSpan.FromSeconds(3)), Phone.Driver.Screen());
+            detail = Run("wait 300");
+            Assert.Contains("== Detail Refund ==", detail);
+            Assert.Contains("No. Transaksi: " + tx.Id, detail);
+            Assert.Contains("Status: SEDANG DIPROSES", detail);
+            Assert.Contains("Andi Wijaya", detail);
+            Assert.Contains("pergi", detail);
+            Assert.DoesNotContain("GA403", detail);
+            Assert.DoesNotContain("Rina", detail);
+            Assert.DoesNotContain("CETAK STRUK", detail);
+            Run("back");
+            Run("back");
+
+            Assert.Contains("== Laporan Rebook ==", OpenReport("rebook"));
+            Run("tap RB00002");
+            Assert.True(Phone.Driver.WaitFor("GA403", TimeSpan.FromSeconds(3)), Phone.Driver.Screen());
+            detail = Run("wait 300");
+            Assert.Contains("PULANG", detail);
+            Assert.Contains("Rina Wijaya", detail);
+            Assert.Contains("pulang-pergi", detail);
+            Assert.Contains("[sheet] Tampilan Harga", Run("tap CETAK STRUK"));
+            Run("answer Tampilkan Harga");
+            var shared = Regex.Match(Run("tap Share"), @"\[share\] Rebook: (\S+\.pdf)");
+            Assert.True(shared.Success, Phone.Driver.Screen());
+            var pdf = File.ReadAllText(shared.Groups[1].Value);
+            Assert.StartsWith("%PDF", pdf);
+            Assert.Contains("No. rebook: RB00002", pdf);
+            Assert.Contains("Penerbangan baru: GA404,GA405", pdf);
+            Assert.Contains("Total transaksi: Rp 4.200.000", pdf);
+        }
+
+        // A request the server no longer has is refused with its message, and the detail stays empty.
+        [Fact]
+        public void ARequestGoneFromTheServerIsRefused()
+        {
+            Home();
+            SeedRequests();
+            OpenReport("refund");
+            Phone.Backend.Store.FlightRefunds.RemoveAll(r => r.Id == 1);
+            Assert.True(Run("tap RF00001").Contains("[alert] KESALAHAN: Data refund tidak ditemukan")
+                || Phone.Driver.WaitFor("Data refund tidak ditemukan", TimeSpan.FromSeconds(3)), Phone.Driver.Screen());
+            Assert.DoesNotContain("GA402", Run("answer OK"));
         }
 
         // Travel -> "Web Checkin" lists the airlines; a row opens its check-in page, "Bantuan" its help page.

@@ -23,6 +23,14 @@ namespace TordaVia.Services
         /// </summary>
         Task<byte[]> SaveImageFromView(string path, View v);
         string SetCachedFile(string path);
+        /// <summary>
+        /// Where a picture named fileName is kept in the phone's gallery folder.
+        /// </summary>
+        string SaveMediaTakenPath(string fileName);
+        /// <summary>
+        /// Tells the gallery about a new picture at path.
+        /// </summary>
+        void RefreshGallery(string path);
         string DeviceId();
         bool IsTelegramInstalled();
         void DeleteFile(string path);

@@ -136,6 +136,19 @@ namespace TordaVia.Droid.Services
 			return Path.Combine(_rootDir, path);
 		}
 
+		public string SaveMediaTakenPath(string fileName)
+		{
+			var dir = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryPictures);
+			return Path.Combine(dir.ToString(), fileName);
+		}
+
+		public void RefreshGallery(string path)
+		{
+			var mediaScanIntent = new Android.Content.Intent("android.intent.action.MEDIA_SCANNER_SCAN_FILE");
+			mediaScanIntent.SetData(Android.Net.Uri.FromFile(new Java.IO.File(path)));
+			MainActivity.InstanceActivity.SendBroadcast(mediaScanIntent);
+		}
+
 		public bool ShareImage(string path, string message)
 		{
 			// The authority must match the FileProvider declared in the app manifest, and the file

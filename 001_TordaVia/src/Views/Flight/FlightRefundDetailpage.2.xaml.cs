@@ -8,14 +8,8 @@ using Xamarin.Forms.Xaml;
 
 namespace TordaVia.Views.Flight
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FlightRefundDetailpage : ContentPage
     {
-        public FlightRefundDetailpage()
-        {
-            InitializeComponent();
-        }
-
         private async void Print_ButtonClicked(object sender, EventArgs e)
         {
             FlightRefundDetailpageViewModel viewModel = this.BindingContext as FlightRefundDetailpageViewModel;

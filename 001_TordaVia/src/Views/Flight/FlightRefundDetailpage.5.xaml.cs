@@ -39,7 +39,7 @@ namespace TordaVia.Views.Flight
 				Label bookingLabel = new Label();
 
 				// The extra bottom padding gives each card more space below than above.
-				rootGrid.SetValue(Layout.PaddingProperty, new Thickness(5.0, 5.0, 5.0, 10.0));
+				rootGrid.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(5.0, 5.0, 5.0, 10.0));
 				rootGrid.SetValue(VisualElement.BackgroundColorProperty, Color.White);
 				rootGrid.SetValue(Grid.ColumnSpacingProperty, 15.0);
 				rootGrid.SetValue(Grid.RowSpacingProperty, 0.0);
@@ -147,7 +147,7 @@ namespace TordaVia.Views.Flight
 				// dates.
 				detailGrid.SetValue(Grid.RowProperty, 3);
 				detailGrid.SetValue(Grid.ColumnSpanProperty, 5);
-				detailGrid.SetValue(Layout.PaddingProperty, new Thickness(10.0, 5.0, 10.0, 0.0));
+				detailGrid.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(10.0, 5.0, 10.0, 0.0));
 				detailGrid.SetValue(Grid.RowSpacingProperty, 1.0);
 				detailGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
 				detailGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });

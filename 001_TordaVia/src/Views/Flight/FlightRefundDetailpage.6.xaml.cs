@@ -3,14 +3,8 @@ using Xamarin.Forms.Xaml;
 
 namespace TordaVia.Views.Flight
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FlightRefundDetailpage : ContentPage
     {
-        public FlightRefundDetailpage()
-        {
-            InitializeComponent();                      
-        }
-
         private static DataTemplate CreatePassengerTemplate()
         {
             // The factory runs once for each item, so every passenger gets its own grid and labels

@@ -1,0 +1,22 @@
+using Xamarin.Forms;
+
+namespace TordaVia.Views.Flight
+{
+    /// <summary>
+    /// The rows of a refund or rebook detail: anl (FlightRefundDetailpage.3) for the departure legs, anm
+    /// (FlightRefundDetailpage.5) for the return legs, CreatePassengerTemplate (FlightRefundDetailpage.6) for the
+    /// passengers.
+    /// </summary>
+    public partial class FlightRefundDetailpage
+    {
+        protected override void OnBindingContextChanged()
+        {
+            base.OnBindingContextChanged();
+            if (BindableLayout.GetItemTemplate(DepList) != null)
+                return;
+            BindableLayout.SetItemTemplate(DepList, new DataTemplate(new anl().LoadDataTemplate));
+            BindableLayout.SetItemTemplate(RetList, new DataTemplate(new anm().LoadDataTemplate));
+            BindableLayout.SetItemTemplate(PassengerList, CreatePassengerTemplate());
+        }
+    }
+}
