@@ -413,6 +413,8 @@ namespace DeviceStandIn
                         return () => Tapped(v0, g0);
                     return _itemTaps.TryGetValue(e, out var row) ? row : null;
                 }
+                if (e is View cell && e.Parent is Grid grid && CoveringButton(grid, cell) is Button over)
+                    return TapHandler(over);
                 switch (e)
                 {
                     case Button b:
@@ -446,6 +448,14 @@ namespace DeviceStandIn
                 }
             }
             return null;
+        }
+
+        /// <summary>A visible button laid later in the grid over all of the view's cells: on a phone it is on top and takes the tap.</summary>
+        static Button CoveringButton(Grid grid, View v)
+        {
+            bool Covers(BindableObject b) => Grid.GetRow(b) <= Grid.GetRow(v) && Grid.GetRow(v) + Grid.GetRowSpan(v) <= Grid.GetRow(b) + Grid.GetRowSpan(b)
+                && Grid.GetColumn(b) <= Grid.GetColumn(v) && Grid.GetColumn(v) + Grid.GetColumnSpan(v) <= Grid.GetColumn(b) + Grid.GetColumnSpan(b);
+            return grid.Children.Skip(grid.Children.IndexOf(v) + 1).OfType<Button>().LastOrDefault(b => b.IsVisible && Covers(b));
         }
 
         static TapGestureRecognizer Gesture(View v) => v.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault(g => g.NumberOfTapsRequired <= 1);

@@ -230,7 +230,7 @@ namespace GrassApi
             });
         }
 
-        static IResult OtpReply(long code, string message, Store.PendingOtp otp, bool popup)
+        internal static IResult OtpReply(long code, string message, Store.PendingOtp otp, bool popup)
         {
             return Reply(code, message, new JsonObject
             {
@@ -248,7 +248,7 @@ namespace GrassApi
         /// <summary>
         /// 085712345678 as 0857****5678.
         /// </summary>
-        static string Masked(string phone)
+        internal static string Masked(string phone)
         {
             return phone.Length < 8 ? phone : phone.Substring(0, 4) + new string('*', phone.Length - 8) + phone.Substring(phone.Length - 4);
         }
@@ -266,7 +266,8 @@ namespace GrassApi
                 ["role"] = u.Role,
                 ["type"] = u.Type,
                 ["gender"] = u.Gender,
-                ["point"] = 0,
+                ["point"] = u.Point,
+                ["birth_date"] = u.BirthDate,
                 ["deposit"] = Rupiah(u.Balance),
                 ["deposit_total"] = u.Balance,
                 ["avatar"] = u.Avatar,
@@ -281,6 +282,7 @@ namespace GrassApi
                 }).ToArray()),
                 ["upline"] = UplineJson(store, u),
                 ["address"] = u.Address?.DeepClone() ?? new JsonObject(),
+                ["address_detail"] = u.AddressDetail,
             };
         }
 

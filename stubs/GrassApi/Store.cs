@@ -30,9 +30,15 @@ namespace GrassApi
         public decimal Balance { get; set; }
         public string Avatar { get; set; }
         public string Upgrade { get; set; }
+        public long Point { get; set; }
+        /// <summary>
+        /// yyyy-MM-dd, or null.
+        /// </summary>
+        public string BirthDate { get; set; }
         public long? UplineId { get; set; }
         public List<BankRecord> Banks { get; set; } = new List<BankRecord>();
         public JsonObject Address { get; set; }
+        public string AddressDetail { get; set; }
         /// <summary>
         /// Sent as details.config_user in the app's wire shape.
         /// </summary>
@@ -170,6 +176,7 @@ namespace GrassApi
                 News = Read<List<NewsRecord>>("news.json"),
                 Banners = Read<List<BannerRecord>>("banners.json"),
                 Home = Read<HomeSettings>("home.json"),
+                Levels = Read<AccountSeed>("account.json").Levels,
             };
         }
 

@@ -1,6 +1,8 @@
 // Stand-in for Plugin.Fingerprint (CrossFingerprint in Plugin.Fingerprint; the configuration, result and enums
-// in Plugin.Fingerprint.Abstractions). This device has no fingerprint sensor: nothing is available and
-// authentication never succeeds.
+// in Plugin.Fingerprint.Abstractions). The phone has a fingerprint sensor with a finger enrolled, which the user lays
+// on it when asked, unless the device setting DEVICE_FINGERPRINT is "none": then there is no sensor, nothing is
+// available and authentication never succeeds.
+using System;
 using System.Threading.Tasks;
 using Plugin.Fingerprint.Abstractions;
 
@@ -54,28 +56,31 @@ namespace Plugin.Fingerprint
 {
     public static class CrossFingerprint
     {
-        public static IFingerprint Current { get; } = new NoSensor();
+        public static IFingerprint Current { get; } = new Sensor();
 
-        private class NoSensor : IFingerprint
+        private class Sensor : IFingerprint
         {
+            // Read at each call, so a test can change the setting between starts.
+            private static bool Present => !string.Equals(Environment.GetEnvironmentVariable("DEVICE_FINGERPRINT"), "none", StringComparison.OrdinalIgnoreCase);
+
             public Task<bool> IsAvailableAsync(bool allowAlternativeAuthentication = false)
             {
-                return Task.FromResult(false);
+                return Task.FromResult(Present);
             }
 
             public Task<FingerprintAvailability> GetAvailabilityAsync(bool allowAlternativeAuthentication = false)
             {
-                return Task.FromResult(FingerprintAvailability.NoSensor);
+                return Task.FromResult(Present ? FingerprintAvailability.Available : FingerprintAvailability.NoSensor);
             }
 
             public Task<AuthenticationType> GetAuthenticationTypeAsync()
             {
-                return Task.FromResult(AuthenticationType.None);
+                return Task.FromResult(Present ? AuthenticationType.Fingerprint : AuthenticationType.None);
             }
 
             public Task<FingerprintAuthenticationResult> AuthenticateAsync(AuthenticationRequestConfiguration authRequestConfig)
             {
-                return Task.FromResult(new FingerprintAuthenticationResult { Authenticated = false });
+                return Task.FromResult(new FingerprintAuthenticationResult { Authenticated = Present });
             }
         }
     }

@@ -28,6 +28,7 @@ namespace TordaVia.Views
         {
             InitializeComponent();
             _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT);
+            InitFingerprintStatus();
         }
 
         void InitFingerprintStatus()

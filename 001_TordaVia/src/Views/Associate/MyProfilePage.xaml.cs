@@ -5,7 +5,8 @@ using Xamarin.Forms.Xaml;
 namespace TordaVia.Views.Associate
 {
     /// <summary>
-    /// The signed-in user's profile, as Constants.Me holds it.
+    /// The signed-in user's profile, as Constants.Me holds it (again each time it shows, after an edit).
+    /// "Ubah" opens EditPersonalProfile.
     /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MyProfilePage : ContentPage
@@ -13,7 +14,17 @@ namespace TordaVia.Views.Associate
         public MyProfilePage()
         {
             InitializeComponent();
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
             BindingContext = Constants.Me;
+        }
+
+        async void Edit_Clicked(object sender, System.EventArgs e)
+        {
+            await Navigation.PushAsync(new EditPersonalProfile());
         }
     }
 }

@@ -76,6 +76,12 @@ namespace TordaVia.Models.APIModels.Login
 
         [JsonProperty("address")]
         public AddressAddressSub Address { get; set; }
+
+        [JsonProperty("birth_date")]
+        public System.DateTime? BirthDate { get; set; }
+
+        [JsonProperty("address_detail")]
+        public string AddressDetail { get; set; }
     }
 
     public class Upline
