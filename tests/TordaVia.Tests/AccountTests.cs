@@ -76,10 +76,12 @@ namespace TordaVia.Tests
         }
 
         // Reset Password: the prompt, the OTP sent (403) and its code, then the server's message; the password changed.
+        // The web portal it is for opens in the browser.
         [Fact]
         public void ResetPasswordTakesTheOtpSentToThePhone()
         {
             var p = Open(Budi, "Pengaturan");
+            Assert.Contains("[link] https://web-portal.example", p.Execute("tap web-portal.example"));
             Assert.Contains("[prompt] Reset Password", p.Execute("tap Reset Password Web GRASS"));
             Assert.Contains("[Entry OtpEntry: (Kode OTP)]", p.Execute("answer Kirim Rahasia#2024"));
             p.Execute("type OtpEntry " + Phone.Backend.LastOtp(Budi));
