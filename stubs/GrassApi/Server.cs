@@ -64,6 +64,7 @@ namespace GrassApi
             AuthRoutes.Map(rest, store);
             HomeRoutes.Map(rest, store);
             AccountRoutes.Map(rest, store);
+            DepositRoutes.Map(rest, store);
 
             await app.StartAsync();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();

@@ -177,6 +177,7 @@ namespace GrassApi
                 Banners = Read<List<BannerRecord>>("banners.json"),
                 Home = Read<HomeSettings>("home.json"),
                 Levels = Read<AccountSeed>("account.json").Levels,
+                Deposit = Read<DepositSettings>("deposit.json"),
             };
         }
 
