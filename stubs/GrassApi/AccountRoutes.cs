@@ -108,8 +108,22 @@ namespace GrassApi
                 if (!DateTime.TryParseExact(Str(b, "birth_date"), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var born)
                     || born >= DateTime.Today)
                     return Reply(400, "Tanggal lahir tidak valid");
+                var sub = store.Locations.Subdistricts.FirstOrDefault(x => x.Id.ToString() == Str(b, "subdistrict_id"));
+                if (sub == null)
+                    return Reply(400, "Pilih alamat (kecamatan) Anda");
+                var city = store.Locations.Cities.First(x => x.Id == sub.CityId);
+                var province = store.Locations.Provinces.First(x => x.Id == city.ProvinceId);
                 s.User.Name = name;
                 s.User.BirthDate = born.ToString("yyyy-MM-dd");
+                s.User.Address = new JsonObject
+                {
+                    ["subdistrict_id"] = sub.Id.ToString(),
+                    ["subdistrict"] = sub.Name,
+                    ["city_id"] = city.Id.ToString(),
+                    ["city"] = city.Name,
+                    ["province_id"] = province.Id.ToString(),
+                    ["province"] = province.Name,
+                };
                 s.User.AddressDetail = Str(b, "address_detail")?.Trim() ?? "";
                 return Reply(200, "Profil berhasil diperbarui");
             });

@@ -213,23 +213,30 @@ namespace TordaVia.Tests
             }
         }
 
-        // Profil Saya shows the user; Ubah edits name, birth date and address detail; the profile shows what was saved.
+        // Profil Saya shows the user; Ubah edits name, birth date, the address through the location selector and its
+        // detail; the profile shows what was saved.
         [Fact]
         public void TheProfileIsEditedAndShowsTheSavedValues()
         {
             var p = Open(Budi, "Profil Saya");
-            Assert.Contains("Budi Santoso", p.Execute("show"));
+            Assert.Contains("Menteng, Jakarta Pusat, DKI Jakarta", p.Execute("show"));
             Assert.Contains("[Date 1982-08-17]", p.Execute("tap Ubah"));
             p.Execute("type Nama Budi Santoso Putra");
             p.Execute("date PersonalBorn 1983-01-02");
-            p.Execute("type \"Detail Alamat\" Jl. Menteng Raya No. 5");
+            Assert.Contains("== Pilih Provinsi ==", p.Execute("tap Menteng, Jakarta Pusat, DKI Jakarta"));
+            p.Execute("tap Jawa Barat");
+            p.Execute("tap Bandung");
+            Assert.Contains("Sukajadi, Bandung, Jawa Barat", p.Execute("tap Sukajadi"));
+            p.Execute("type \"Detail Alamat\" Jl. Setiabudi No. 5");
             Assert.Contains("[alert] BERHASIL: Profil berhasil diperbarui", p.Execute("tap SIMPAN"));
             var profile = p.Execute("answer OK");
             Assert.Contains("== Profil Saya ==", profile);
             Assert.Contains("Budi Santoso Putra", profile);
             Assert.Contains("02 January 1983", profile);
-            Assert.Contains("Jl. Menteng Raya No. 5", profile);
+            Assert.Contains("Jl. Setiabudi No. 5", profile);
+            Assert.Contains("Sukajadi, Bandung, Jawa Barat", profile);
             Assert.Equal("1983-01-02", User(Budi).BirthDate);
+            Assert.Equal("Bandung", User(Budi).Address["city"].ToString());
         }
 
         [Fact]
