@@ -11,6 +11,7 @@ using TordaVia.ViewModels.Associate;
 using TordaVia.ViewModels.PPOB;
 using TordaVia.ViewModels.SubAgent;
 using TordaVia.Views;
+using TordaVia.Views.Academy;
 using TordaVia.Views.Associate;
 using TordaVia.Views.Dashboard;
 using TordaVia.Views.Deposite;
@@ -80,6 +81,9 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<PPOBTransDetail>();
             containerRegistry.RegisterForNavigation<PurchaseHistoryPage>();
             containerRegistry.RegisterForNavigation<LocationSelectorPage, LocationSelectorPageViewModel>();
+            containerRegistry.RegisterForNavigation<BRABEVIOAcademyPage>();
+            containerRegistry.RegisterForNavigation<ContactUsPage>();
+            containerRegistry.RegisterForNavigation<PhotoViewSlider>();
         }
     }
 }

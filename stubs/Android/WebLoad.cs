@@ -2,11 +2,15 @@
 // FormsWebViewClient): a shown WebView whose UrlWebViewSource is new loads it, raising Navigating for each address
 // (redirects included; a cancel stops there) and Navigated when the page has come, and follows the page's meta refresh
 // while the WebView stays in the app. The phone reaches only this machine: a page elsewhere is only shown as its
-// address (a redirect there raises Navigating, nothing more).
+// address (Navigating, then Navigated as a page that can't be reached; a redirect there raises Navigating, nothing
+// more). No script runs: a script gets what the site answers only where a test playing the site gave it (Answers),
+// else null, as from a page that doesn't have it.
 using System;
+using System.Collections.Concurrent;
 using System.Net.Http;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Android.Runtime;
 
 namespace Xamarin.Forms.Platform.Android
@@ -18,6 +22,9 @@ namespace Xamarin.Forms.Platform.Android
             public string Url;
         }
 
+        /// <summary>What the sites answer to a script, by the script's text.</summary>
+        public static readonly ConcurrentDictionary<string, string> Answers = new ConcurrentDictionary<string, string>();
+
         static readonly ConditionalWeakTable<WebView, Loaded> _loaded = new ConditionalWeakTable<WebView, Loaded>();
         static readonly HttpClient Http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
 
@@ -25,7 +32,11 @@ namespace Xamarin.Forms.Platform.Android
         public static void Shown(WebView view)
         {
             var url = (view.Source as UrlWebViewSource)?.Url;
-            var loaded = _loaded.GetOrCreateValue(view);
+            if (!_loaded.TryGetValue(view, out var loaded))
+            {
+                loaded = _loaded.GetOrCreateValue(view);
+                ((IWebViewController)view).EvaluateJavaScriptRequested += script => Task.FromResult(Answers.TryGetValue(script, out var a) ? a : "null");
+            }
             if (string.IsNullOrEmpty(url) || loaded.Url == url)
                 return;
             loaded.Url = url;
@@ -37,12 +48,14 @@ namespace Xamarin.Forms.Platform.Android
             for (int hop = 0; hop < 10; hop++)
             {
                 var local = Uri.TryCreate(url, UriKind.Absolute, out var uri) && uri.IsLoopback;
-                if (!local && hop == 0)
-                    return;
                 var navigating = new WebNavigatingEventArgs(how, view.Source, url);
                 view.SendNavigating(navigating);
                 if (navigating.Cancel || !local)
+                {
+                    if (!navigating.Cancel && hop == 0)
+                        view.SendNavigated(new WebNavigatedEventArgs(how, view.Source, url, WebNavigationResult.Failure));
                     return;
+                }
                 string html = null;
                 try
                 {
