@@ -17,6 +17,7 @@ using TordaVia.Views.Deposite;
 using TordaVia.Views.Flight;
 using TordaVia.Views.Help;
 using TordaVia.Views.Hotel;
+using TordaVia.Views.Ship;
 using TordaVia.Views.PPOB;
 using TordaVia.Views.Train;
 using TordaVia.Views.SubAgent;
@@ -75,6 +76,8 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<PPOBTransDetailPage>();
             containerRegistry.RegisterForNavigation<PPOBTransDetail>();
             containerRegistry.RegisterForNavigation<PurchaseHistoryPage>();
+            containerRegistry.RegisterForNavigation<PelniSearchPage>();
+            containerRegistry.RegisterForNavigation<PelniSearchResult>();
         }
     }
 }

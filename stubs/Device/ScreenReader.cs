@@ -141,6 +141,8 @@ namespace DeviceStandIn
                     return null;
                 });
             }
+            if (NavigationPage.GetTitleView(leaf) is View titleView)
+                Read(titleView, 1);
             ReadChildren(leaf, 1);
         }
 
@@ -185,6 +187,9 @@ namespace DeviceStandIn
                     break;
                 case TimePicker tp:
                     Shown(tp, depth, "[Time " + label + tp.Time.ToString(@"hh\:mm") + "]", null);
+                    break;
+                case Stepper st:
+                    Shown(st, depth, "[Stepper " + label + st.Value + "]", null);
                     break;
                 case Switch sw:
                     Shown(sw, depth, "[Switch " + label + (sw.IsToggled ? "on" : "off") + "]", null);

@@ -352,7 +352,7 @@ namespace GrassApi
         /// <summary>
         /// A one-page PDF (Helvetica) with one text line per entry.
         /// </summary>
-        static byte[] Pdf(IEnumerable<string> lines)
+        internal static byte[] Pdf(IEnumerable<string> lines)
         {
             var text = new StringBuilder("BT /F1 11 Tf 50 800 Td 16 TL\n");
             foreach (var line in lines)

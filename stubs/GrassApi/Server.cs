@@ -65,6 +65,7 @@ namespace GrassApi
             HomeRoutes.Map(rest, store);
             DepositRoutes.Map(rest, store);
             PpobRoutes.Map(rest, store, app);
+            ShipRoutes.Map(rest, store, app);
 
             await app.StartAsync();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();

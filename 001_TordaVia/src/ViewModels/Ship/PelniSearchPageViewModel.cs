@@ -4,7 +4,6 @@ using Prism.Services;
 using Prism.Navigation;
 using TordaVia.Models;
 using TordaVia.Models.APIModels.Ship;
-using TordaVia.Services.APIClient;
 using static TordaVia.Services.Constants;
 using Prism.Commands;
 using TordaVia.Views;

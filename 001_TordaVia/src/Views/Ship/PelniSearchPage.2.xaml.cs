@@ -8,13 +8,15 @@ namespace TordaVia.Views.Ship
 {
     public partial class PelniSearchPage : ContentPage
     {
-        /// <summary>
-        /// Builds the whole view in code; the view model is attached by Prism autowiring.
-        /// </summary>
-        public PelniSearchPage()
-        {
-            InitializeComponent();
-        }
+        private Grid TrainOrigin;
+        private Grid TrainDest;
+        private Image SwitchButtonIcon;
+        private Label LabelAddPassenger;
+        private Stepper StepperAdult;
+        private Stepper StepperChild;
+        private Stepper StepperBaby;
+        private StackLayout PassengerPop;
+        private Grid PassengerPopDim;
 
         /// <summary>
         /// Resources are replaced before bindings resolve, and popup stays hidden until
@@ -110,7 +112,7 @@ namespace TordaVia.Views.Ship
                 HorizontalOptions = LayoutOptions.Center,
                 VerticalOptions = LayoutOptions.Center
             };
-            var switchButton = new Button { Text = "", BackgroundColor = Color.Transparent };
+            var switchButton = new Button { Text = "", BackgroundColor = Color.Transparent, AutomationId = "SwitchButton" };
             switchButton.Clicked += Button_OnClicked;
             switchButton.SetBinding(Button.CommandProperty, "SwitchFlight");
             var switchHolder = new Grid { Children = { switchFrame, SwitchButtonIcon, switchButton } };

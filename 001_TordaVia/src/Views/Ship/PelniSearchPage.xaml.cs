@@ -1,11 +1,9 @@
 using System;
 using System.Threading.Tasks;
-using TordaVia.Strings;
 using TordaVia.Utils;
 using TordaVia.ViewModels.Flight;
 using TordaVia.ViewModels.Ship;
 using TordaVia.Views.Flight;
-using TordaVia.Views.Popup;
 using TordaVia.Views.Train;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
