@@ -78,6 +78,7 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<PurchaseHistoryPage>();
             containerRegistry.RegisterForNavigation<PelniSearchPage>();
             containerRegistry.RegisterForNavigation<PelniSearchResult>();
+            containerRegistry.RegisterForNavigation<LocationSelectorPage, LocationSelectorPageViewModel>();
         }
     }
 }

@@ -153,7 +153,7 @@ namespace GrassApi
                     lines.Add("Pemesan: " + tx.BuyerName + " - " + tx.BuyerPhone);
                     lines.Add("Total + Admin: " + Rupiah(tx.Paxpaid));
                     lines.Add("Status: " + tx.Status);
-                    return Results.File(PpobRoutes.Pdf(lines), "application/pdf", "e-receipt-pelni-" + tx.Id + ".pdf");
+                    return Results.File(Pdf(lines), "application/pdf", "e-receipt-pelni-" + tx.Id + ".pdf");
                 }
             });
         }
