@@ -9,6 +9,7 @@ using TordaVia.ViewModels;
 using TordaVia.ViewModels.Help;
 using TordaVia.ViewModels.Associate;
 using TordaVia.ViewModels.PPOB;
+using TordaVia.ViewModels.Ship;
 using TordaVia.ViewModels.SubAgent;
 using TordaVia.Views;
 using TordaVia.Views.Associate;
@@ -78,6 +79,9 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<PurchaseHistoryPage>();
             containerRegistry.RegisterForNavigation<PelniSearchPage>();
             containerRegistry.RegisterForNavigation<PelniSearchResult>();
+            containerRegistry.RegisterForNavigation<PelniSummaryPage>();
+            containerRegistry.RegisterForNavigation<PelniReportPage>();
+            containerRegistry.RegisterForNavigation<PelniReportDetail, PelniReportDetailPageViewModel>();
             containerRegistry.RegisterForNavigation<LocationSelectorPage, LocationSelectorPageViewModel>();
         }
     }

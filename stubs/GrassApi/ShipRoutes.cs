@@ -56,7 +56,7 @@ namespace GrassApi
             });
 
             // Body (all strings): client_id, fare_id, adt_m, adt_f, inf; per passenger i (the men, the women, then the
-            // infants) title_i, name_i, identity_number_i, birth_date_i; buyer_name, buyer_email, buyer_phone.
+            // infants) title_i, name_i, identity_number_i, birth_date_i (infants). The buyer is the user.
             rest.MapSignedIn("/pelni/booking_issued", store, (s, b, req) =>
             {
                 var trip = store.ShipTrip(Str(b, "fare_id"));
@@ -83,8 +83,7 @@ namespace GrassApi
                         return Reply(400, $"Nomor identitas penumpang {i + 1} belum diisi");
                     pax.Add(p);
                 }
-                var tx = store.IssueShip(s.User, trip, adtM, adtF, inf, pax, Str(b, "buyer_name") ?? s.User.Name,
-                    Str(b, "buyer_email") ?? s.User.Email, Str(b, "buyer_phone") ?? s.User.MemberPhone, out var error);
+                var tx = store.IssueShip(s.User, trip, adtM, adtF, inf, pax, out var error);
                 if (tx == null)
                     return Reply(400, error);
                 return Reply(200, "Tiket berhasil diterbitkan", new JsonObject

@@ -156,8 +156,7 @@ namespace GrassApi
         /// Issues the trip for the passengers: checks the seats, takes the price less the commission from the deposit
         /// and gives the booking a code. Null with the reason when it can't.
         /// </summary>
-        internal ShipTransaction IssueShip(UserRecord user, ShipTrip trip, int adtM, int adtF, int inf, List<ShipPaxRecord> pax,
-            string buyerName, string buyerEmail, string buyerPhone, out string error)
+        internal ShipTransaction IssueShip(UserRecord user, ShipTrip trip, int adtM, int adtF, int inf, List<ShipPaxRecord> pax, out string error)
         {
             var left = SeatsLeft(trip);
             if (left.M < adtM || left.F < adtF)
@@ -179,9 +178,9 @@ namespace GrassApi
                 Status = "issued",
                 CreatedAt = DateTimeOffset.Now,
                 Passengers = pax,
-                BuyerName = buyerName,
-                BuyerEmail = buyerEmail,
-                BuyerPhone = buyerPhone,
+                BuyerName = user.Name,
+                BuyerEmail = user.Email,
+                BuyerPhone = user.MemberPhone,
             };
             var route = Harbour(trip.Sailing.Org)?.Name + " - " + Harbour(trip.Sailing.Des)?.Name;
             if (!Charge(user, tx.Nta, $"pelni|{trip.Sailing.ShipName} {route}|{tx.Id}"))

@@ -8,16 +8,12 @@ using Prism.Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TordaVia.Views.ShowTravelers;
 using Xamarin.Forms;
 using TordaVia.Services;
 using TordaVia.ViewModels.Flight;
 using TordaVia.Views.Ship;
 using TordaVia.Views.Help;
 using Newtonsoft.Json;
-using TordaVia.AppApis;
-using TordaVia.Views.Login;
-using TordaVia.Services.Api;
 using Plugin.Multilingual;
 
 namespace TordaVia.ViewModels.Ship

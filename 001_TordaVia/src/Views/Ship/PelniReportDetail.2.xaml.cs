@@ -9,10 +9,15 @@ namespace TordaVia.Views.Ship
 {
     public partial class PelniReportDetail : ContentPage
     {
-        public PelniReportDetail()
-        {
-            InitializeComponent();
-        }
+        private StackLayout DepartTicket;
+        private StackLayout Booker;
+        private StackLayout PriceTag;
+        private Label CommisionNp;
+        private Label CommisionNpValue;
+        private Label CommisionFsb;
+        private Label CommisionFsbValue;
+        private Label BusyTitle;
+        private Grid Busybox;
 
         /// <summary>
         /// Builds the page in code; fields such as DepartTicket and PriceTag are assigned here for
@@ -348,7 +353,7 @@ namespace TordaVia.Views.Ship
 
             // Download and share actions
             var downloadTap = new TapGestureRecognizer();
-            downloadTap.Tapped += Download_Tapped;
+            downloadTap.Tapped += OnLinkTapped;
             var downloadButton = new StackLayout
             {
                 Orientation = StackOrientation.Horizontal,

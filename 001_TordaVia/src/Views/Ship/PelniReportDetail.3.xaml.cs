@@ -1,4 +1,3 @@
-using TordaVia.Enums;
 using TordaVia.Services;
 using TordaVia.ViewModels.Ship;
 using TordaVia.Views.Help;

@@ -1,5 +1,4 @@
 using AiForms.Layouts;
-using TordaVia.Models.Ship;
 using TordaVia.ViewModels.Ship;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

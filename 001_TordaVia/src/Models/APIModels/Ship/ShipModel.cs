@@ -229,6 +229,18 @@ namespace TordaVia.Models.APIModels.Ship
             [JsonProperty("type")]
             public string Type { get; set; }
 
+            /// <summary>
+            /// The age group shown on the ticket: Bayi for an infant ("inf"), else Dewasa.
+            /// </summary>
+            [JsonIgnore]
+            public string Ages => Type == "inf" ? "Bayi" : "Dewasa";
+
+            /// <summary>
+            /// The passenger's number among those of the same age group, from 1; set by the report detail.
+            /// </summary>
+            [JsonIgnore]
+            public int Index { get; set; }
+
             [JsonProperty("identity_number")]
             public string IdentityNumber { get; set; }
 

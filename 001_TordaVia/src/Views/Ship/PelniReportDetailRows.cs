@@ -1,0 +1,17 @@
+namespace TordaVia.Views.Ship
+{
+    public partial class PelniReportDetail
+    {
+        /// <summary>
+        /// The loader of the ticket's passenger rows (PelniReportDetail.2): each row is made from PassengerTemplate
+        /// (PelniReportDetail.3).
+        /// </summary>
+        private sealed class PassengerItemTemplate
+        {
+            internal object[] parentValues;
+            internal PelniReportDetail root;
+
+            internal object LoadDataTemplate() => root.PassengerTemplate.CreateContent();
+        }
+    }
+}
