@@ -12,6 +12,7 @@ using TordaVia.ViewModels.PPOB;
 using TordaVia.ViewModels.Ship;
 using TordaVia.ViewModels.SubAgent;
 using TordaVia.Views;
+using TordaVia.Views.Academy;
 using TordaVia.Views.Associate;
 using TordaVia.Views.Dashboard;
 using TordaVia.Views.Deposite;
@@ -58,6 +59,10 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
             containerRegistry.RegisterForNavigation<DashboardTabbed>();
             containerRegistry.RegisterForNavigation<FlightSearchPage>();
+            containerRegistry.RegisterForNavigation<AirportSelectionPage>();
+            containerRegistry.RegisterForNavigation<FlightSearchResult>();
+            containerRegistry.RegisterForNavigation<FlightsDetailPage>();
+            containerRegistry.RegisterForNavigation<ClassSelectorPage>();
             containerRegistry.RegisterForNavigation<AddressManagementListPage, AddressManagementListPageVM>();
             containerRegistry.RegisterForNavigation<FeedbackFormPop>();
             containerRegistry.RegisterForNavigation<AssociateEtikPage>();
@@ -83,6 +88,9 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<PelniReportPage>();
             containerRegistry.RegisterForNavigation<PelniReportDetail, PelniReportDetailPageViewModel>();
             containerRegistry.RegisterForNavigation<LocationSelectorPage, LocationSelectorPageViewModel>();
+            containerRegistry.RegisterForNavigation<BRABEVIOAcademyPage>();
+            containerRegistry.RegisterForNavigation<ContactUsPage>();
+            containerRegistry.RegisterForNavigation<PhotoViewSlider>();
         }
     }
 }

@@ -70,6 +70,8 @@ namespace GrassApi
             ShipRoutes.Map(rest, store, app);
             LocationRoutes.Map(rest, store);
             PaymentRoutes.Map(store, app);
+            FlightRoutes.Map(rest, store, app);
+            AcademyRoutes.Map(rest, store, app);
 
             await app.StartAsync();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
