@@ -68,6 +68,7 @@ namespace GrassApi
             AccountRoutes.Map(rest, store);
             DepositRoutes.Map(rest, store);
             PpobRoutes.Map(rest, store, app);
+            ShipRoutes.Map(rest, store, app);
             LocationRoutes.Map(rest, store);
             PaymentRoutes.Map(store, app);
             FlightRoutes.Map(rest, store, app);
