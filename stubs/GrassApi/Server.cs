@@ -65,8 +65,10 @@ namespace GrassApi
             var rest = app.MapGroup("/rest");
             AuthRoutes.Map(rest, store);
             HomeRoutes.Map(rest, store);
+            AccountRoutes.Map(rest, store);
             DepositRoutes.Map(rest, store);
             PpobRoutes.Map(rest, store, app);
+            ShipRoutes.Map(rest, store, app);
             LocationRoutes.Map(rest, store);
             PaymentRoutes.Map(store, app);
             FlightRoutes.Map(rest, store, app);
