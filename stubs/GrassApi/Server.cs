@@ -65,11 +65,14 @@ namespace GrassApi
             var rest = app.MapGroup("/rest");
             AuthRoutes.Map(rest, store);
             HomeRoutes.Map(rest, store);
+            AccountRoutes.Map(rest, store);
             DepositRoutes.Map(rest, store);
             PpobRoutes.Map(rest, store, app);
+            ShipRoutes.Map(rest, store, app);
             LocationRoutes.Map(rest, store);
             PaymentRoutes.Map(store, app);
             FlightRoutes.Map(rest, store, app);
+            FlightAfterSalesRoutes.Map(rest, store, app);
             AcademyRoutes.Map(rest, store, app);
             ShopRoutes.Map(rest, store, app);
 
