@@ -76,6 +76,13 @@ namespace GrassApi
                 }).ToArray()));
             });
 
+            // The bank list the upgrade's bank form reads from the app's ASSETS_URL (outside /rest): bank names.
+            root.MapGet("/static/indo_banks.json", () =>
+            {
+                lock (store.Sync)
+                    return Results.Json(store.Shop.Banks);
+            });
+
             MapAddresses(rest, store);
             MapOrders(rest, store, root);
             MapStockist(rest, store);

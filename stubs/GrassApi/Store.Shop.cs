@@ -116,6 +116,10 @@ namespace GrassApi
         public ShopStockist Stockist { get; set; }
         public List<ShopCourier> Couriers { get; set; }
         public ZonePercent ZonePercent { get; set; }
+        /// <summary>
+        /// The banks of the bank list (/static/indo_banks.json).
+        /// </summary>
+        public List<string> Banks { get; set; }
         public List<ShopAddress> Addresses { get; set; }
         public List<SeedOrder> Orders { get; set; }
     }

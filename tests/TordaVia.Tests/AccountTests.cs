@@ -292,7 +292,7 @@ namespace TordaVia.Tests
             Assert.Contains("== Upgrade Level ==", levels);
             Assert.DoesNotContain("SLV", levels);
             Assert.Contains("IDR 750.000", levels);
-            Assert.Contains("[navigation] ProductCheckoutPage failed", Phone.Driver.Execute("tap PLT"));
+            Assert.Contains("• Data Upgrade", Phone.Driver.Execute("tap PLT"));
         }
 
         [Fact]

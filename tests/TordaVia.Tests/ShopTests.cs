@@ -399,5 +399,33 @@ namespace TordaVia.Tests
             Assert.Contains("[alert] PEMESANAN BERHASIL", Pin("246810"));
             Assert.Equal("order-processes", Store.Orders.Single(o => o.UserId == Budi.Id).Status);
         }
+    
+        // The checkout in upgrade mode (a level chosen on Upgrade Member) asks for the bank account: the form lists the
+        // banks of the list at ASSETS_URL, refuses an empty field and hands its account back to the checkout.
+        [Fact]
+        public void TheUpgradeCheckoutTakesTheBankAccountFromItsForm()
+        {
+            const string dewi = "081322223333";
+            Phone.SignIn(dewi);
+            var me = TordaVia.Services.Constants.Me;
+            me.Point = Store.Users.Single(u => u.MemberPhone == dewi).Point;
+            TordaVia.Services.Constants.UpdateUser(me);
+            Phone.Start(keepData: true, keepBackend: true);
+            Assert.True(P.WaitFor("LIHAT PROMO", TimeSpan.FromSeconds(5)), P.Screen());
+            P.Execute("back");
+            OpenFromMenu("Upgrade Member", "PLT");
+            Assert.Contains("• Data Upgrade", P.Execute("tap PLT"));
+            var form = P.Execute("tap ISI DATA");
+            Assert.True(P.WaitFor("== Data Rekening ==", TimeSpan.FromSeconds(5)), form + P.Screen());
+            P.Execute("type \"NOMOR REKENING\" 1234567890");
+            P.Execute("type \"NAMA PEMILIK\" Dewi Lestari");
+            Assert.Contains("[alert] KESALAHAN: Mohon isi semua data dengan benar", P.Execute("tap SIMPAN"));
+            P.Execute("answer OK");
+            P.Execute("pick pickrbank BSI");
+            P.Execute("type CABANG Bogor");
+            var back = P.Execute("tap SIMPAN");
+            Assert.Contains("== Ringkasan ==", back);
+            Assert.Contains("BSI • 1234567890", back);
+        }
     }
 }

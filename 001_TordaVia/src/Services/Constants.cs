@@ -41,6 +41,13 @@ namespace TordaVia.Services
         public static readonly string SCRIPT_ENDPOINT = (Environment.GetEnvironmentVariable("SCRIPT_URL") is string s && s.Trim().Length > 0
             ? s.Trim().TrimEnd('/') : BaseUrl + "/script");
 
+        /// <summary>
+        /// The static files (the bank list of the upgrade's bank form), from the ASSETS_URL setting, a base address;
+        /// unset, the backend's.
+        /// </summary>
+        public static readonly string ASSETS_ENDPOINT = (Environment.GetEnvironmentVariable("ASSETS_URL") is string a && a.Trim().Length > 0
+            ? a.Trim().TrimEnd('/') : BaseUrl);
+
         public static readonly string AppVersion = typeof(Constants).Assembly.GetName().Version.ToString();
 
         /// <summary>

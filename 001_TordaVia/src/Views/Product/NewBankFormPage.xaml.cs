@@ -2,6 +2,7 @@ using System;
 using System.Net.Http;
 using System.Threading.Tasks;
 using TordaVia.Models.APIModels.Login;
+using TordaVia.Services;
 using Xamarin.Forms;
 using Newtonsoft.Json;
 using Acr.UserDialogs;
@@ -116,7 +117,7 @@ namespace TordaVia.Views.Product
             {
                 UserDialogs.Instance.ShowLoading("Memuat data...");
                 var indobanks = await new HttpClient()
-                    .GetStringAsync("https://assets.example/static/indo_banks.json");
+                    .GetStringAsync(Constants.ASSETS_ENDPOINT + "/static/indo_banks.json");
 
                 UserDialogs.Instance.HideLoading();
 
