@@ -378,16 +378,20 @@ namespace TordaVia.Tests
             Assert.Equal("cancelled", Store.Payment(order.Id.ToString()).Status);
         }
 
-        // A buyer without a PIN sets one up (typed twice) before paying, then pays with it.
+        // Another saved address picked on the checkout is where the order goes (its fare is the farther zone's); a
+        // buyer without a PIN sets one up (typed twice) before paying, then pays with it.
         [Fact]
-        public void WithoutAPinTheBuyerSetsOneUpToPay()
+        public void WithoutAPinTheBuyerSetsOneUpToPayForAnotherAddress()
         {
             OpenCheckout("AKUARINE COLLAGEN BODY SOAP 60 ML");
             Budi.Pin = null;
             P.Execute("tap Pilih Tipe Pesanan");
             P.Execute("answer Dikirim Ekspedisi");
+            Assert.Contains("== Daftar Alamat ==", P.Execute("tap Pilih Alamat"));
+            Assert.Contains("Jl. Dago No. 45  Coblong, Bandung, Jawa Barat", P.Execute("tap Jl. Dago No. 45"));
             P.Execute("tap Pilih Kurir");
-            P.WaitFor("Jalur Nugraha Ekakurir (JNE) REG", TimeSpan.FromSeconds(5));
+            // Jakarta Selatan (the stockist) to Bandung, another province: 250% of JNE REG's 9.000 for 1 kg.
+            Assert.True(P.WaitFor("IDR 22.500,00", TimeSpan.FromSeconds(5)), P.Screen());
             P.Execute("tap Jalur Nugraha Ekakurir (JNE) REG");
             P.Execute("tap SetujuSyarat");
             P.Execute("tap Bayar");
@@ -397,7 +401,10 @@ namespace TordaVia.Tests
             Assert.Contains("[Entry PinEntry", Pin("246810"));
             Assert.Equal("246810", Budi.Pin);
             Assert.Contains("[alert] PEMESANAN BERHASIL", Pin("246810"));
-            Assert.Equal("order-processes", Store.Orders.Single(o => o.UserId == Budi.Id).Status);
+            var order = Store.Orders.Single(o => o.UserId == Budi.Id);
+            Assert.Equal("order-processes", order.Status);
+            Assert.Equal("Jl. Dago No. 45", order.Detail);
+            Assert.Equal(170000 + 22500, order.Total);
         }
     
         // The checkout in upgrade mode (a level chosen on Upgrade Member) asks for the bank account: the form lists the
