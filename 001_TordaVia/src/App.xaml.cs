@@ -60,6 +60,8 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<FlightSearchResult>();
             containerRegistry.RegisterForNavigation<FlightsDetailPage>();
             containerRegistry.RegisterForNavigation<ClassSelectorPage>();
+            containerRegistry.RegisterForNavigation<FlightSummaryPage>();
+            containerRegistry.RegisterForNavigation<FlightDetailReportPage>();
             containerRegistry.RegisterForNavigation<AddressManagementListPage, AddressManagementListPageVM>();
             containerRegistry.RegisterForNavigation<FeedbackFormPop>();
             containerRegistry.RegisterForNavigation<AssociateEtikPage>();

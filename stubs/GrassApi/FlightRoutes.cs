@@ -1,7 +1,8 @@
 // Part of the stand-in for the app's REST backend: flights. The airport lists, the schedule search (domestic and
 // international shapes) with the fares of each class for the passengers asked, the fare check, the saved passengers,
 // booking (held until its time limit, or issued at once from the deposit), this run's reports and their detail,
-// issue, cancel, the payment methods, the cancel of a payment, and the e-ticket (a PDF made from the booking).
+// issue, cancel, the payment methods, payment (the gateway's page, or the deposit) and its cancel, refund and rebook
+// requests, and the e-ticket (a PDF made from the booking).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -139,7 +140,7 @@ namespace GrassApi
                 var status = Str(b, "status");
                 var list = store.FlightTransactions.Where(x => x.User == s.User && x.Created.Date >= from && x.Created.Date <= to)
                     .Where(x => string.IsNullOrEmpty(status) || x.Status == status)
-                    .OrderByDescending(x => x.Created).Select(x => (JsonNode)Transaction(x)).ToArray();
+                    .OrderByDescending(x => x.Created).Select(x => (JsonNode)Transaction(store, x)).ToArray();
                 return Results.Text(new JsonObject { ["status"] = Status(200, "OK"), ["details"] = new JsonArray(list) }.ToJsonString(), "application/json");
             });
 
@@ -150,7 +151,7 @@ namespace GrassApi
                     return Reply(404, "Transaksi tidak ditemukan");
                 return Reply(200, "OK", new JsonObject
                 {
-                    ["transactions"] = Transaction(tx),
+                    ["transactions"] = Transaction(store, tx),
                     ["time1"] = Store.JakartaNow.ToString("yyyy-MM-dd HH:mm:ss"),
                     ["time2"] = tx.Expired.ToString("yyyy-MM-dd HH:mm:ss"),
                 });
@@ -191,16 +192,16 @@ namespace GrassApi
                 {
                     ["id"] = "grass", ["payment_method_id"] = "00", ["name"] = "Saldo Deposit", ["status"] = s.User.Balance >= tx.Nta ? 1 : 0,
                     ["admin"] = 0, ["price"] = Price(0), ["saldo"] = s.User.Balance,
-                    ["message"] = s.User.Balance >= tx.Nta ? "" : "Saldo tidak mencukupi", ["images"] = new JsonArray(),
+                    ["message"] = s.User.Balance >= tx.Nta ? "" : "Saldo tidak mencukupi", ["images"] = new JsonArray("https://assets.example/bank/deposit.png"),
                 };
                 var vas = s.User.Banks.Where(x => x.Type == "VA").Select(x => (JsonNode)new JsonObject
                 {
                     ["id"] = "va_" + x.BankName.ToLower(), ["payment_method_id"] = "01", ["name"] = x.BankName + " Virtual Account", ["status"] = 1,
-                    ["admin"] = 4000, ["price"] = Price(4000), ["saldo"] = 0, ["message"] = "", ["images"] = new JsonArray(),
+                    ["admin"] = 4000, ["price"] = Price(4000), ["saldo"] = 0, ["message"] = "", ["images"] = new JsonArray("https://assets.example/bank/" + x.BankName.ToLower() + ".png"),
                 }).ToArray();
                 return Reply(200, "OK", new JsonObject
                 {
-                    ["service_id"] = "airlines",
+                    ["service_id"] = 1,
                     ["payments"] = new JsonArray(
                         new JsonObject { ["id"] = "00", ["name"] = "Deposit", ["services"] = new JsonArray(deposit) },
                         new JsonObject { ["id"] = "01", ["name"] = "Virtual Account", ["services"] = new JsonArray(vas) }),
@@ -215,8 +216,48 @@ namespace GrassApi
                 if ((string)tx.Payment["status"] == "payment-success")
                     return Reply(400, "Pembayaran sudah diterima dan tidak dapat dibatalkan");
                 tx.Payment = null;
+                store.CancelPayment(tx.Id.ToString());
                 return Reply(200, "Pembayaran dibatalkan");
             });
+
+            // The gateway's page for the transaction (the detail's "Lanjutkan Pembayaran"); a user without a PIN gets 404.
+            rest.MapSignedIn("/airlines/payments/url", store, (s, b, req) =>
+            {
+                var tx = Find(store, s.User, b);
+                if (tx == null)
+                    return Reply(400, "Transaksi tidak ditemukan");
+                if (string.IsNullOrEmpty(s.User.Pin))
+                    return Reply(404, "PIN belum diatur");
+                var error = Payable(tx);
+                return error != null ? Reply(400, error) : Reply(200, "OK", new JsonObject { ["url"] = Pay(store, req, tx, "grasspay", "Grass Pay", tx.Nta, 0, null) });
+            });
+
+            // A payment of the method picked in PaymentMethodSelector: the deposit ("grass") pays at once, a virtual
+            // account waits on the gateway's page. typeprice "paxpaid" pays the passengers' price, else the NTA.
+            rest.MapSignedIn("/payments/create", store, (s, b, req) =>
+            {
+                var tx = store.FlightTransactions.FirstOrDefault(x => x.User == s.User && x.Id.ToString() == Str(b, "trxid"));
+                if (tx == null)
+                    return Reply(404, "Transaksi tidak ditemukan");
+                var error = Payable(tx);
+                if (error != null)
+                    return Reply(400, error);
+                var price = Str(b, "typeprice") == "paxpaid" ? tx.TotalFare : tx.Nta;
+                var method = Str(b, "paymentid") ?? "";
+                if (method == "grass")
+                {
+                    if (!store.Charge(s.User, price, "flight|Tiket pesawat " + tx.Pnr + "|" + tx.Id))
+                        return Reply(400, "Saldo tidak mencukupi");
+                    return Reply(200, "OK", new JsonObject { ["url"] = Pay(store, req, tx, method, "Saldo Deposit", price, 0, null, true) });
+                }
+                var bank = s.User.Banks.FirstOrDefault(x => x.Type == "VA" && "va_" + x.BankName.ToLower() == method);
+                if (bank == null)
+                    return Reply(400, "Metode pembayaran tidak tersedia");
+                return Reply(200, "OK", new JsonObject { ["url"] = Pay(store, req, tx, method, bank.BankName + " Virtual Account", price, 4000, bank) });
+            });
+
+            rest.MapSignedIn("/airlines/refund", store, (s, b, req) => Request(store, s.User, b, true));
+            rest.MapSignedIn("/airlines/rebook", store, (s, b, req) => Request(store, s.User, b, false));
 
             root.MapGet("/airlines/receipt/{id}", (string id, string f) =>
             {
@@ -411,7 +452,7 @@ namespace GrassApi
                 Issue(store, tx);
             return Reply(200, "Booking berhasil", new JsonObject
             {
-                ["transaction"] = Transaction(tx),
+                ["transaction"] = Transaction(store, tx),
                 ["booking"] = Bookings(tx)[0].DeepClone(),
             });
         }
@@ -425,13 +466,123 @@ namespace GrassApi
                 return "Transaksi dengan status " + tx.Status + " tidak dapat diissued";
             if (tx.Expired <= Store.JakartaNow)
                 return "Batas waktu pembayaran booking sudah lewat";
-            if ((string)tx.Payment?["status"] != "payment-success" && !store.Charge(tx.User, tx.Nta, "Issued tiket pesawat " + tx.Pnr))
+            if ((string)tx.Payment?["status"] != "payment-success" && !store.Charge(tx.User, tx.Nta, "flight|Issued tiket pesawat " + tx.Pnr + "|" + tx.Id))
                 return "Saldo tidak mencukupi";
             tx.Status = "issued";
             var n = 0;
             foreach (JsonObject p in tx.Passengers)
                 p["ticket"] = "126" + tx.Id.ToString("D7") + (++n);
             return null;
+        }
+
+        /// <summary>
+        /// Why the transaction can't be paid now, or null.
+        /// </summary>
+        static string Payable(FlightTransaction tx)
+        {
+            if (tx.Status != "booking")
+                return "Transaksi dengan status " + tx.Status + " tidak dapat dibayar";
+            if (tx.Expired <= Store.JakartaNow)
+                return "Batas waktu pembayaran booking sudah lewat";
+            return (string)tx.Payment?["status"] == "payment-success" ? "Transaksi sudah dibayar" : null;
+        }
+
+        /// <summary>
+        /// The transaction's payment through the gateway (its reference the transaction id), waiting until paid; paid
+        /// at once when the deposit has paid it. The address of the gateway's page.
+        /// </summary>
+        static string Pay(Store store, HttpRequest req, FlightTransaction tx, string method, string name, decimal price, decimal admin, BankRecord bank, bool paid = false)
+        {
+            var payment = new JsonObject
+            {
+                ["payment_method_id"] = method == "grass" ? "00" : "01",
+                ["payment_service_id"] = method,
+                ["service_id"] = "1",
+                ["total_payment"] = price + admin,
+                ["admin"] = admin,
+                ["status"] = paid ? "payment-success" : "waiting-payment",
+                ["created_date"] = Store.JakartaNow.ToString("yyyy-MM-dd HH:mm:ss"),
+                ["expired_at"] = tx.Expired.ToString("yyyy-MM-dd HH:mm:ss"),
+                ["name"] = name,
+                ["bank"] = bank == null ? null : new JsonObject { ["bank_name"] = bank.BankName, ["number"] = bank.Number, ["owner_name"] = bank.OwnerName },
+            };
+            tx.Payment = payment;
+            var p = store.CreatePayment(req, tx.Id.ToString(), price + admin, "Tiket pesawat " + tx.Pnr, () => payment["status"] = "payment-success");
+            if (paid)
+                p.Status = "paid";
+            return p.Url;
+        }
+
+        /// <summary>
+        /// A refund or rebook request (FlightRefundReq): confirmed with the user's password, for passengers of an issued
+        /// transaction on its departure and/or return leg (departure_passenger_id, return_passenger_id), none asked for
+        /// there already; a QZ leg is not refunded; a rebook names the same flights on the new date and class
+        /// (departure_fare_id, return_fare_id). Kept in Store.FlightRefunds or Store.FlightRebooks.
+        /// </summary>
+        static IResult Request(Store store, UserRecord user, JsonObject b, bool refund)
+        {
+            var word = refund ? "refund" : "rebook";
+            if (Str(b, "password") != user.Password)
+                return Reply(401, "Password salah");
+            var tx = Find(store, user, b);
+            if (tx == null)
+                return Reply(404, "Transaksi tidak ditemukan");
+            if (tx.Status != "issued")
+                return Reply(400, "Hanya tiket yang sudah issued yang dapat di" + word);
+            var list = refund ? store.FlightRefunds : store.FlightRebooks;
+            var request = new FlightRequest { Id = (refund ? 5001 : 7001) + list.Count, TransactionId = tx.Id, Created = Store.JakartaNow };
+            foreach (var (dir, legs, key) in new[] { ("d", tx.Departure, "departure"), ("r", tx.Return, "return") })
+            {
+                var ids = (Str(b, key + "_passenger_id") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).ToList();
+                if (ids.Count == 0)
+                    continue;
+                var nos = string.Join(",", legs.Select(x => x.Leg.No));
+                if (legs.Count == 0)
+                    return Reply(400, "Transaksi ini tidak memiliki penerbangan pulang");
+                if (refund && legs.Any(x => x.Leg.Ac == "QZ"))
+                    return Reply(400, "Penerbangan " + nos + " tidak dapat direfund");
+                var pids = new List<long>();
+                foreach (var id in ids)
+                {
+                    if (!long.TryParse(id, out var pid) || pid <= tx.Id * 10 || pid > tx.Id * 10 + tx.Passengers.Count)
+                        return Reply(400, "Penumpang tidak ditemukan");
+                    if (LegStatus(store, tx, pid, dir) != null)
+                        return Reply(400, "Penumpang sudah diajukan refund atau rebook untuk penerbangan " + nos);
+                    pids.Add(pid);
+                }
+                List<FlightSegment> segments = null;
+                if (!refund)
+                {
+                    segments = (Str(b, key + "_fare_id") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(store.Segment).ToList();
+                    if (segments.Any(x => x == null) || string.Join(",", segments.Select(x => x.Leg.No)) != nos)
+                        return Reply(400, "Jadwal baru penerbangan " + nos + " tidak ditemukan");
+                    var seats = pids.Count(pid => Str(tx.Passengers[(int)(pid - tx.Id * 10 - 1)] as JsonObject, "type") != "inf");
+                    var full = segments.FirstOrDefault(x => x.Etd < Store.JakartaNow || store.SeatsLeft(x.Leg, x.Fare, x.Etd) < seats);
+                    if (full != null)
+                        return Reply(400, $"Kursi kelas {full.Fare.Sub} penerbangan {full.Leg.No} tidak tersedia");
+                }
+                request.Legs.Add(new FlightRequestLeg { Dir = dir, FlightNumbers = nos, PassengerIds = pids, NewSegments = segments });
+            }
+            if (request.Legs.Count == 0)
+                return Reply(400, "Pilih penumpang dan penerbangan yang akan di" + word);
+            list.Add(request);
+            var at = request.Created.ToString("yyyy-MM-dd HH:mm:ss");
+            return Reply(200, "Permintaan " + word + " berhasil dikirim", new JsonObject
+            {
+                ["airlines_transaction_id"] = tx.Id,
+                ["id"] = request.Id,
+                ["created_at"] = at,
+                ["updated_at"] = at,
+            });
+        }
+
+        /// <summary>
+        /// The status of a passenger's leg once a refund or rebook is asked for it, else null.
+        /// </summary>
+        static string LegStatus(Store store, FlightTransaction tx, long passengerId, string dir)
+        {
+            bool Asked(List<FlightRequest> list) => list.Any(r => r.TransactionId == tx.Id && r.Legs.Any(l => l.Dir == dir && l.PassengerIds.Contains(passengerId)));
+            return Asked(store.FlightRefunds) ? "refund-processed" : Asked(store.FlightRebooks) ? "rebook-processed" : null;
         }
 
         static FlightTransaction Find(Store store, UserRecord user, JsonObject b)
@@ -473,7 +624,11 @@ namespace GrassApi
                         ["etd"] = x.Etd.ToString("yyyy-MM-dd HH:mm:ss"),
                         ["eta"] = x.Eta.ToString("yyyy-MM-dd HH:mm:ss"),
                         ["stop"] = 0,
-                        ["baggages"] = new JsonArray(),
+                        ["baggages"] = new JsonArray(tx.Passengers.Select(p => (JsonNode)new JsonObject
+                        {
+                            ["fullname"] = (Str(p as JsonObject, "first_name") + " " + Str(p as JsonObject, "last_name")).Trim(),
+                            ["weight"] = 0,
+                        }).ToArray()),
                     }).ToArray()),
                 };
             }
@@ -486,7 +641,7 @@ namespace GrassApi
         /// <summary>
         /// A transaction in the app's report shape.
         /// </summary>
-        static JsonObject Transaction(FlightTransaction tx)
+        static JsonObject Transaction(Store store, FlightTransaction tx)
         {
             var n = 0;
             var status = tx.Status == "issued" ? "issued" : tx.Status == "canceled" ? "canceled" : "booking";
@@ -532,9 +687,9 @@ namespace GrassApi
                         {
                             ["airlines_transaction_id"] = tx.Id,
                             ["passenger_id"] = tx.Id * 10 + n,
-                            ["departure_status"] = status,
+                            ["departure_status"] = LegStatus(store, tx, tx.Id * 10 + n, "d") ?? status,
                             ["departure_ticket"] = Str(p, "ticket"),
-                            ["return_status"] = tx.Return.Count > 0 ? status : null,
+                            ["return_status"] = tx.Return.Count > 0 ? LegStatus(store, tx, tx.Id * 10 + n, "r") ?? status : null,
                             ["return_ticket"] = tx.Return.Count > 0 ? Str(p, "ticket") : null,
                         },
                     };

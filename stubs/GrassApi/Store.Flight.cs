@@ -1,5 +1,6 @@
 // Part of the stand-in for the app's REST backend: the flight seed data (data/flight.json: airports, daily legs with
-// their classes and seats, the schedules that join legs, saved passengers) and this run's flight transactions.
+// their classes and seats, the schedules that join legs, saved passengers), this run's flight transactions and the
+// refund and rebook requests made for them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -77,11 +78,42 @@ namespace GrassApi
         public JsonObject Payment;
     }
 
+    /// <summary>
+    /// A refund or rebook request (/airlines/refund, /airlines/rebook) for passengers of an issued transaction, on one
+    /// or both of its legs; request-processed until it is handled.
+    /// </summary>
+    public sealed class FlightRequest
+    {
+        public long Id;
+        public long TransactionId;
+        public List<FlightRequestLeg> Legs = new List<FlightRequestLeg>();
+        public string Status = "request-processed";
+        public DateTime Created;
+        /// <summary>
+        /// The passengers asked for on any leg, by the id the transaction's passengers carry.
+        /// </summary>
+        public List<long> Passengers => Legs.SelectMany(l => l.PassengerIds).Distinct().ToList();
+    }
+
+    /// <summary>
+    /// A leg of a request: "d" (departure) or "r" (return), its flight numbers, the passengers asked for on it and,
+    /// for a rebook, the new segments (same flights, the new date and class).
+    /// </summary>
+    public sealed class FlightRequestLeg
+    {
+        public string Dir;
+        public string FlightNumbers;
+        public List<long> PassengerIds;
+        public List<FlightSegment> NewSegments;
+    }
+
     public sealed partial class Store
     {
         FlightSeed _flight;
         public FlightSeed Flight => _flight ??= JsonSerializer.Deserialize<FlightSeed>(File.ReadAllText(Path.Combine(DataDir, "flight.json")), SeedJson);
         public List<FlightTransaction> FlightTransactions { get; } = new List<FlightTransaction>();
+        public List<FlightRequest> FlightRefunds { get; } = new List<FlightRequest>();
+        public List<FlightRequest> FlightRebooks { get; } = new List<FlightRequest>();
         /// <summary>
         /// How long a booking is held before it must be issued.
         /// </summary>

@@ -22,6 +22,34 @@ namespace TordaVia.Tests
 
         static string Run(string command) => Phone.Driver.Execute(command);
 
+        /// <summary>Signed in, CGK-DPS for one adult: the flight leaving at the time given, in its first class, to the summary.</summary>
+        static string OpenSummary(string departure)
+        {
+            OpenSearch();
+            Run("tap CARI");
+            Run("tap " + departure);
+            var summary = Run("tap LANJUTKAN");
+            Assert.Contains("== Ringkasan Pesanan ==", summary);
+            return summary;
+        }
+
+        /// <summary>Books the flight for Budi Santoso; the detail of the new transaction once it has loaded.</summary>
+        static string Book(string departure)
+        {
+            OpenSummary(departure);
+            Run("tap Penumpang Dewasa 1");
+            Run("pick TravelerTitle Tn.");
+            Run("type TravelerName Budi Santoso");
+            Run("type TravelerPhone 081234567890");
+            Run("tap SIMPAN");
+            Run("tap PESAN SEKARANG");
+            Run("answer Ya");
+            Assert.True(Phone.Driver.WaitFor("GA", TimeSpan.FromSeconds(5)) && Phone.Driver.WaitFor("Total Harga:", TimeSpan.FromSeconds(5)), Phone.Driver.Screen());
+            return Phone.Driver.Screen();
+        }
+
+        static Xamarin.Forms.INavigation Navigation => Xamarin.Forms.Application.Current.MainPage.Navigation;
+
         /// <summary>Taps an airport of the form and picks the one named from the list (loaded after a second).</summary>
         static string PickAirport(string shown, string pick)
         {
@@ -150,6 +178,53 @@ namespace TordaVia.Tests
             Assert.Contains("== Detail Penerbangan ==", detail);
             Assert.Contains("GA826", detail);
             Assert.DoesNotContain("PILIH PENERBANGAN", detail);
+        }
+
+        // The summary has a row per passenger; the traveler form refuses a missing title, a name that isn't letters and an
+        // adult without a phone, each with the app's message; a saved passenger (LiteDB) and a contact fill it, and the
+        // saved form comes back to its row. Booking with a row left empty is refused.
+        [Fact]
+        public void TheTravelerFormChecksItsFieldsAndFillsTheSummary()
+        {
+            OpenSummary("07:00 LT");
+            Assert.Contains("[alert] KESALAHAN: Lengkapi data semua penumpang terlebih dahulu", Run("tap PESAN SEKARANG"));
+            Run("answer OK");
+            Assert.Contains("== Data Dewasa 1 ==", Run("tap Penumpang Dewasa 1"));
+            Assert.Contains("Pilih titel penumpang", Run("tap SIMPAN"));
+            Run("pick TravelerTitle Tn.");
+            Run("type TravelerName B4");
+            Assert.Contains("Nama hanya boleh berisi huruf, minimal 2 karakter", Run("tap SIMPAN"));
+            Run("type TravelerName Budi Santoso");
+            Assert.Contains("Nomor telepon penumpang dewasa harus diisi", Run("tap SIMPAN"));
+            Run("tap PILIH DARI DAFTAR PENUMPANG");
+            var form = Run("tap Rina Wijaya");
+            Assert.Contains("[Entry TravelerName: Rina Wijaya]", form);
+            Assert.Contains("[Entry TravelerUid: C1234567]", form);
+            Run("tap KONTAK");
+            Assert.Contains("[Entry TravelerPhone: 081299990000]", Run("answer +62 812-9999-0000"));
+            var summary = Run("tap SIMPAN");
+            Assert.Contains("== Ringkasan Pesanan ==", summary);
+            Assert.Contains("Rina Wijaya", summary);
+            Assert.Contains("UBAH", summary);
+        }
+
+        // PESAN books the filled passengers through the stand-in and opens the new transaction: its status, the countdown
+        // to its time limit, the itinerary with its baggage, the passenger and the price.
+        [Fact]
+        public void BookingOpensTheNewTransactionsDetail()
+        {
+            var detail = Book("07:00 LT");
+            Assert.Contains("== Detail Transaksi ==", detail);
+            Assert.Contains("Kode Booking: TV0001", detail);
+            Assert.Contains("Status: booking", detail);
+            Assert.Contains("GA402", detail);
+            Assert.Contains("TANPA BAGASI", detail);
+            Assert.Contains("Budi Santoso", detail);
+            Assert.Contains("Total Harga: 1.650.000", detail);
+            Assert.Matches(@"Sisa waktu bayar: 2:59:\d+", Run("wait 1500"));
+            var tx = Phone.Backend.Store.FlightTransactions.Single();
+            Assert.Equal("Budi", (string)tx.Passengers[0]["first_name"]);
+            Assert.Equal("081234567890", tx.BuyerPhone);
         }
     }
 }

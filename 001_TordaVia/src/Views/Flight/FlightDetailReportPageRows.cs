@@ -1,12 +1,15 @@
+using System;
 using TordaVia.Models.APIModels.Flight;
 using TordaVia.ViewModels.Flight;
+using TordaVia.Views.Help;
 using Xamarin.Forms;
 
 namespace TordaVia.Views.Flight
 {
     /// <summary>
     /// The rows of the detail: FlightItemTemplate for the itineraries, anc (FlightDetailReportPage.3) for the
-    /// passengers, BaggageItemTemplate for a leg's extra baggage; and the page opened on a paid transaction.
+    /// passengers, BaggageItemTemplate for a leg's extra baggage; the page opened on a paid transaction, and the way to
+    /// the payment methods.
     /// </summary>
     public partial class FlightDetailReportPage
     {
@@ -16,6 +19,17 @@ namespace TordaVia.Views.Flight
         public FlightDetailReportPage(ReportPayment payment) : this()
         {
             (BindingContext as FlightDetailReportPageViewModel)?.GetReportDetail(payment.Name);
+        }
+
+        /// <summary>
+        /// The ways to pay the transaction (PaymentMethodSelector), with the detail drawn as its summary.
+        /// </summary>
+        private async void PaymentMethod_Clicked(object sender, EventArgs e)
+        {
+            var tx = ((FlightDetailReportPageViewModel)BindingContext).CurrentTransaction;
+            var selector = new PaymentMethodSelector(DetailBody, tx.Id.ToString(), tx.TotalFare, 0, false, tx.Passengers);
+            selector.SetExpired(tx.Expired);
+            await Navigation.PushAsync(selector);
         }
 
         private sealed partial class anc
@@ -36,11 +50,13 @@ namespace TordaVia.Views.Flight
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();
-            if (BindableLayout.GetItemTemplate(DepList) != null)
+            // Autowired inside InitializeComponent, before its fields are set: the lists are found by their names.
+            var dep = this.FindByName<StackLayout>("DepList");
+            if (dep == null || BindableLayout.GetItemTemplate(dep) != null)
                 return;
-            BindableLayout.SetItemTemplate(DepList, new DataTemplate(new FlightItemTemplate().LoadDataTemplate));
-            BindableLayout.SetItemTemplate(RetList, new DataTemplate(new FlightItemTemplate().LoadDataTemplate));
-            BindableLayout.SetItemTemplate(PassengerList, new DataTemplate(new anc { parentValues = new object[] { this } }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(dep, new DataTemplate(new FlightItemTemplate().LoadDataTemplate));
+            BindableLayout.SetItemTemplate(this.FindByName<StackLayout>("RetList"), new DataTemplate(new FlightItemTemplate().LoadDataTemplate));
+            BindableLayout.SetItemTemplate(this.FindByName<StackLayout>("PassengerList"), new DataTemplate(new anc { parentValues = new object[] { this } }.LoadDataTemplate));
         }
     }
 }

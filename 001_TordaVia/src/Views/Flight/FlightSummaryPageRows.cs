@@ -16,9 +16,11 @@ namespace TordaVia.Views.Flight
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();
-            if (BindableLayout.GetItemTemplate(TravelerList) != null)
+            // Autowired inside InitializeComponent, before its fields are set: the list is found by its name.
+            var list = this.FindByName<StackLayout>("TravelerList");
+            if (list == null || BindableLayout.GetItemTemplate(list) != null)
                 return;
-            BindableLayout.SetItemTemplate(TravelerList, new DataTemplate(() =>
+            BindableLayout.SetItemTemplate(list, new DataTemplate(() =>
             {
                 var row = (View)new TravelerHeaderTemplate { parentValues = new object[] { this } }.LoadDataTemplate();
                 var tap = new TapGestureRecognizer();
