@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace TordaVia.Tests
@@ -44,7 +46,7 @@ namespace TordaVia.Tests
             Run("tap SIMPAN");
             Run("tap PESAN SEKARANG");
             Run("answer Ya");
-            Assert.True(Phone.Driver.WaitFor("GA", TimeSpan.FromSeconds(5)) && Phone.Driver.WaitFor("Total Harga:", TimeSpan.FromSeconds(5)), Phone.Driver.Screen());
+            Assert.True(Phone.Driver.WaitFor("Total Harga:", TimeSpan.FromSeconds(5)), Phone.Driver.Screen());
             return Phone.Driver.Screen();
         }
 
@@ -225,6 +227,160 @@ namespace TordaVia.Tests
             var tx = Phone.Backend.Store.FlightTransactions.Single();
             Assert.Equal("Budi", (string)tx.Passengers[0]["first_name"]);
             Assert.Equal("081234567890", tx.BuyerPhone);
+        }
+
+        // The payment methods of a booking: a virtual account opens the gateway's page, which stays waiting while unpaid;
+        // once paid, the return address opens the paid transaction, which ISSUED issues (the deposit is not touched).
+        [Fact]
+        public void AVirtualAccountPaysThroughTheGatewayThenIssues()
+        {
+            Book("07:00 LT");
+            Run("tap PILIH METODE PEMBAYARAN");
+            Assert.True(Phone.Driver.WaitFor("Virtual Account", TimeSpan.FromSeconds(5)), Phone.Driver.Screen());
+            Run("tap Virtual Account");
+            Assert.Contains("IDR 1.604.500", Run("tap bni.png"));
+            Run("tap BAYAR");
+            Assert.Contains("[web] Menunggu Pembayaran", Run("answer Ya"));
+            Assert.Contains("== Pembayaran ==", Run("wait 2500"));
+            Assert.True(Phone.Backend.Store.MarkPaid("24001"));
+            Assert.True(Phone.Driver.WaitFor("Pembayaran diterima: BNI Virtual Account", TimeSpan.FromSeconds(6)), Phone.Driver.Screen());
+            Assert.DoesNotContain(Navigation.NavigationStack, p => p is Views.Help.PaymentWebPage || p is Views.Help.PaymentMethodSelector);
+            Assert.Contains("[alert] ISSUED BOOKING: Lanjutkan issued booking?", Run("tap ISSUED"));
+            Run("answer Ya");
+            Assert.True(Phone.Driver.WaitFor("Status: issued", TimeSpan.FromSeconds(5)), Phone.Driver.Screen());
+            Assert.Equal(1250000m, Phone.Backend.Store.Users[0].Balance);
+        }
+
+        // The deposit, the method checked first, pays at once: the balance gives the NTA (in the balance book as a flight
+        // payment) and ISSUED takes nothing more.
+        [Fact]
+        public void TheDepositPaysAtOnceAndIssues()
+        {
+            Book("09:30 LT");
+            Run("tap PILIH METODE PEMBAYARAN");
+            Assert.True(Phone.Driver.WaitFor("IDR 1.250.000", TimeSpan.FromSeconds(5)), Phone.Driver.Screen());
+            Run("tap BAYAR");
+            Run("answer Ya");
+            Assert.True(Phone.Driver.WaitFor("Pembayaran diterima: Saldo Deposit", TimeSpan.FromSeconds(6)), Phone.Driver.Screen());
+            var store = Phone.Backend.Store;
+            Assert.Equal(1250000m - 950600m, store.Users[0].Balance);
+            Assert.Equal("flight|Tiket pesawat TV0001|24001", store.Movements.Last().Description);
+            Run("tap ISSUED");
+            Run("answer Ya");
+            Assert.True(Phone.Driver.WaitFor("Status: issued", TimeSpan.FromSeconds(5)), Phone.Driver.Screen());
+            Assert.Equal(1250000m - 950600m, store.Users[0].Balance);
+        }
+
+        // LANJUTKAN PEMBAYARAN without a PIN (the server's 404) sets one first, as the app says, then opens the gateway's
+        // page; once paid, the detail reloads paid.
+        [Fact]
+        public void ContinuingPaymentWithoutAPinSetsOneThenPays()
+        {
+            Book("07:00 LT");
+            lock (Phone.Backend.Store.Sync)
+                Phone.Backend.Store.Users[0].Pin = null;
+            Assert.Contains("[alert] KESALAHAN: Anda belum mengatur PIN", Run("tap LANJUTKAN PEMBAYARAN"));
+            Assert.Contains("Atur PIN", Run("answer ATUR PIN"));
+            Run("type PinEntry 246810");
+            Run("tap KIRIM");
+            Run("type PinEntry 246810");
+            var paying = Run("tap KIRIM");
+            Assert.True(paying.Contains("[web] Menunggu Pembayaran") || Phone.Driver.WaitFor("[web] Menunggu Pembayaran", TimeSpan.FromSeconds(5)), paying);
+            Assert.Equal("246810", Phone.Backend.Store.Users[0].Pin);
+            Assert.True(Phone.Backend.Store.MarkPaid("24001"));
+            Assert.True(Phone.Driver.WaitFor("Pembayaran diterima: Grass Pay", TimeSpan.FromSeconds(6)), Phone.Driver.Screen());
+        }
+
+        // Batalkan asks first, then cancels the held booking through the stand-in; the detail reloads canceled.
+        [Fact]
+        public void CancelingAHeldBooking()
+        {
+            Book("07:00 LT");
+            Assert.Contains("[alert] CANCEL BOOKING: Yakin ingin membatalkan booking?", Run("tap Batalkan"));
+            Assert.Contains("[alert] CANCEL BOOKING: Booking TV0001 berhasil dibatalkan", Run("answer YA"));
+            Run("answer OK");
+            Assert.True(Phone.Driver.WaitFor("Status: canceled", TimeSpan.FromSeconds(5)), Phone.Driver.Screen());
+            Assert.Equal("canceled", Phone.Backend.Store.FlightTransactions.Single().Status);
+        }
+
+        // A QZ fare is booked through /airlines/booking_issued and issued at once from the deposit; the issued booking's
+        // e-ticket, with its price, opens in the PDF viewer and is shared as the PDF the stand-in makes from it.
+        [Fact]
+        public void AnIssuedBookingSharesItsETicket()
+        {
+            var detail = Book("13:20 LT");
+            Assert.Contains("Status: issued", detail);
+            Assert.Equal(1250000m - 863300m, Phone.Backend.Store.Users[0].Balance);
+            Assert.Contains("[sheet] Tampilan Harga", Run("tap E-TIKET"));
+            Assert.Contains("pdf-viewer.example", Run("answer Tampilkan Harga"));
+            var shared = Regex.Match(Run("tap Share"), @"\[share\] Flight e-Ticket: (\S+\.pdf)");
+            Assert.True(shared.Success, Phone.Driver.Screen());
+            var pdf = File.ReadAllText(shared.Groups[1].Value);
+            Assert.Contains("TV0001", pdf);
+            Assert.Contains("QZ7510 kelas E CGK", pdf);
+            Assert.Contains("Total: ", pdf);
+        }
+
+        // Refund on an issued booking: the passengers and legs are picked, the password confirms it (a wrong one is
+        // refused), the stand-in records the request, and the same passenger and leg can't be asked for twice.
+        [Fact]
+        public void ARefundIsAskedForPassengersAndLegsWithThePassword()
+        {
+            Book("09:30 LT");
+            Run("tap ISSUED");
+            Run("answer Ya");
+            Assert.True(Phone.Driver.WaitFor("Status: issued", TimeSpan.FromSeconds(5)), Phone.Driver.Screen());
+            Assert.Contains("== Refund Tiket ==", Run("tap Refund"));
+            Assert.Contains("[alert] KESALAHAN: Pilih penumpang yang akan direfund", Run("tap AJUKAN REFUND"));
+            Run("answer OK");
+            Run("tap MR Budi Santoso");
+            Run("tap Pergi: JT34");
+            Run("type PasswordEntry rahasia");
+            Run("tap AJUKAN REFUND");
+            Assert.Contains("[alert] GAGAL: Password salah", Run("answer Ya"));
+            Run("answer OK");
+            Run("type PasswordEntry rahasia123");
+            Run("tap AJUKAN REFUND");
+            Assert.Contains("[alert] Refund Tiket: Permintaan refund nomor 5001 terkirim", Run("answer Ya"));
+            Assert.Contains("== Detail Transaksi ==", Run("answer OK"));
+            var refund = Phone.Backend.Store.FlightRefunds.Single();
+            Assert.Equal(24001, refund.TransactionId);
+            Assert.Equal(new long[] { 240011 }, refund.Passengers);
+            Assert.Equal("d JT34", refund.Legs.Single().Dir + " " + refund.Legs.Single().FlightNumbers);
+            Run("tap Refund");
+            Run("tap MR Budi Santoso");
+            Run("tap Pergi: JT34");
+            Run("type PasswordEntry rahasia123");
+            Run("tap AJUKAN REFUND");
+            Assert.Contains("[alert] GAGAL: Penumpang sudah diajukan refund atau rebook untuk penerbangan JT34", Run("answer Ya"));
+        }
+
+        // A QZ leg can't be refunded (the detail turns it off); a rebook of it picks a new date, whose classes of the
+        // same flight the stand-in lists, and is recorded with the new fare.
+        [Fact]
+        public void AQzLegIsNotRefundedButRebooksToANewDate()
+        {
+            Book("13:20 LT");
+            Assert.Contains("Penerbangan pergi tidak dapat direfund", Run("tap Refund"));
+            Run("tap MR Budi Santoso");
+            Run("tap Pergi: QZ7510");
+            Assert.Contains("[alert] KESALAHAN: Pilih penerbangan yang akan direfund", Run("tap AJUKAN REFUND"));
+            Run("answer OK");
+            Run("back");
+            Assert.Contains("== Rebook Tiket ==", Run("tap Rebook"));
+            Run("tap MR Budi Santoso");
+            Run("tap Pergi: QZ7510");
+            var day = DateTime.Now.AddDays(4);
+            Run("type PasswordEntry rahasia123");
+            Assert.Contains("[alert] KESALAHAN: Pilih jadwal baru penerbangan pergi", Run("tap AJUKAN REBOOK"));
+            Run("answer OK");
+            Run("date PergiDate " + day.ToString("yyyy-MM-dd"));
+            Assert.Contains("✓ QZ7510", Run("tap QZ7510 ·"));
+            Run("tap AJUKAN REBOOK");
+            Assert.Contains("[alert] Rebook Tiket: Permintaan rebook nomor 7001 terkirim", Run("answer Ya"));
+            var leg = Phone.Backend.Store.FlightRebooks.Single().Legs.Single();
+            Assert.Equal("QZ7510.E." + day.ToString("yyyyMMdd"), leg.NewSegments.Single().Id);
+            Assert.Empty(Phone.Backend.Store.FlightRefunds);
         }
     }
 }

@@ -189,7 +189,7 @@ namespace TordaVia.Views.Flight
             var labels = new List<(RebookAirForm fare, Label label)>();
             foreach (var f in fares)
             {
-                f.Label = $"{f.FlightNo} · {f.ClassLabel} · {PaymentMethodSelector.ToRupiah(f.RealPrice)}";
+                f.Label = $"{f.FlightNo} · {f.ClassLabel}{(string.IsNullOrEmpty(f.SubClass) ? "" : " (" + f.SubClass + ")")} · {PaymentMethodSelector.ToRupiah(f.RealPrice)}";
                 var label = new Label { Text = f.Label, Padding = new Thickness(0, 6) };
                 var tap = new TapGestureRecognizer();
                 tap.Tapped += (s, e) =>
