@@ -93,6 +93,9 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<BRABEVIOAcademyPage>();
             containerRegistry.RegisterForNavigation<ContactUsPage>();
             containerRegistry.RegisterForNavigation<PhotoViewSlider>();
+            containerRegistry.RegisterForNavigation<TravelerEditPagePop>();
+            containerRegistry.RegisterForNavigation<FlightReportRefundPage>();
+            containerRegistry.RegisterForNavigation<FlightRefundDetailpage>();
         }
     }
 }

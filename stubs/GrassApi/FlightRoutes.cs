@@ -517,7 +517,7 @@ namespace GrassApi
         /// A refund or rebook request (FlightRefundReq): confirmed with the user's password, for passengers of an issued
         /// transaction on its departure and/or return leg (departure_passenger_id, return_passenger_id), none asked for
         /// there already; a QZ leg is not refunded; a rebook names the same flights on the new date and class
-        /// (departure_fare_id, return_fare_id). Kept in Store.FlightRefunds or Store.FlightRebooks.
+        /// (departure_fare_id, return_fare_id), kept as its Reason. Kept in Store.FlightRefunds or Store.FlightRebooks.
         /// </summary>
         static IResult Request(Store store, UserRecord user, JsonObject b, bool refund)
         {
@@ -530,7 +530,8 @@ namespace GrassApi
             if (tx.Status != "issued")
                 return Reply(400, "Hanya tiket yang sudah issued yang dapat di" + word);
             var list = refund ? store.FlightRefunds : store.FlightRebooks;
-            var request = new FlightRequest { Id = (refund ? 5001 : 7001) + list.Count, TransactionId = tx.Id, Created = Store.JakartaNow };
+            var request = new FlightRequestRecord { Id = (refund ? 5001 : 7001) + list.Count, TransactionId = tx.Id, Created = Store.JakartaNow };
+            var rebooked = new List<string>();
             foreach (var (dir, legs, key) in new[] { ("d", tx.Departure, "departure"), ("r", tx.Return, "return") })
             {
                 var ids = (Str(b, key + "_passenger_id") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).ToList();
@@ -550,21 +551,24 @@ namespace GrassApi
                         return Reply(400, "Penumpang sudah diajukan refund atau rebook untuk penerbangan " + nos);
                     pids.Add(pid);
                 }
-                List<FlightSegment> segments = null;
                 if (!refund)
                 {
-                    segments = (Str(b, key + "_fare_id") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(store.Segment).ToList();
+                    var segments = (Str(b, key + "_fare_id") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(store.Segment).ToList();
                     if (segments.Any(x => x == null) || string.Join(",", segments.Select(x => x.Leg.No)) != nos)
                         return Reply(400, "Jadwal baru penerbangan " + nos + " tidak ditemukan");
                     var seats = pids.Count(pid => Str(tx.Passengers[(int)(pid - tx.Id * 10 - 1)] as JsonObject, "type") != "inf");
                     var full = segments.FirstOrDefault(x => x.Etd < Store.JakartaNow || store.SeatsLeft(x.Leg, x.Fare, x.Etd) < seats);
                     if (full != null)
                         return Reply(400, $"Kursi kelas {full.Fare.Sub} penerbangan {full.Leg.No} tidak tersedia");
+                    rebooked.AddRange(segments.Select(x => $"{x.Leg.No} kelas {x.Fare.Sub} {x.Etd:dd MMM yyyy HH:mm}"));
                 }
-                request.Legs.Add(new FlightRequestLeg { Dir = dir, FlightNumbers = nos, PassengerIds = pids, NewSegments = segments });
+                request.Legs.Add(dir);
+                request.Passengers = request.Passengers.Union(pids).ToList();
             }
             if (request.Legs.Count == 0)
                 return Reply(400, "Pilih penumpang dan penerbangan yang akan di" + word);
+            if (!refund)
+                request.Reason = string.Join(", ", rebooked);
             list.Add(request);
             var at = request.Created.ToString("yyyy-MM-dd HH:mm:ss");
             return Reply(200, "Permintaan " + word + " berhasil dikirim", new JsonObject
@@ -581,7 +585,7 @@ namespace GrassApi
         /// </summary>
         static string LegStatus(Store store, FlightTransaction tx, long passengerId, string dir)
         {
-            bool Asked(List<FlightRequest> list) => list.Any(r => r.TransactionId == tx.Id && r.Legs.Any(l => l.Dir == dir && l.PassengerIds.Contains(passengerId)));
+            bool Asked(List<FlightRequestRecord> list) => list.Any(r => r.TransactionId == tx.Id && r.Legs.Contains(dir) && r.Passengers.Contains(passengerId));
             return Asked(store.FlightRefunds) ? "refund-processed" : Asked(store.FlightRebooks) ? "rebook-processed" : null;
         }
 

@@ -346,7 +346,7 @@ namespace TordaVia.Tests
             var refund = Phone.Backend.Store.FlightRefunds.Single();
             Assert.Equal(24001, refund.TransactionId);
             Assert.Equal(new long[] { 240011 }, refund.Passengers);
-            Assert.Equal("d JT34", refund.Legs.Single().Dir + " " + refund.Legs.Single().FlightNumbers);
+            Assert.Equal("d", refund.Legs.Single());
             Run("tap Refund");
             Run("tap MR Budi Santoso");
             Run("tap Pergi: JT34");
@@ -378,8 +378,9 @@ namespace TordaVia.Tests
             Assert.Contains("✓ QZ7510", Run("tap QZ7510 ·"));
             Run("tap AJUKAN REBOOK");
             Assert.Contains("[alert] Rebook Tiket: Permintaan rebook nomor 7001 terkirim", Run("answer Ya"));
-            var leg = Phone.Backend.Store.FlightRebooks.Single().Legs.Single();
-            Assert.Equal("QZ7510.E." + day.ToString("yyyyMMdd"), leg.NewSegments.Single().Id);
+            var rebook = Phone.Backend.Store.FlightRebooks.Single();
+            Assert.Equal("d", rebook.Legs.Single());
+            Assert.Equal("QZ7510 kelas E " + day.ToString("dd MMM yyyy") + " 13:20", rebook.Reason);
             Assert.Empty(Phone.Backend.Store.FlightRefunds);
         }
     }
