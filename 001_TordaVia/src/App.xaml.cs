@@ -59,6 +59,8 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<UpgradeLevelPage, UpgradeLevelPageVM>();
             containerRegistry.RegisterForNavigation<TrainSearchPage, TrainSearchPageViewModel>();
             containerRegistry.RegisterForNavigation<HotelSearchPage>();
+            containerRegistry.RegisterForNavigation<HotelSearchResultPage>();
+            Prism.Mvvm.ViewModelLocationProvider.Register<HotelSearchPagePopup, TordaVia.ViewModels.Hotel.HotelSearchPageViewModel>();
             containerRegistry.RegisterForNavigation<FreeUserRegPage, FreeUserRegPageViewModel>();
         }
     }

@@ -141,6 +141,8 @@ namespace DeviceStandIn
                     return null;
                 });
             }
+            if (NavigationPage.GetTitleView(leaf) is View titleView)
+                Read(titleView, 1);
             ReadChildren(leaf, 1);
         }
 
@@ -225,6 +227,9 @@ namespace DeviceStandIn
             }
         }
 
+        /// <summary>
+        /// Every row is on the screen, so each read tells the list its rows appear (ItemAppearing), as scrolling does.
+        /// </summary>
         void ReadList(ListView list, int depth)
         {
             ReadHeader(list.Header, depth);
@@ -240,6 +245,7 @@ namespace DeviceStandIn
                     {
                         int gi = g, ii = i;
                         var cell = group[i];
+                        list.SendCellAppearing(cell);
                         ReadCell(cell, depth, () => Row(list, cell, () => list.NotifyRowTapped(gi, ii, cell)));
                     }
                 }
@@ -250,6 +256,7 @@ namespace DeviceStandIn
                 {
                     int ii = i;
                     var cell = cells[i];
+                    list.SendCellAppearing(cell);
                     ReadCell(cell, depth, () => Row(list, cell, () => list.NotifyRowTapped(ii, cell)));
                 }
             }

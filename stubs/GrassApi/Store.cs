@@ -127,6 +127,10 @@ namespace GrassApi
         /// Every request works on the state under this lock.
         /// </summary>
         public object Sync { get; } = new object();
+        /// <summary>
+        /// The folder of the seed files, for the parts an area reads on first use.
+        /// </summary>
+        public string DataDir { get; private set; }
         public List<UserRecord> Users { get; private set; }
         public List<NewsRecord> News { get; private set; }
         public List<BannerRecord> Banners { get; private set; }
@@ -170,6 +174,7 @@ namespace GrassApi
                 News = Read<List<NewsRecord>>("news.json"),
                 Banners = Read<List<BannerRecord>>("banners.json"),
                 Home = Read<HomeSettings>("home.json"),
+                DataDir = dataDir,
             };
         }
 

@@ -86,6 +86,11 @@ namespace TordaVia.Models.Hotel
         public String filter_by { get; set; }
         public String min { get; set; }
         public String max { get; set; }
+
+        /// <summary>
+        /// Some option of the filter is ticked.
+        /// </summary>
+        public bool IsSelected => options != null && options.Any(o => o.IsChecked);
     }
 
     /// <summary>

@@ -325,6 +325,8 @@ namespace TordaVia.ViewModels.Hotel
         public void SetSearchInit(HotelSearchQuery query)
         {
             HotelSelected = query.City;
+            // The destination as the picker gives it, which a search again keeps in its history.
+            HotelSelectedItem = new HotelSearchItem { id = query.City.Id, code = query.City.Id, name = query.City.City, city = query.City.Kota, country = query.City.Negara, Type = query.City.Type };
             CheckinDate = query.CheckinDate;
             CheckoutDate = query.CheckoutDate;
             Night = query.Nights - 1;

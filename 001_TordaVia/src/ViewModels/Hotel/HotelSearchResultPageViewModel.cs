@@ -260,6 +260,42 @@ namespace TordaVia.ViewModels.Hotel
             SearchUi = searchui;
         }
 
+        bool _isFilterShow;
+        /// <summary>
+        /// The sort and filter sheet is open.
+        /// </summary>
+        public bool IsFilterShow { get => _isFilterShow; set => SetProperty(ref _isFilterShow, value); }
+
+        public ICommand GoSortFilterCommand => new Command(() => IsFilterShow = true);
+
+        /// <summary>
+        /// Closes the sheet, dropping the choices not applied.
+        /// </summary>
+        public ICommand CloseFilterCommand => new Command(() =>
+        {
+            UndoSortFiler();
+            IsFilterShow = false;
+        });
+
+        /// <summary>
+        /// "Terapkan": searches again with the sheet's choices when they differ from what is applied.
+        /// </summary>
+        public ICommand GoFilterViewCommand => new Command(() =>
+        {
+            if (IsFilterSortChanged())
+                ApplySortFiler();
+            IsFilterShow = false;
+        });
+
+        public ICommand HotelSearchResetFilterCommand => new Command(() => ResetSortFiler());
+
+        public ICommand GoBackFucCommand => new Command(async () => await _navigationService.GoBackAsync());
+
+        /// <summary>
+        /// "GANTI": shows the search form over the results; the page runs it off the main thread.
+        /// </summary>
+        public ICommand GoChangeCommand => new Command(() => Device.BeginInvokeOnMainThread(() => SearchUi.Show()));
+
         public ICommand OnSearchExecuted
         {
             get
@@ -1108,7 +1144,7 @@ namespace TordaVia.ViewModels.Hotel
         public void OnNavigatedTo(INavigationParameters parameters)
         {
             // SetSearchUi must have been called before a query arrives, because SearchUi is used
-            // here without a null check. Without a query, nothing is loaded.
+            // here without a null check (the page calls it). Without a query, nothing is loaded.
             var hq = parameters.GetValue<HotelSearchQuery>(HOTEL_QUERY);
             var hi = parameters.GetValue<HotelSearchItem>(HOTEL_SELECTED_DETAIL);
             if (hq != null)
@@ -1117,6 +1153,11 @@ namespace TordaVia.ViewModels.Hotel
                 HotelItem = hi;
                 SearchUi.vm.SetSearchInit(hq);
                 LoadingHotel2(hq, "", CurPage);
+            }
+            else
+            {
+                // Back from the calendar the search form opened: the date is the form's.
+                SearchUi.vm.OnNavigatedTo(parameters);
             }
             return;
         }

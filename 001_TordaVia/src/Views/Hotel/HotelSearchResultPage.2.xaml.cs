@@ -1,16 +1,13 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
-using TordaVia.Template;
 using TordaVia.Models;
 using Prism.Navigation;
 using TordaVia.ViewModels;
 using Prism;
-using TordaVia.Helper;
 using Prism.Events;
 using TordaVia.Services;
 using Xamarin.Forms.PlatformConfiguration;
-using TordaVia.Views.MyAccount;
 using Xamarin.Essentials;
 using TordaVia.Resources;
 using Plugin.Multilingual;
@@ -22,8 +19,15 @@ namespace TordaVia.Views.Hotel
 {
     public partial class HotelSearchResultPage : ContentPage
     {
-        private sealed partial class ResultItemTemplate
+        /// <summary>
+        /// A hotel row of the result list; root is the page whose resources it reads first.
+        /// </summary>
+        private sealed partial class HotelItemTemplate
         {
+            internal HotelSearchResultPage root;
+
+            private object[] parentValues => new object[] { root };
+
             internal object LoadDataTemplate()
             {
                 // This builds a fresh cell with its own view tree on every call, so no element is
@@ -220,6 +224,64 @@ namespace TordaVia.Views.Hotel
                         return value;
                 }
                 return Xamarin.Forms.Application.Current.Resources[key];
+            }
+        }
+
+        /// <summary>
+        /// A sort option (HotelSort) of the sort and filter sheet: a radio button of the "hotelsort" group, whose
+        /// value is the sort sent.
+        /// </summary>
+        private sealed class SortOptionTemplate
+        {
+            internal HotelSearchResultPage root;
+
+            internal object LoadDataTemplate()
+            {
+                var radio = new RadioButton { TextColor = Color.FromHex("#333333") };
+                radio.SetBinding(RadioButton.ContentProperty, "name");
+                radio.SetBinding(RadioButton.ValueProperty, "value");
+                return radio;
+            }
+        }
+
+        /// <summary>
+        /// A checkbox filter (HotelFilter): its name and a check box per option; tapping an option's name ticks it too.
+        /// </summary>
+        private sealed class FilterOptionTemplate
+        {
+            internal HotelSearchResultPage root;
+
+            internal object LoadDataTemplate()
+            {
+                var title = new Label { TextColor = Color.FromHex("#555555"), Margin = new Thickness(0, 10, 0, 0) };
+                title.SetBinding(Label.TextProperty, "name");
+                var options = new StackLayout { Spacing = 0 };
+                options.SetBinding(BindableLayout.ItemsSourceProperty, "options");
+                BindableLayout.SetItemTemplate(options, new DataTemplate(() =>
+                {
+                    var check = new CheckBox { Color = root.GetAccentColor() };
+                    check.SetBinding(CheckBox.IsCheckedProperty, "IsChecked");
+                    var name = new Label { VerticalOptions = LayoutOptions.Center, TextColor = Color.FromHex("#333333") };
+                    name.SetBinding(Label.TextProperty, "name");
+                    var tap = new TapGestureRecognizer();
+                    tap.Tapped += (s, e) => check.IsChecked = !check.IsChecked;
+                    name.GestureRecognizers.Add(tap);
+                    return new StackLayout { Orientation = StackOrientation.Horizontal, Children = { check, name } };
+                }));
+                return new StackLayout { Children = { title, options } };
+            }
+        }
+
+        /// <summary>
+        /// A min-max filter (HotelFilter), e.g. the price range.
+        /// </summary>
+        private sealed class FilterInputTemplate
+        {
+            internal HotelSearchResultPage root;
+
+            internal object LoadDataTemplate()
+            {
+                return root.CreatePriceRangeTemplate().CreateContent();
             }
         }
     }

@@ -5,13 +5,11 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using TordaVia.ViewModels;
+using TordaVia.ViewModels.Hotel;
 using Prism.Ioc;
 
-using TordaVia.Models.Hotels;
 using Xamarin.Essentials;
-using TordaVia.Services.Hotel;
 using SlideOverKit;
-using TordaVia.ApiResults.Hotels;
 using Rg.Plugins.Popup.Services;
 using TordaVia.Helpers;
 using TordaVia.Controls;
@@ -36,6 +34,7 @@ namespace TordaVia.Views.Hotel
         public HotelSearchResultPage()
         {
             InitializeComponent();
+            (BindingContext as HotelSearchResultPageViewModel).SetSearchUi(searchui);
         }
 
         /// <summary>
@@ -361,6 +360,7 @@ namespace TordaVia.Views.Hotel
                 TranslationY = 10
             };
             Grid.SetRowSpan(filterpop, 2);
+            filterpop.SetBinding(VisualElement.IsVisibleProperty, "IsFilterShow");
 
             var filterOverlay = new BoxView { Color = Color.FromHex("#AA000000") };
             filterOverlay.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsVisible", source: filterpop));
