@@ -62,6 +62,7 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<HotelSearchResultPage>();
             Prism.Mvvm.ViewModelLocationProvider.Register<HotelSearchPagePopup, TordaVia.ViewModels.Hotel.HotelSearchPageViewModel>();
             containerRegistry.RegisterForNavigation<FreeUserRegPage, FreeUserRegPageViewModel>();
+            containerRegistry.RegisterForNavigation<CalendarSelectorPage>();
         }
     }
 }
