@@ -60,6 +60,9 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<TrainSearchPage, TrainSearchPageViewModel>();
             containerRegistry.RegisterForNavigation<HotelSearchPage>();
             containerRegistry.RegisterForNavigation<HotelSearchResultPage>();
+            containerRegistry.RegisterForNavigation<HotelDetailPage>();
+            containerRegistry.RegisterForNavigation<HotelReportPage>();
+            containerRegistry.RegisterForNavigation<HotelReportDetailPage>();
             Prism.Mvvm.ViewModelLocationProvider.Register<HotelSearchPagePopup, TordaVia.ViewModels.Hotel.HotelSearchPageViewModel>();
             containerRegistry.RegisterForNavigation<FreeUserRegPage, FreeUserRegPageViewModel>();
             containerRegistry.RegisterForNavigation<CalendarSelectorPage>();

@@ -143,7 +143,7 @@ namespace DeviceStandIn
                         Thread.Sleep(ms);
                     break;
                 default:
-                    error = "commands: show, tap TEXT, type NAME TEXT (NAME may be \"quoted\"), pick NAME ITEM, date NAME yyyy-MM-dd, answer TEXT, back, wait MS, quit";
+                    error = "commands: show, tap TEXT, type NAME TEXT (NAME may be \"quoted\"), pick NAME ITEM (a picker's item, a stepper's value), date NAME yyyy-MM-dd, answer TEXT, back, wait MS, quit";
                     break;
             }
             if (error != null)
@@ -275,9 +275,17 @@ namespace DeviceStandIn
             if (name == null)
                 return "pick NAME ITEM";
             var screen = new ScreenReader(null, null).Read();
-            var node = screen.Find(name, n => n.Element is Picker, byText: false);
+            var node = screen.Find(name, n => n.Element is Picker || n.Element is Stepper, byText: false);
             if (node == null)
                 return "no picker called \"" + name + "\" on the screen";
+            if (node.Element is Stepper stepper)
+            {
+                // Its - and + buttons step to any value between its minimum and maximum.
+                if (!double.TryParse(item, NumberStyles.Float, CultureInfo.InvariantCulture, out var value) || value < stepper.Minimum || value > stepper.Maximum)
+                    return name + " goes from " + stepper.Minimum + " to " + stepper.Maximum;
+                stepper.Value = value;
+                return null;
+            }
             var picker = (Picker)node.Element;
             var items = picker.Items.ToList();
             var i = items.FindIndex(s => s == item);

@@ -191,6 +191,9 @@ namespace DeviceStandIn
                 case Switch sw:
                     Shown(sw, depth, "[Switch " + label + (sw.IsToggled ? "on" : "off") + "]", null);
                     break;
+                case Stepper st:
+                    Shown(st, depth, "[Stepper " + label + st.Value + "]", null);
+                    break;
                 case CheckBox cb:
                     Shown(cb, depth, "[CheckBox " + label + (cb.IsChecked ? "x" : " ") + "]", null);
                     break;

@@ -6,12 +6,18 @@ using Xamarin.Forms.Xaml;
 
 namespace TordaVia.Views.Hotel
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class HotelDetailPage : ContentPage
 	{
-		public HotelDetailPage()
+		/// <summary>
+		/// A room of the list: the room itself (CreateRoomItemView) beside the XAML's cell, its button.
+		/// </summary>
+		private DataTemplate RoomItemTemplate(DataTemplate button)
 		{
-			InitializeComponent();
+			return new DataTemplate(() => new Grid
+			{
+				ColumnDefinitions = { new ColumnDefinition { Width = GridLength.Star }, new ColumnDefinition { Width = GridLength.Auto } },
+				Children = { CreateRoomItemView(), (View)button.CreateContent() }
+			});
 		}
 
 		private View CreateRoomItemView()

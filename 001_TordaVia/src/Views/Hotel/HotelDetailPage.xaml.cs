@@ -24,6 +24,7 @@ namespace TordaVia.Views.Hotel
         public HotelDetailPage()
         {
             InitializeComponent();
+            RoomList.ItemTemplate = RoomItemTemplate(RoomList.ItemTemplate);
 
             _bc = BindingContext as HotelDetailPageViewModel;
 
@@ -48,6 +49,7 @@ namespace TordaVia.Views.Hotel
         public HotelDetailPage(HotelSearchItem item, HotelSearchQuery q)
         {
             InitializeComponent();
+            RoomList.ItemTemplate = RoomItemTemplate(RoomList.ItemTemplate);
 
             _bc = BindingContext as HotelDetailPageViewModel;
 

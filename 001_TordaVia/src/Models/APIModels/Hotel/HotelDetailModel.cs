@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Newtonsoft.Json;
 
 namespace TordaVia.Models.APIModels.Hotel
@@ -33,6 +34,12 @@ namespace TordaVia.Models.APIModels.Hotel
     {
         [JsonProperty("status")]
         public HotelResponseStatus Status { get; set; }
+
+        /// <summary>
+        /// The bookings of the period, newest first.
+        /// </summary>
+        [JsonProperty("details")]
+        public List<HotelReportTransactions> Details { get; set; }
     }
 
     /// <summary>
