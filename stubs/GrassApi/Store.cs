@@ -128,7 +128,7 @@ namespace GrassApi
         /// </summary>
         public object Sync { get; } = new object();
         /// <summary>
-        /// The folder of the seed files, for the parts an area reads on first use.
+        /// Where the seed files are, for the parts that read theirs on first use.
         /// </summary>
         public string DataDir { get; private set; }
         public List<UserRecord> Users { get; private set; }
@@ -170,11 +170,12 @@ namespace GrassApi
             T Read<T>(string name) => JsonSerializer.Deserialize<T>(File.ReadAllText(Path.Combine(dataDir, name)), SeedJson);
             return new Store
             {
+                DataDir = dataDir,
                 Users = Read<List<UserRecord>>("users.json"),
                 News = Read<List<NewsRecord>>("news.json"),
                 Banners = Read<List<BannerRecord>>("banners.json"),
                 Home = Read<HomeSettings>("home.json"),
-                DataDir = dataDir,
+                Deposit = Read<DepositSettings>("deposit.json"),
             };
         }
 
