@@ -38,8 +38,9 @@ namespace TordaVia.Tests
             return phone;
         }
 
-        // The picker shows the popular places, searches the backend from three letters (countries, cities and hotels)
-        // and keeps the place picked under the last searches; a keyword that matches nothing says so.
+        // The picker shows the popular places, searches the backend from three letters (countries, cities and hotels;
+        // a country searches its hotels) and keeps the place picked under the last searches; a keyword that matches
+        // nothing says so.
         [Fact]
         public void TheDestinationPickerSearchesByKeywordAndKeepsTheLastPick()
         {
@@ -54,6 +55,8 @@ namespace TordaVia.Tests
             Assert.Contains("Kota", found);
             Assert.Contains("Singapura", found);
             Assert.Contains("Singapura", phone.Execute("tap Wilayah"));
+            Assert.Contains("Marina Bay Lodge", phone.Execute("tap CARI"));
+            phone.Execute("back");
 
             PickDestination(phone, "braga", "Hotel Braga Asri");
             phone.Execute("tap Tujuan");
