@@ -56,6 +56,10 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
             containerRegistry.RegisterForNavigation<DashboardTabbed>();
             containerRegistry.RegisterForNavigation<FlightSearchPage>();
+            containerRegistry.RegisterForNavigation<AirportSelectionPage>();
+            containerRegistry.RegisterForNavigation<FlightSearchResult>();
+            containerRegistry.RegisterForNavigation<FlightsDetailPage>();
+            containerRegistry.RegisterForNavigation<ClassSelectorPage>();
             containerRegistry.RegisterForNavigation<AddressManagementListPage, AddressManagementListPageVM>();
             containerRegistry.RegisterForNavigation<FeedbackFormPop>();
             containerRegistry.RegisterForNavigation<AssociateEtikPage>();
@@ -80,6 +84,7 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<PPOBTransDetailPage>();
             containerRegistry.RegisterForNavigation<PPOBTransDetail>();
             containerRegistry.RegisterForNavigation<PurchaseHistoryPage>();
+            containerRegistry.RegisterForNavigation<LocationSelectorPage, LocationSelectorPageViewModel>();
         }
     }
 }

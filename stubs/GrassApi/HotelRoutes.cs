@@ -151,6 +151,23 @@ namespace GrassApi
                 });
             });
 
+            // The summary sends TransactionRef, the report detail transaction_id: the gateway's page for the booking.
+            rest.MapSignedIn("/hotels/payments/url", store, (s, b, req) =>
+            {
+                var booking = Find(store, s, Str(b, "TransactionRef") ?? Str(b, "transaction_id"));
+                if (booking == null)
+                    return Reply(404, "Transaksi tidak ditemukan");
+                if (store.HotelStatus(booking) != "booking")
+                    return Reply(400, "Pesanan ini tidak menunggu pembayaran");
+                var payment = store.CreatePayment(req, booking.Id.ToString(), booking.Total, "Hotel " + booking.Hotel.Name + " " + booking.Number, () =>
+                {
+                    booking.Status = "issued";
+                    booking.UpdatedAt = DateTimeOffset.Now;
+                    booking.VoucherNumber = "VHT" + booking.Id;
+                });
+                return Reply(200, "OK", new JsonObject { ["url"] = payment.Url });
+            });
+
             rest.MapSignedIn("/hotels/reports", store, (s, b, req) =>
             {
                 if (!DateTime.TryParseExact(Str(b, "start_date"), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var from)
@@ -313,16 +330,17 @@ namespace GrassApi
             t["guest_note"] = string.IsNullOrEmpty(x.Note) ? null : new JsonObject { ["note"] = x.Note };
             t["expired"] = Time(x.Expired);
             t["server_time"] = Time(DateTimeOffset.Now);
-            t["payment"] = x.PaymentRef == null ? null : new JsonObject
+            var pay = store.Payment(x.Id.ToString());
+            t["payment"] = pay == null || pay.Status == "cancelled" ? null : new JsonObject
             {
                 ["payment_method_id"] = "249",
                 ["payment_service_id"] = "web_payment",
-                ["service_id"] = x.PaymentRef,
-                ["payment_code"] = x.PaymentRef,
-                ["total_payment"] = x.Total,
+                ["service_id"] = "hotel",
+                ["payment_code"] = pay.Id.ToString(),
+                ["total_payment"] = pay.Amount,
                 ["admin"] = 0,
-                ["status"] = status == "issued" ? "paid" : "unpaid",
-                ["created_date"] = Time(x.PaymentCreated.Value),
+                ["status"] = pay.Status,
+                ["created_date"] = Time(pay.Created),
                 ["expired_at"] = Time(x.Expired),
                 ["name"] = "Pembayaran Online",
             };

@@ -93,11 +93,9 @@ namespace GrassApi
         /// </summary>
         public DateTimeOffset Expired { get; set; }
         /// <summary>
-        /// "booking" (waiting for payment), "issued" (paid, voucher out) or "expired".
+        /// "booking" (waiting for payment), "issued" (paid through the gateway, voucher out) or "expired".
         /// </summary>
         public string Status { get; set; }
-        public string PaymentRef { get; set; }
-        public DateTimeOffset? PaymentCreated { get; set; }
         public string VoucherNumber { get; set; }
     }
 
@@ -132,7 +130,8 @@ namespace GrassApi
         }
 
         /// <summary>
-        /// The booking's status now: a booking past its time limit has expired, unless its payment came in.
+        /// The booking's status now: a booking past its time limit has expired, unless its payment came in (which
+        /// issued it); its open payment is then cancelled.
         /// </summary>
         internal string HotelStatus(HotelBookingRecord b)
         {
@@ -140,6 +139,7 @@ namespace GrassApi
             {
                 b.Status = "expired";
                 b.UpdatedAt = DateTimeOffset.Now;
+                CancelPayment(b.Id.ToString());
             }
             return b.Status;
         }
