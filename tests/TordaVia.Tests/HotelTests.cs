@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using DeviceStandIn;
 using Xunit;
 
@@ -183,6 +185,59 @@ namespace TordaVia.Tests
             Assert.Contains("No. Pesanan " + booking.Id, summary);
             Assert.Equal(2 * 820000m, booking.Total);
             Assert.Equal("Andi Wijaya", booking.Name);
+        }
+
+        // BAYAR opens the gateway's page for the booking, which waits; once paid, the booking is issued and shown, and
+        // the pages of the booking (review, detail, rooms) are gone from under it.
+        [Fact]
+        public void PayingTheSummaryIssuesTheBooking()
+        {
+            var phone = OpenHotelForm();
+            BookTwoDeluxeRooms(phone);
+            var gateway = phone.Execute("tap BAYAR");
+            Assert.Contains("[web] Menunggu Pembayaran", gateway);
+            Assert.Contains("== Pembayaran ==", gateway);
+
+            var booking = Phone.Backend.Store.HotelBookings.Single();
+            Assert.True(Phone.Backend.Store.MarkPaid(booking.Id.ToString()));
+            Assert.True(phone.WaitFor("Status: issued", TimeSpan.FromSeconds(10)), phone.Screen());
+            Assert.Contains("Voucher VHT" + booking.Id, phone.Screen());
+            Assert.Contains("== Cari Hotel ==", phone.Execute("back"));
+        }
+
+        // The report list shows this run's bookings of the dates chosen; a booking opens its detail, whose BAYAR goes
+        // through the gateway, and once paid the voucher is a PDF of the booking, with its price when asked.
+        [Fact]
+        public void TheReportsListTheBookingsAndAPaidOneGivesItsVoucher()
+        {
+            var phone = OpenHotelForm();
+            BookTwoDeluxeRooms(phone);
+            phone.Execute("back");
+            phone.Execute("back");
+            phone.Execute("back");
+            var list = phone.Execute("tap History Pembelian");
+            Assert.Contains("Hotel Braga Asri", list);
+            Assert.Contains("• booking", list);
+            phone.Execute("date DateTo " + DateTime.Today.AddDays(-5).ToString("yyyy-MM-dd"));
+            Assert.Contains("TIDAK ADA DATA", phone.Execute("wait 500"));
+            phone.Execute("date DateTo " + DateTime.Today.ToString("yyyy-MM-dd"));
+
+            var detail = phone.Execute("tap Hotel Braga Asri");
+            Assert.Contains("Tamu: MR Andi Wijaya, 081299887766", detail);
+            Assert.Contains("Total IDR 1.640.000", detail);
+            Assert.Contains("[web] Menunggu Pembayaran", phone.Execute("tap BAYAR"));
+            var booking = Phone.Backend.Store.HotelBookings.Single();
+            Phone.Backend.Store.MarkPaid(booking.Id.ToString());
+            Assert.True(phone.WaitFor("UNDUH VOUCHER", TimeSpan.FromSeconds(10)), phone.Screen());
+
+            Assert.Contains("Tampilan Harga", phone.Execute("tap UNDUH VOUCHER"));
+            Assert.Contains("%2Fhotels%2Freceipt%2F" + booking.Id + "%3Ff%3D1", phone.Execute("answer Tampilkan Harga"));
+            var shared = Regex.Match(phone.Execute("tap Share"), @"\[share\] Voucher Hotel: (\S+\.pdf)");
+            Assert.True(shared.Success, phone.Screen());
+            var pdf = File.ReadAllText(shared.Groups[1].Value);
+            Assert.Contains("VOUCHER HOTEL VHT" + booking.Id, pdf);
+            Assert.Contains("Kamar 2: DELUXE - Double - Bed and Breakfast", pdf);
+            Assert.Contains("Total: Rp 1.640.000", pdf);
         }
 
         // A booking not paid within its time limit: the summary says the time is up and closes; the backend lets the
