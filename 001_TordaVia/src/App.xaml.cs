@@ -9,14 +9,17 @@ using TordaVia.ViewModels;
 using TordaVia.ViewModels.Help;
 using TordaVia.ViewModels.Associate;
 using TordaVia.ViewModels.PPOB;
+using TordaVia.ViewModels.Ship;
 using TordaVia.ViewModels.SubAgent;
 using TordaVia.Views;
+using TordaVia.Views.Academy;
 using TordaVia.Views.Associate;
 using TordaVia.Views.Dashboard;
 using TordaVia.Views.Deposite;
 using TordaVia.Views.Flight;
 using TordaVia.Views.Help;
 using TordaVia.Views.Hotel;
+using TordaVia.Views.Ship;
 using TordaVia.Views.PPOB;
 using TordaVia.Views.Train;
 using TordaVia.Views.SubAgent;
@@ -84,7 +87,15 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<PPOBTransDetailPage>();
             containerRegistry.RegisterForNavigation<PPOBTransDetail>();
             containerRegistry.RegisterForNavigation<PurchaseHistoryPage>();
+            containerRegistry.RegisterForNavigation<PelniSearchPage>();
+            containerRegistry.RegisterForNavigation<PelniSearchResult>();
+            containerRegistry.RegisterForNavigation<PelniSummaryPage>();
+            containerRegistry.RegisterForNavigation<PelniReportPage>();
+            containerRegistry.RegisterForNavigation<PelniReportDetail, PelniReportDetailPageViewModel>();
             containerRegistry.RegisterForNavigation<LocationSelectorPage, LocationSelectorPageViewModel>();
+            containerRegistry.RegisterForNavigation<BRABEVIOAcademyPage>();
+            containerRegistry.RegisterForNavigation<ContactUsPage>();
+            containerRegistry.RegisterForNavigation<PhotoViewSlider>();
         }
     }
 }

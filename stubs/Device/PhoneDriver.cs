@@ -144,7 +144,7 @@ namespace DeviceStandIn
                         Thread.Sleep(ms);
                     break;
                 default:
-                    error = "commands: show, tap TEXT, type NAME TEXT (NAME may be \"quoted\"), pick NAME ITEM (a picker's item, a stepper's value), date NAME yyyy-MM-dd, answer TEXT, back, wait MS, quit";
+                    error = "commands: show, tap TEXT, type NAME TEXT (NAME may be \"quoted\"), pick NAME ITEM (or a stepper's value), date NAME yyyy-MM-dd, answer TEXT, back, wait MS, quit";
                     break;
             }
             if (error != null)
@@ -288,9 +288,9 @@ namespace DeviceStandIn
                 return "no picker called \"" + name + "\" on the screen";
             if (node.Element is Stepper stepper)
             {
-                // Its - and + buttons step to any value between its minimum and maximum.
+                // A stepper's value, as its + and - buttons reach it.
                 if (!double.TryParse(item, NumberStyles.Float, CultureInfo.InvariantCulture, out var value) || value < stepper.Minimum || value > stepper.Maximum)
-                    return name + " goes from " + stepper.Minimum + " to " + stepper.Maximum;
+                    return name + " takes a value within " + stepper.Minimum + " .. " + stepper.Maximum;
                 stepper.Value = value;
                 return null;
             }
