@@ -71,6 +71,11 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<UpgradeLevelPage, UpgradeLevelPageVM>();
             containerRegistry.RegisterForNavigation<TrainSearchPage, TrainSearchPageViewModel>();
             containerRegistry.RegisterForNavigation<HotelSearchPage>();
+            containerRegistry.RegisterForNavigation<HotelSearchResultPage>();
+            containerRegistry.RegisterForNavigation<HotelDetailPage>();
+            containerRegistry.RegisterForNavigation<HotelReportPage>();
+            containerRegistry.RegisterForNavigation<HotelReportDetailPage>();
+            Prism.Mvvm.ViewModelLocationProvider.Register<HotelSearchPagePopup, TordaVia.ViewModels.Hotel.HotelSearchPageViewModel>();
             containerRegistry.RegisterForNavigation<FreeUserRegPage, FreeUserRegPageViewModel>();
             containerRegistry.RegisterForNavigation<CalendarSelectorPage>();
             containerRegistry.RegisterForNavigation<DepositeTopupPage>();

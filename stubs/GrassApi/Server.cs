@@ -74,6 +74,7 @@ namespace GrassApi
             FlightRoutes.Map(rest, store, app);
             FlightAfterSalesRoutes.Map(rest, store, app);
             AcademyRoutes.Map(rest, store, app);
+            HotelRoutes.Map(rest, store, app);
 
             await app.StartAsync();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
