@@ -211,7 +211,16 @@ namespace GrassApi
             rest.MapSignedIn("/payments/cancel", store, (s, b, req) =>
             {
                 var tx = Find(store, s.User, b);
-                if (tx == null || tx.Payment == null)
+                if (tx == null)
+                {
+                    // A booking of another service (a hotel) pays through the gateway alone: its open payment ends there.
+                    var open = store.Payment(Str(b, "transaction_id"));
+                    if (open == null || open.Status != "unpaid")
+                        return Reply(404, "Pembayaran tidak ditemukan");
+                    store.CancelPayment(open.Reference);
+                    return Reply(200, "Pembayaran dibatalkan");
+                }
+                if (tx.Payment == null)
                     return Reply(404, "Pembayaran tidak ditemukan");
                 if ((string)tx.Payment["status"] == "payment-success")
                     return Reply(400, "Pembayaran sudah diterima dan tidak dapat dibatalkan");

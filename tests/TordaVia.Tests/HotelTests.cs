@@ -240,6 +240,25 @@ namespace TordaVia.Tests
             Assert.Contains("Total: Rp 1.640.000", pdf);
         }
 
+        // A booking waiting on the gateway changes its payment: the open payment is cancelled and a new one is opened.
+        [Fact]
+        public void ChangingThePaymentCancelsTheOpenOneAndOpensANewOne()
+        {
+            var phone = OpenHotelForm();
+            BookTwoDeluxeRooms(phone);
+            Assert.Contains("[web] Menunggu Pembayaran", phone.Execute("tap BAYAR"));
+            var booking = Phone.Backend.Store.HotelBookings.Single();
+            var first = Phone.Backend.Store.Payment(booking.Id.ToString());
+            Assert.Contains("[Button GANTI METODE PEMBAYARAN]", phone.Execute("back"));
+
+            Assert.Contains("[alert] Konfirmasi: Pembayaran dengan Pembayaran Online akan dibatalkan", phone.Execute("tap GANTI METODE PEMBAYARAN"));
+            Assert.Contains("[web] Menunggu Pembayaran", phone.Execute("answer Ya"));
+            Assert.Equal("cancelled", first.Status);
+            var second = Phone.Backend.Store.Payment(booking.Id.ToString());
+            Assert.NotEqual(first.Id, second.Id);
+            Assert.Equal("unpaid", second.Status);
+        }
+
         // A booking not paid within its time limit: the summary says the time is up and closes; the backend lets the
         // booking expire, as the report list shows, and its rooms are on offer again.
         [Fact]
