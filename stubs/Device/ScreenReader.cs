@@ -265,6 +265,9 @@ namespace DeviceStandIn
             }
         }
 
+        /// <summary>
+        /// Every row is on the screen, so each read tells the list its rows appear (ItemAppearing), as scrolling does.
+        /// </summary>
         void ReadList(ListView list, int depth)
         {
             ReadHeader(list.Header, depth);
@@ -280,6 +283,7 @@ namespace DeviceStandIn
                     {
                         int gi = g, ii = i;
                         var cell = group[i];
+                        list.SendCellAppearing(cell);
                         ReadCell(cell, depth, () => Row(list, cell, () => list.NotifyRowTapped(gi, ii, cell)));
                     }
                 }
@@ -290,6 +294,7 @@ namespace DeviceStandIn
                 {
                     int ii = i;
                     var cell = cells[i];
+                    list.SendCellAppearing(cell);
                     ReadCell(cell, depth, () => Row(list, cell, () => list.NotifyRowTapped(ii, cell)));
                 }
             }

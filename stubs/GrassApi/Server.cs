@@ -74,6 +74,7 @@ namespace GrassApi
             FlightRoutes.Map(rest, store, app);
             FlightAfterSalesRoutes.Map(rest, store, app);
             AcademyRoutes.Map(rest, store, app);
+            HotelRoutes.Map(rest, store, app);
             ShopRoutes.Map(rest, store, app);
 
             await app.StartAsync();
