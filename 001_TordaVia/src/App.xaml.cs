@@ -58,6 +58,7 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<AssociateEtikPage>();
             containerRegistry.RegisterForNavigation<UpgradeLevelPage, UpgradeLevelPageVM>();
             containerRegistry.RegisterForNavigation<TrainSearchPage, TrainSearchPageViewModel>();
+            containerRegistry.RegisterForNavigation<StationSelectionPage>();
             containerRegistry.RegisterForNavigation<HotelSearchPage>();
             containerRegistry.RegisterForNavigation<FreeUserRegPage, FreeUserRegPageViewModel>();
         }

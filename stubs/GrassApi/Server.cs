@@ -63,6 +63,7 @@ namespace GrassApi
             var rest = app.MapGroup("/rest");
             AuthRoutes.Map(rest, store);
             HomeRoutes.Map(rest, store);
+            TrainRoutes.Map(rest, store, app);
 
             await app.StartAsync();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();

@@ -127,6 +127,10 @@ namespace GrassApi
         /// Every request works on the state under this lock.
         /// </summary>
         public object Sync { get; } = new object();
+        /// <summary>
+        /// Where the seed files are, for the parts that read theirs on first use.
+        /// </summary>
+        public string DataDir { get; private set; }
         public List<UserRecord> Users { get; private set; }
         public List<NewsRecord> News { get; private set; }
         public List<BannerRecord> Banners { get; private set; }
@@ -166,6 +170,7 @@ namespace GrassApi
             T Read<T>(string name) => JsonSerializer.Deserialize<T>(File.ReadAllText(Path.Combine(dataDir, name)), SeedJson);
             return new Store
             {
+                DataDir = dataDir,
                 Users = Read<List<UserRecord>>("users.json"),
                 News = Read<List<NewsRecord>>("news.json"),
                 Banners = Read<List<BannerRecord>>("banners.json"),

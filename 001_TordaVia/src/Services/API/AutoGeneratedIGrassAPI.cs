@@ -646,6 +646,12 @@ namespace TordaVia.Services.API
             return (Task<global::TordaVia.Models.APIModels.Hotel.HotelTransDetailModel>)requestBuilder.BuildRestResultFuncForMethod("GetHotelReportDetail", new Type[] { typeof(global::System.Object), typeof(global::System.String), typeof(global::System.Threading.CancellationToken) })(Client, arguments);
         }
         
+                Task<global::System.Collections.Generic.List<global::TordaVia.Models.Train.TrainStation>> global::TordaVia.Services.API.IGrassAPI.GetTrainStations(global::System.Threading.CancellationToken cancellationToken)
+        {
+            var arguments = new object[] { cancellationToken };
+            return (Task<global::System.Collections.Generic.List<global::TordaVia.Models.Train.TrainStation>>)requestBuilder.BuildRestResultFuncForMethod("GetTrainStations", new Type[] { typeof(global::System.Threading.CancellationToken) })(Client, arguments);
+        }
+        
                 /// <summary>
                 /// Typed train schedule query.
                 /// </summary>

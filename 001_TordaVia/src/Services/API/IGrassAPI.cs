@@ -521,6 +521,9 @@ namespace TordaVia.Services.API
         );
 
         //Train
+        [Get("/trains/stations")]
+        Task<List<TrainStation>> GetTrainStations(CancellationToken cancellationToken);
+
         [Post("/trains/get_schedule")]
         Task<TrainScheduleModel> TrainSearchSchedule(
             [Body] TrainScheduleQuery data,
