@@ -59,6 +59,7 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<UpgradeLevelPage, UpgradeLevelPageVM>();
             containerRegistry.RegisterForNavigation<TrainSearchPage, TrainSearchPageViewModel>();
             containerRegistry.RegisterForNavigation<StationSelectionPage>();
+            containerRegistry.RegisterForNavigation<TrainSearchResult, TrainSearchResultViewModel>();
             containerRegistry.RegisterForNavigation<HotelSearchPage>();
             containerRegistry.RegisterForNavigation<FreeUserRegPage, FreeUserRegPageViewModel>();
         }

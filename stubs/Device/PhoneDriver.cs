@@ -143,7 +143,7 @@ namespace DeviceStandIn
                         Thread.Sleep(ms);
                     break;
                 default:
-                    error = "commands: show, tap TEXT, type NAME TEXT (NAME may be \"quoted\"), pick NAME ITEM, date NAME yyyy-MM-dd, answer TEXT, back, wait MS, quit";
+                    error = "commands: show, tap TEXT, type NAME TEXT (NAME may be \"quoted\"), pick NAME ITEM (or a stepper's value), date NAME yyyy-MM-dd, answer TEXT, back, wait MS, quit";
                     break;
             }
             if (error != null)
@@ -275,9 +275,17 @@ namespace DeviceStandIn
             if (name == null)
                 return "pick NAME ITEM";
             var screen = new ScreenReader(null, null).Read();
-            var node = screen.Find(name, n => n.Element is Picker, byText: false);
+            var node = screen.Find(name, n => n.Element is Picker || n.Element is Stepper, byText: false);
             if (node == null)
                 return "no picker called \"" + name + "\" on the screen";
+            if (node.Element is Stepper stepper)
+            {
+                // A stepper's value, as its + and - buttons reach it.
+                if (!double.TryParse(item, NumberStyles.Float, CultureInfo.InvariantCulture, out var value) || value < stepper.Minimum || value > stepper.Maximum)
+                    return name + " takes a value within " + stepper.Minimum + " .. " + stepper.Maximum;
+                stepper.Value = value;
+                return null;
+            }
             var picker = (Picker)node.Element;
             var items = picker.Items.ToList();
             var i = items.FindIndex(s => s == item);

@@ -186,6 +186,9 @@ namespace DeviceStandIn
                 case TimePicker tp:
                     Shown(tp, depth, "[Time " + label + tp.Time.ToString(@"hh\:mm") + "]", null);
                     break;
+                case Stepper st:
+                    Shown(st, depth, "[Stepper " + label + st.Value + "]", null);
+                    break;
                 case Switch sw:
                     Shown(sw, depth, "[Switch " + label + (sw.IsToggled ? "on" : "off") + "]", null);
                     break;

@@ -38,5 +38,66 @@ namespace TordaVia.Tests
             Assert.Contains("(LPN)", form);
             Assert.Contains("(BD)", form);
         }
+    
+
+        // Swapped stations, passengers held to the adult count (children and infants follow it down), then CARI lists
+        // the fares found for that route and date with class, seats left and price.
+        [Fact]
+        public void TheSearchSwapsStationsKeepsPassengersInBoundsAndListsTheFares()
+        {
+            var phone = OpenTrainForm();
+            phone.Execute("tap TukarStasiun");
+            phone.Execute("tap Penumpang");
+            phone.Execute("pick StepperAdult 2");
+            phone.Execute("pick StepperChild 2");
+            phone.Execute("pick StepperBaby 1");
+            Assert.Contains("(StepperChild takes a value within 0 .. 1)", phone.Execute("pick StepperAdult 1") + phone.Execute("pick StepperChild 2"));
+            Assert.Contains("1 Dewasa, 1 Anak, 1 Bayi", phone.Execute("tap SELESAI"));
+
+            var list = phone.Execute("tap CARI");
+            Assert.Contains("== Pilih Kereta Pergi ==", list);
+            Assert.Contains("Bandung → Gambir", list);
+            Assert.Contains("ARGO PARAHYANGAN (21)", list);
+            Assert.Contains("Eksekutif • Subkelas A", list);
+            Assert.Contains("Sisa 48", list);
+            Assert.Contains("IDR 265.000", list);
+        }
+
+        // A round trip lists the return trains (the other way, on the return date) once the departure fare is picked.
+        [Fact]
+        public void ARoundTripPicksTheReturnTrainNext()
+        {
+            var phone = OpenTrainForm();
+            phone.Execute("tap PulangPergi");
+            Assert.Contains("Gambir → Bandung", phone.Execute("tap CARI"));
+            var back = phone.Execute("tap Ekonomi");
+            Assert.Contains("== Pilih Kereta Pulang ==", back);
+            Assert.Contains("Bandung → Gambir • " + DateTime.Now.AddDays(4).ToString("ddd, dd MMM yyyy"), back);
+            Assert.Contains("ARGO PARAHYANGAN (25)", back);
+        }
+
+        // A sold-out fare can't be picked; a route without trains shows so; the backend's refusal is shown and the form
+        // comes back.
+        [Fact]
+        public void SoldOutFaresNoTrainsAndRefusedSearchesAreShown()
+        {
+            var phone = OpenTrainForm();
+            var list = phone.Execute("tap CARI");
+            Assert.Contains("HABIS", list);
+            Assert.Contains("[alert] KURSI HABIS: Kursi Luxury ARGO PARAHYANGAN sudah habis", phone.Execute("tap Luxury"));
+            phone.Execute("answer OK");
+            Assert.Contains("== Pilih Kereta Pergi ==", phone.Screen());
+
+            phone.Execute("back");
+            phone.Execute("tap Bandung");
+            phone.Execute("tap Cirebon");
+            Assert.Contains("TIDAK ADA JADWAL KERETA", phone.Execute("tap CARI"));
+
+            phone.Execute("back");
+            phone.Execute("tap Cirebon");
+            phone.Execute("tap Gambir");
+            Assert.Contains("[alert] KESALAHAN: Stasiun asal dan tujuan tidak boleh sama", phone.Execute("tap CARI"));
+            Assert.Contains("Stasiun Asal", phone.Execute("answer OK"));
+        }
     }
 }
