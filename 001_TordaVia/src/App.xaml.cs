@@ -62,6 +62,7 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<TrainSearchResult, TrainSearchResultViewModel>();
             containerRegistry.RegisterForNavigation<HotelSearchPage>();
             containerRegistry.RegisterForNavigation<FreeUserRegPage, FreeUserRegPageViewModel>();
+            containerRegistry.RegisterForNavigation<CalendarSelectorPage>();
         }
     }
 }
