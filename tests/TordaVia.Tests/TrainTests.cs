@@ -63,16 +63,22 @@ namespace TordaVia.Tests
             Assert.Contains("IDR 265.000", list);
         }
 
-        // A round trip lists the return trains (the other way, on the return date) once the departure fare is picked.
+        // A round trip: a departure from the calendar on or after the return date moves the return to three days
+        // later; the return trains (the other way, on the return date) come once the departure fare is picked.
         [Fact]
-        public void ARoundTripPicksTheReturnTrainNext()
+        public void ARoundTripTakesItsDatesAndPicksTheReturnTrainNext()
         {
             var phone = OpenTrainForm();
             phone.Execute("tap PulangPergi");
-            Assert.Contains("Gambir → Bandung", phone.Execute("tap CARI"));
+            phone.Execute("tap Tanggal Pergi");
+            var dep = DateTime.Today.AddDays(10);
+            var form = phone.Execute("date Calendar " + dep.ToString("yyyy-MM-dd"));
+            Assert.Contains(dep.AddDays(3).ToString("ddd, dd MMM yyyy"), form);
+
+            Assert.Contains("Gambir → Bandung • " + dep.ToString("ddd, dd MMM yyyy"), phone.Execute("tap CARI"));
             var back = phone.Execute("tap Ekonomi");
             Assert.Contains("== Pilih Kereta Pulang ==", back);
-            Assert.Contains("Bandung → Gambir • " + DateTime.Now.AddDays(4).ToString("ddd, dd MMM yyyy"), back);
+            Assert.Contains("Bandung → Gambir • " + dep.AddDays(3).ToString("ddd, dd MMM yyyy"), back);
             Assert.Contains("ARGO PARAHYANGAN (25)", back);
         }
 
