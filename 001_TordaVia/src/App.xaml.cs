@@ -60,6 +60,9 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<TrainSearchPage, TrainSearchPageViewModel>();
             containerRegistry.RegisterForNavigation<StationSelectionPage>();
             containerRegistry.RegisterForNavigation<TrainSearchResult, TrainSearchResultViewModel>();
+            containerRegistry.RegisterForNavigation<TrainSummaryPage>();
+            containerRegistry.RegisterForNavigation<TrainReportPage>();
+            containerRegistry.RegisterForNavigation<TrainTicketDetailPage>();
             containerRegistry.RegisterForNavigation<HotelSearchPage>();
             containerRegistry.RegisterForNavigation<FreeUserRegPage, FreeUserRegPageViewModel>();
             containerRegistry.RegisterForNavigation<CalendarSelectorPage>();

@@ -6,7 +6,21 @@ namespace TordaVia.Views.Train
 {    
     public partial class TrainSummaryPage : ContentPage
     {
-        
+        public TrainSummaryPage()
+        {
+            InitializeComponent();
+            // One row per traveler; a tap hands the traveler to the view model.
+            BindableLayout.SetItemTemplate(TravelerList, new DataTemplate(() =>
+            {
+                var row = (View)LoadDataTemplate();
+                var tap = new TapGestureRecognizer();
+                tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.TravelerTapped", source: this));
+                tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+                row.GestureRecognizers.Add(tap);
+                return row;
+            }));
+        }
+
 /// <summary>
 /// Builds one traveller row: index label on the left, and in the right column either the fill-in
 /// prompt with chevron or the edit link, never both when the two converters return opposite values.

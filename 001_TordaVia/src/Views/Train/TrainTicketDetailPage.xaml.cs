@@ -7,6 +7,12 @@ namespace TordaVia.Views.Train
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class TrainTicketDetailPage : ContentPage
 	{
+		public TrainTicketDetailPage()
+		{
+			InitializeComponent();
+			BindableLayout.SetItemTemplate(PassengerList, PassengerTemplate);
+		}
+
 		/// <summary>
 		/// Each read builds a new DataTemplate; every passenger view comes from
 		/// CreatePassengerView.
