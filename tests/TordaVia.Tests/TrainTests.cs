@@ -1,5 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Text;
 using DeviceStandIn;
+using Newtonsoft.Json;
+using TordaVia.Services;
 using Xunit;
 
 namespace TordaVia.Tests
@@ -104,6 +110,87 @@ namespace TordaVia.Tests
             phone.Execute("tap Gambir");
             Assert.Contains("[alert] KESALAHAN: Stasiun asal dan tujuan tidak boleh sama", phone.Execute("tap CARI"));
             Assert.Contains("Stasiun Asal", phone.Execute("answer OK"));
+        }
+    
+
+        // The summary has a row per passenger; each one but the infant starts on the first free seats, a sold seat
+        // can't be taken, a tapped passenger moves to a free one; on a round trip the return seats follow. Issuing asks
+        // for every passenger's data first.
+        [Fact]
+        public void PassengersTakeFreeSeatsOnBothLegsAndIssuingWantsTheirData()
+        {
+            var phone = OpenTrainForm();
+            phone.Execute("tap PulangPergi");
+            phone.Execute("tap Penumpang");
+            phone.Execute("pick StepperAdult 2");
+            phone.Execute("pick StepperBaby 1");
+            phone.Execute("tap SELESAI");
+            phone.Execute("tap CARI");
+            phone.Execute("tap Eksekutif");
+            var summary = phone.Execute("tap Eksekutif");
+            Assert.Contains("Penumpang Dewasa 2", summary);
+            Assert.Contains("Penumpang Bayi 1", summary);
+            Assert.Contains("IDR 1.015.000", summary);
+
+            phone.Execute("tap PILIH KURSI");
+            Assert.True(phone.WaitFor("BELAKANG", TimeSpan.FromSeconds(5)), phone.Screen());
+            var seats = phone.Execute("tap 1A");
+            Assert.Contains("== Pilih Kursi ==\n  3C\n  Eksekutif 1\n  3D\n", seats.Replace("\r", ""));
+            phone.Execute("tap 3D");
+            Assert.Contains("== Pilih Kursi ==\n  3C\n  Eksekutif 1\n  6B\n", phone.Execute("tap 6B").Replace("\r", ""));
+            Assert.Contains("[Button CANCEL (disabled)]", phone.Execute("tap LANJUTKAN"));
+            Assert.True(phone.WaitFor("BELAKANG", TimeSpan.FromSeconds(5)), phone.Screen());
+            summary = phone.Execute("tap LANJUTKAN");
+            Assert.Contains("Pergi: EKS-1-3C, EKS-1-6B", summary);
+            Assert.Contains("Pulang: EKS-1-2A, EKS-1-2B", summary);
+
+            Assert.Contains("[alert] DATA PENUMPANG: Mohon lengkapi data semua penumpang", phone.Execute("tap TERBITKAN TIKET"));
+        }
+    
+
+        // A ticket issued for the reseller (as from another device) is in the reports with its route, times, status
+        // and price; a row opens it with the booking code, passengers and seats; E-TIKET shares its receipt; a range
+        // without tickets shows none.
+        [Fact]
+        public void ReportsListTheTicketsAndOpenTheirDetailAndReceipt()
+        {
+            var phone = OpenTrainForm();
+            var ticket = new Dictionary<string, string>
+            {
+                { "fare_departure_id", "20-A-" + DateTime.Today.AddDays(1).ToString("yyyyMMdd") },
+                { "adt", "1" }, { "chd", "0" }, { "inf", "0" },
+                { "name_0", "Andi Pratama" }, { "identity_number_0", "3171000000000001" }, { "phone_0", "081200000001" },
+                { "seat_departure_0", "EKS-2-4C" },
+            };
+            using (var http = new HttpClient())
+            {
+                http.DefaultRequestHeaders.Add("Authorization", Constants.Authorization);
+                var body = new StringContent(JsonConvert.SerializeObject(ticket), Encoding.UTF8, "application/json");
+                Assert.True(http.PostAsync(Phone.Backend.ApiUrl + "/trains/booking_issued", body).Result.IsSuccessStatusCode);
+            }
+
+            var list = phone.Execute("tap History Pembelian");
+            Assert.Contains("Jakarta → Bandung", list);
+            Assert.Contains(DateTime.Today.AddDays(1).ToString("dd MMM") + " 05:10 • ", list);
+            Assert.Contains("issued", list);
+            Assert.Contains("IDR 257.500", list);
+
+            var detail = phone.Execute("tap Jakarta → Bandung");
+            Assert.Contains("Kode Booking " + Phone.Backend.Store.TrainTransactions[0].Legs[0].Pnr, detail);
+            Assert.Contains("Penumpang Dewasa 1", detail);
+            Assert.Contains("ANDI PRATAMA", detail);
+            Assert.Contains("Kursi: EKS-2-4C", detail);
+
+            phone.Execute("tap E-TIKET");
+            var shared = phone.Execute("tap Share");
+            var line = shared.Substring(shared.IndexOf("[share] E-Tiket Kereta: ", StringComparison.Ordinal) + 24).Split('\n')[0].Trim();
+            Assert.StartsWith("%PDF", File.ReadAllText(line));
+
+            phone.Execute("back");
+            phone.Execute("back");
+            phone.Execute("date TanggalDari " + DateTime.Today.AddDays(-7).ToString("yyyy-MM-dd"));
+            phone.Execute("date TanggalKe " + DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"));
+            Assert.True(phone.WaitFor("TIDAK ADA DATA", TimeSpan.FromSeconds(5)), phone.Screen());
         }
     }
 }
