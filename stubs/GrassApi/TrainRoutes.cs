@@ -175,7 +175,7 @@ namespace GrassApi
                         lines.Add("");
                     }
                     lines.Add("Total: " + Rupiah(tx.TotalFare));
-                    return Results.File(PpobRoutes.Pdf(lines), "application/pdf", "tiket-kereta-" + tx.Id + ".pdf");
+                    return Results.File(Pdf(lines), "application/pdf", "tiket-kereta-" + tx.Id + ".pdf");
                 }
             });
         }
