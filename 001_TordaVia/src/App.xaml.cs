@@ -11,6 +11,7 @@ using TordaVia.ViewModels.Associate;
 using TordaVia.ViewModels.PPOB;
 using TordaVia.ViewModels.SubAgent;
 using TordaVia.Views;
+using TordaVia.Views.Academy;
 using TordaVia.Views.Associate;
 using TordaVia.Views.Dashboard;
 using TordaVia.Views.Deposite;
@@ -56,6 +57,10 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
             containerRegistry.RegisterForNavigation<DashboardTabbed>();
             containerRegistry.RegisterForNavigation<FlightSearchPage>();
+            containerRegistry.RegisterForNavigation<AirportSelectionPage>();
+            containerRegistry.RegisterForNavigation<FlightSearchResult>();
+            containerRegistry.RegisterForNavigation<FlightsDetailPage>();
+            containerRegistry.RegisterForNavigation<ClassSelectorPage>();
             containerRegistry.RegisterForNavigation<AddressManagementListPage, AddressManagementListPageVM>();
             containerRegistry.RegisterForNavigation<FeedbackFormPop>();
             containerRegistry.RegisterForNavigation<AssociateEtikPage>();
@@ -80,6 +85,10 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<PPOBTransDetailPage>();
             containerRegistry.RegisterForNavigation<PPOBTransDetail>();
             containerRegistry.RegisterForNavigation<PurchaseHistoryPage>();
+            containerRegistry.RegisterForNavigation<LocationSelectorPage, LocationSelectorPageViewModel>();
+            containerRegistry.RegisterForNavigation<BRABEVIOAcademyPage>();
+            containerRegistry.RegisterForNavigation<ContactUsPage>();
+            containerRegistry.RegisterForNavigation<PhotoViewSlider>();
         }
     }
 }
