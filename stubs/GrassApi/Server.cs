@@ -68,9 +68,11 @@ namespace GrassApi
             AccountRoutes.Map(rest, store);
             DepositRoutes.Map(rest, store);
             PpobRoutes.Map(rest, store, app);
+            ShipRoutes.Map(rest, store, app);
             LocationRoutes.Map(rest, store);
             PaymentRoutes.Map(store, app);
             FlightRoutes.Map(rest, store, app);
+            FlightAfterSalesRoutes.Map(rest, store, app);
             AcademyRoutes.Map(rest, store, app);
             TrainRoutes.Map(rest, store, app);
 
