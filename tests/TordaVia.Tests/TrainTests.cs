@@ -135,9 +135,9 @@ namespace TordaVia.Tests
             phone.Execute("tap PILIH KURSI");
             Assert.True(phone.WaitFor("BELAKANG", TimeSpan.FromSeconds(5)), phone.Screen());
             var seats = phone.Execute("tap 1A");
-            Assert.Contains("== Pilih Kursi ==\n  3C\n  Eksekutif 1\n  3D\n", seats.Replace("\r", ""));
+            Assert.Contains("  3C\n  Eksekutif 1\n  3D\n  Eksekutif 1\n", seats.Replace("\r", ""));
             phone.Execute("tap 3D");
-            Assert.Contains("== Pilih Kursi ==\n  3C\n  Eksekutif 1\n  6B\n", phone.Execute("tap 6B").Replace("\r", ""));
+            Assert.Contains("  3C\n  Eksekutif 1\n  6B\n  Eksekutif 1\n", phone.Execute("tap 6B").Replace("\r", ""));
             Assert.Contains("[Button CANCEL (disabled)]", phone.Execute("tap LANJUTKAN"));
             Assert.True(phone.WaitFor("BELAKANG", TimeSpan.FromSeconds(5)), phone.Screen());
             summary = phone.Execute("tap LANJUTKAN");

@@ -23,7 +23,7 @@ namespace TordaVia.ViewModels.Train
     /// under TICKET_PASSENGER_PARAM), their seats from SeatSelectorPage and the total. Issuing sends the passengers and
     /// seats to /trains/booking_issued, which takes the total from the deposit; the issued ticket opens next.
     /// </summary>
-    public class TrainSummaryPageViewModel : BindableBase, INavigatedAware
+    public partial class TrainSummaryPageViewModel : BindableBase, INavigatedAware
     {
         public static string TICKET_PASSENGER_PARAM = "train.ticket.passenger";
 
