@@ -17,7 +17,7 @@ namespace TordaVia.Tests
             phone.Execute("back");
             phone.Execute("tap Travel");
             phone.Execute("tap Kereta Api");
-            phone.Execute("tap CARI");
+            TrainTests.Until(phone, "tap CARI", "Eksekutif");
             phone.Execute("tap Eksekutif");
             phone.Execute("tap Penumpang Dewasa 1");
             phone.Execute("pick TravelerTitle Tn.");
@@ -33,19 +33,19 @@ namespace TordaVia.Tests
             lock (Phone.Backend.Store.Sync)
                 user.Balance = 100000;
             Assert.Contains("[alert] TERBITKAN TIKET: Saldo deposit Anda akan dipotong IDR 257.500", phone.Execute("tap TERBITKAN TIKET"));
-            Assert.Contains("[alert] GAGAL: Saldo deposit tidak mencukupi untuk pembayaran Rp 257.500", phone.Execute("answer YA"));
+            TrainTests.Until(phone, "answer YA", "[alert] GAGAL: Saldo deposit tidak mencukupi untuk pembayaran Rp 257.500");
             phone.Execute("answer OK");
 
             lock (Phone.Backend.Store.Sync)
                 user.Balance = 1250000;
             phone.Execute("tap TERBITKAN TIKET");
             var pnr = "";
-            var issued = phone.Execute("answer YA");
+            var issued = TrainTests.Until(phone, "answer YA", "[alert] BERHASIL");
             lock (Phone.Backend.Store.Sync)
                 pnr = Phone.Backend.Store.TrainTransactions.Single().Legs[0].Pnr;
             Assert.Contains("[alert] BERHASIL: Tiket berhasil diterbitkan. Kode booking " + pnr, issued);
             Assert.Equal(1250000 - 257500, user.Balance);
-            var ticket = phone.Execute("answer OK");
+            var ticket = TrainTests.Until(phone, "answer OK", "Kursi: EKS-1-3C");
             Assert.Contains("== Detail Tiket Kereta ==", ticket);
             Assert.Contains("ANDI PRATAMA", ticket);
             Assert.Contains("Kursi: EKS-1-3C", ticket);

@@ -26,12 +26,22 @@ namespace TordaVia.Tests
             return phone;
         }
 
+        // Runs a command and, when its screen doesn't show it yet, waits up to 10 s for what the backend's answer brings.
+        internal static string Until(PhoneDriver phone, string command, string awaited)
+        {
+            var shown = phone.Execute(command);
+            if (shown.Contains(awaited))
+                return shown;
+            Assert.True(phone.WaitFor(awaited, TimeSpan.FromSeconds(10)), shown + phone.Screen());
+            return phone.Screen();
+        }
+
         // The stations come grouped by city; the search narrows them (or finds none) and a pick fills the origin.
         [Fact]
         public void StationsAreGroupedSearchableAndFillTheForm()
         {
             var phone = OpenTrainForm();
-            var list = phone.Execute("tap Gambir");
+            var list = Until(phone, "tap Gambir", "Kiaracondong");
             Assert.Contains("== Stasiun Asal ==", list);
             Assert.Contains("Kiaracondong", list);
 
@@ -60,7 +70,7 @@ namespace TordaVia.Tests
             Assert.Contains("(StepperChild takes a value within 0 .. 1)", phone.Execute("pick StepperAdult 1") + phone.Execute("pick StepperChild 2"));
             Assert.Contains("1 Dewasa, 1 Anak, 1 Bayi", phone.Execute("tap SELESAI"));
 
-            var list = phone.Execute("tap CARI");
+            var list = Until(phone, "tap CARI", "ARGO PARAHYANGAN (21)");
             Assert.Contains("== Pilih Kereta Pergi ==", list);
             Assert.Contains("Bandung → Gambir", list);
             Assert.Contains("ARGO PARAHYANGAN (21)", list);
@@ -81,7 +91,7 @@ namespace TordaVia.Tests
             var form = phone.Execute("date Calendar " + dep.ToString("yyyy-MM-dd"));
             Assert.Contains(dep.AddDays(3).ToString("ddd, dd MMM yyyy"), form);
 
-            Assert.Contains("Gambir → Bandung • " + dep.ToString("ddd, dd MMM yyyy"), phone.Execute("tap CARI"));
+            Assert.Contains("Gambir → Bandung • " + dep.ToString("ddd, dd MMM yyyy"), Until(phone, "tap CARI", "Ekonomi"));
             var back = phone.Execute("tap Ekonomi");
             Assert.Contains("== Pilih Kereta Pulang ==", back);
             Assert.Contains("Bandung → Gambir • " + dep.AddDays(3).ToString("ddd, dd MMM yyyy"), back);
@@ -94,7 +104,7 @@ namespace TordaVia.Tests
         public void SoldOutFaresNoTrainsAndRefusedSearchesAreShown()
         {
             var phone = OpenTrainForm();
-            var list = phone.Execute("tap CARI");
+            var list = Until(phone, "tap CARI", "Luxury");
             Assert.Contains("HABIS", list);
             Assert.Contains("[alert] KURSI HABIS: Kursi Luxury ARGO PARAHYANGAN sudah habis", phone.Execute("tap Luxury"));
             phone.Execute("answer OK");
@@ -103,12 +113,12 @@ namespace TordaVia.Tests
             phone.Execute("back");
             phone.Execute("tap Bandung");
             phone.Execute("tap Cirebon");
-            Assert.Contains("TIDAK ADA JADWAL KERETA", phone.Execute("tap CARI"));
+            Until(phone, "tap CARI", "TIDAK ADA JADWAL KERETA");
 
             phone.Execute("back");
             phone.Execute("tap Cirebon");
             phone.Execute("tap Gambir");
-            Assert.Contains("[alert] KESALAHAN: Stasiun asal dan tujuan tidak boleh sama", phone.Execute("tap CARI"));
+            Until(phone, "tap CARI", "[alert] KESALAHAN: Stasiun asal dan tujuan tidak boleh sama");
             Assert.Contains("Stasiun Asal", phone.Execute("answer OK"));
         }
     
@@ -125,8 +135,8 @@ namespace TordaVia.Tests
             phone.Execute("pick StepperAdult 2");
             phone.Execute("pick StepperBaby 1");
             phone.Execute("tap SELESAI");
-            phone.Execute("tap CARI");
-            phone.Execute("tap Eksekutif");
+            Until(phone, "tap CARI", "Eksekutif");
+            Until(phone, "tap Eksekutif", "== Pilih Kereta Pulang ==");
             var summary = phone.Execute("tap Eksekutif");
             Assert.Contains("Penumpang Dewasa 2", summary);
             Assert.Contains("Penumpang Bayi 1", summary);
@@ -169,20 +179,20 @@ namespace TordaVia.Tests
                 Assert.True(http.PostAsync(Phone.Backend.ApiUrl + "/trains/booking_issued", body).Result.IsSuccessStatusCode);
             }
 
-            var list = phone.Execute("tap History Pembelian");
+            var list = Until(phone, "tap History Pembelian", "Jakarta → Bandung");
             Assert.Contains("Jakarta → Bandung", list);
             Assert.Contains(DateTime.Today.AddDays(1).ToString("dd MMM") + " 05:10 • ", list);
             Assert.Contains("issued", list);
             Assert.Contains("IDR 257.500", list);
 
-            var detail = phone.Execute("tap Jakarta → Bandung");
+            var detail = Until(phone, "tap Jakarta → Bandung", "Kursi: EKS-2-4C");
             Assert.Contains("Kode Booking " + Phone.Backend.Store.TrainTransactions[0].Legs[0].Pnr, detail);
             Assert.Contains("Penumpang Dewasa 1", detail);
             Assert.Contains("ANDI PRATAMA", detail);
             Assert.Contains("Kursi: EKS-2-4C", detail);
 
             phone.Execute("tap E-TIKET");
-            var shared = phone.Execute("tap Share");
+            var shared = Until(phone, "tap Share", ".pdf");
             var line = shared.Substring(shared.IndexOf("[share] E-Tiket Kereta: ", StringComparison.Ordinal) + 24).Split('\n')[0].Trim();
             Assert.StartsWith("%PDF", File.ReadAllText(line));
 
