@@ -63,6 +63,8 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<FlightSearchResult>();
             containerRegistry.RegisterForNavigation<FlightsDetailPage>();
             containerRegistry.RegisterForNavigation<ClassSelectorPage>();
+            containerRegistry.RegisterForNavigation<FlightSummaryPage>();
+            containerRegistry.RegisterForNavigation<FlightDetailReportPage>();
             containerRegistry.RegisterForNavigation<AddressManagementListPage, AddressManagementListPageVM>();
             containerRegistry.RegisterForNavigation<FeedbackFormPop>();
             containerRegistry.RegisterForNavigation<AssociateEtikPage>();
@@ -74,6 +76,11 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<TrainReportPage>();
             containerRegistry.RegisterForNavigation<TrainTicketDetailPage>();
             containerRegistry.RegisterForNavigation<HotelSearchPage>();
+            containerRegistry.RegisterForNavigation<HotelSearchResultPage>();
+            containerRegistry.RegisterForNavigation<HotelDetailPage>();
+            containerRegistry.RegisterForNavigation<HotelReportPage>();
+            containerRegistry.RegisterForNavigation<HotelReportDetailPage>();
+            Prism.Mvvm.ViewModelLocationProvider.Register<HotelSearchPagePopup, TordaVia.ViewModels.Hotel.HotelSearchPageViewModel>();
             containerRegistry.RegisterForNavigation<FreeUserRegPage, FreeUserRegPageViewModel>();
             containerRegistry.RegisterForNavigation<CalendarSelectorPage>();
             containerRegistry.RegisterForNavigation<DepositeTopupPage>();

@@ -14,6 +14,7 @@ using TordaVia.Models.APIModels.Train;
 using TordaVia.Models.Flight;
 using TordaVia.Services;
 using TordaVia.Services.API;
+using TordaVia.Views.Flight;
 using TordaVia.Views.Train;
 
 namespace TordaVia.ViewModels.Train
@@ -23,7 +24,7 @@ namespace TordaVia.ViewModels.Train
     /// under TICKET_PASSENGER_PARAM), their seats from SeatSelectorPage and the total. Issuing sends the passengers and
     /// seats to /trains/booking_issued, which takes the total from the deposit; the issued ticket opens next.
     /// </summary>
-    public partial class TrainSummaryPageViewModel : BindableBase, INavigatedAware
+    public class TrainSummaryPageViewModel : BindableBase, INavigatedAware
     {
         public static string TICKET_PASSENGER_PARAM = "train.ticket.passenger";
 
@@ -41,6 +42,7 @@ namespace TordaVia.ViewModels.Train
         private bool _isBusy;
         private DelegateCommand _selectSeatCommand;
         private DelegateCommand _issueCommand;
+        private DelegateCommand<FlightTraveler> _travelerTapped;
 
         public TrainSummaryPageViewModel(INavigationService navigationService, IPageDialogService dialogService)
         {
@@ -77,6 +79,18 @@ namespace TordaVia.ViewModels.Train
                     travelers.Add(new FlightTraveler { Age = age, Index = i, Ids = travelers.Count + 1, UidTipe = "ktp" });
             Travelers = new ObservableCollection<FlightTraveler>(travelers);
         }
+
+        /// <summary>
+        /// The traveler form on the tapped passenger's row (a train asks for the identity number, NIK); the filled
+        /// passenger takes the row's place.
+        /// </summary>
+        public DelegateCommand<FlightTraveler> TravelerTapped =>
+            _travelerTapped ?? (_travelerTapped = new DelegateCommand<FlightTraveler>(async traveler =>
+            {
+                var filled = await FlightTravelerFiller.Fill(traveler, false, true, false);
+                if (filled != null)
+                    Travelers[Travelers.IndexOf(traveler)] = filled;
+            }));
 
         public DelegateCommand SelectSeatCommand =>
             _selectSeatCommand ?? (_selectSeatCommand = new DelegateCommand(OnSelectSeat));
