@@ -71,6 +71,11 @@ namespace TordaVia
             containerRegistry.RegisterForNavigation<AssociateEtikPage>();
             containerRegistry.RegisterForNavigation<UpgradeLevelPage, UpgradeLevelPageVM>();
             containerRegistry.RegisterForNavigation<TrainSearchPage, TrainSearchPageViewModel>();
+            containerRegistry.RegisterForNavigation<StationSelectionPage>();
+            containerRegistry.RegisterForNavigation<TrainSearchResult, TrainSearchResultViewModel>();
+            containerRegistry.RegisterForNavigation<TrainSummaryPage>();
+            containerRegistry.RegisterForNavigation<TrainReportPage>();
+            containerRegistry.RegisterForNavigation<TrainTicketDetailPage>();
             containerRegistry.RegisterForNavigation<HotelSearchPage>();
             containerRegistry.RegisterForNavigation<HotelSearchResultPage>();
             containerRegistry.RegisterForNavigation<HotelDetailPage>();

@@ -76,6 +76,7 @@ namespace GrassApi
             AcademyRoutes.Map(rest, store, app);
             HotelRoutes.Map(rest, store, app);
             ShopRoutes.Map(rest, store, app);
+            TrainRoutes.Map(rest, store, app);
 
             await app.StartAsync();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
