@@ -140,11 +140,14 @@ namespace Xamarin.Forms.Platform.Android
             AndroidHost.StartActivity(AndroidHost.Application, intent, -1);
         }
 
+        /// <summary>Device.StartTimer; a timer of an app that has since been launched again (the device's next Start
+        /// in the same process, where a phone would start a new process) stops.</summary>
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
+            var app = Application.Current;
             void Tick()
             {
-                if (callback())
+                if (Application.Current == app && callback())
                     MainLooper.Main.PostDelayed(Tick, interval);
             }
             MainLooper.Main.PostDelayed(Tick, interval);

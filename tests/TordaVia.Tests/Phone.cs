@@ -46,6 +46,9 @@ namespace TordaVia.Tests
                     Backend?.StopAsync().GetAwaiter().GetResult();
                     Backend = GrassApi.Server.StartAsync(_url).GetAwaiter().GetResult();
                 }
+                // One process for the whole run: the device stops an earlier app's timers, but the hotel countdown's
+                // static flag would stay raised (no new countdown would start); a new process starts with it lowered.
+                TordaVia.ViewModels.Hotel.HotelDetailPageViewModel.IsTimerRunning = false;
                 if (!keepData)
                 {
                     Directory.CreateDirectory(DataDir);
