@@ -105,7 +105,7 @@ namespace GrassApi
                 var name = Str(b, "name")?.Trim();
                 if (string.IsNullOrEmpty(name))
                     return Reply(400, "Nama wajib diisi");
-                if (!DateTime.TryParseExact(Str(b, "birth_date"), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var born)
+                if (!TryDate(Str(b, "birth_date"), out var born)
                     || born >= DateTime.Today)
                     return Reply(400, "Tanggal lahir tidak valid");
                 var sub = store.Locations.Subdistricts.FirstOrDefault(x => x.Id.ToString() == Str(b, "subdistrict_id"));

@@ -106,8 +106,6 @@ namespace GrassApi
             });
         }
 
-        static bool TryDate(string s, out DateTime d) => DateTime.TryParseExact(s, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out d);
-
         static string Code(FlightRequestRecord r, bool refund) => (refund ? "RF" : "RB") + r.Id.ToString("D5");
 
         /// <summary>

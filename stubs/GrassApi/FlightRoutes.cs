@@ -297,8 +297,6 @@ namespace GrassApi
             }
         }
 
-        static bool TryDate(string s, out DateTime d) => DateTime.TryParseExact(s ?? "", "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out d);
-
         static (int, int, int) Pax(JsonObject b)
         {
             int N(string k) => int.TryParse(Str(b, k), out var n) ? n : 0;

@@ -170,8 +170,8 @@ namespace GrassApi
 
             rest.MapSignedIn("/hotels/reports", store, (s, b, req) =>
             {
-                if (!DateTime.TryParseExact(Str(b, "start_date"), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var from)
-                    || !DateTime.TryParseExact(Str(b, "end_date"), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var to))
+                if (!TryDate(Str(b, "start_date"), out var from)
+                    || !TryDate(Str(b, "end_date"), out var to))
                     return Reply(400, "Tanggal laporan tidak valid");
                 var status = Str(b, "status");
                 var list = store.HotelBookings
@@ -285,8 +285,8 @@ namespace GrassApi
         {
             checkout = default;
             room = 0;
-            if (!DateTime.TryParseExact(Str(b, "checkin"), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out checkin)
-                || !DateTime.TryParseExact(Str(b, "checkout"), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out checkout)
+            if (!TryDate(Str(b, "checkin"), out checkin)
+                || !TryDate(Str(b, "checkout"), out checkout)
                 || checkin < DateTime.Today || checkout <= checkin)
                 return "Tanggal menginap tidak valid";
             if (!int.TryParse(Str(b, "room"), out room) || room < 1 || room > 8)

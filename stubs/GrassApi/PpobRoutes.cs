@@ -121,8 +121,8 @@ namespace GrassApi
                 var to = Str(b, "end_date");
                 if (!string.IsNullOrEmpty(from) || !string.IsNullOrEmpty(to))
                 {
-                    if (!DateTime.TryParseExact(from, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var start)
-                        || !DateTime.TryParseExact(to, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var end))
+                    if (!TryDate(from, out var start)
+                        || !TryDate(to, out var end))
                         return Reply(400, "Format tanggal tidak valid", new JsonArray());
                     list = list.Where(t => t.CreatedAt.Date >= start && t.CreatedAt.Date <= end);
                 }

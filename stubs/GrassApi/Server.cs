@@ -188,6 +188,14 @@ namespace GrassApi
         public static string Time(DateTimeOffset t) => t.ToString("yyyy-MM-dd'T'HH:mm:sszzz");
 
         /// <summary>
+        /// A date as the app's forms send it ("yyyy-MM-dd"); false for null or another form.
+        /// </summary>
+        public static bool TryDate(string s, out DateTime d)
+        {
+            return DateTime.TryParseExact(s, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out d);
+        }
+
+        /// <summary>
         /// 1250000 as "Rp 1.250.000".
         /// </summary>
         public static string Rupiah(decimal amount)

@@ -31,7 +31,7 @@ namespace GrassApi
                     return Reply(404, "Pelabuhan tidak ditemukan");
                 if (org == des)
                     return Reply(400, "Pelabuhan asal dan tujuan tidak boleh sama");
-                if (!DateTime.TryParseExact(Str(b, "tgl_dep"), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var day))
+                if (!TryDate(Str(b, "tgl_dep"), out var day))
                     return Reply(400, "Tanggal keberangkatan tidak valid");
                 if (!Counts(b, out var adtM, out var adtF, out var inf))
                     return Reply(400, "Jumlah penumpang tidak valid");
@@ -101,7 +101,7 @@ namespace GrassApi
             // Without both dates: every booking of the user; with them, those made from day_from to day_to.
             rest.MapSignedIn("/pelni/reports", store, (s, b, req) =>
             {
-                var ranged = Day(b, "day_from", out var from) & Day(b, "day_to", out var to);
+                var ranged = TryDate(Str(b, "day_from"), out var from) & TryDate(Str(b, "day_to"), out var to);
                 var rows = store.ShipTransactions.Where(t => t.UserId == s.User.Id && (!ranged || (t.CreatedAt.Date >= from && t.CreatedAt.Date <= to)));
                 return Reply(200, "Berhasil mendapatkan report", new JsonArray(rows.Select(t => (JsonNode)BookingJson(store, t)).ToArray()));
             });
@@ -163,9 +163,6 @@ namespace GrassApi
             return int.TryParse(Str(b, "adt_m"), out adtM) & int.TryParse(Str(b, "adt_f"), out adtF) & int.TryParse(Str(b, "inf"), out inf)
                 && adtM >= 0 && adtF >= 0 && inf >= 0 && adtM + adtF > 0;
         }
-
-        static bool Day(JsonObject b, string key, out DateTime day)
-            => DateTime.TryParseExact(Str(b, key), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out day);
 
         static string ShipTime(DateTime t) => t.ToString("yyyy-MM-dd'T'HH:mm:ss", CultureInfo.InvariantCulture);
 

@@ -285,8 +285,8 @@ namespace GrassApi
                 var list = store.Orders.Where(o => o.StockistId == s.User.Id);
                 if (Str(b, "d1") != null || Str(b, "d2") != null)
                 {
-                    if (!DateTime.TryParseExact(Str(b, "d1"), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var d1)
-                        || !DateTime.TryParseExact(Str(b, "d2"), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var d2))
+                    if (!TryDate(Str(b, "d1"), out var d1)
+                        || !TryDate(Str(b, "d2"), out var d2))
                         return Reply(400, "Format tanggal tidak valid", new JsonArray());
                     list = list.Where(o => o.CreatedAt.Date >= d1 && o.CreatedAt.Date <= d2);
                 }

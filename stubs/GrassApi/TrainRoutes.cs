@@ -182,7 +182,7 @@ namespace GrassApi
 
         static bool Day(JsonObject b, string key, out DateTime day)
         {
-            return DateTime.TryParseExact(Str(b, key) ?? "", "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out day) && day.Year > 1;
+            return TryDate(Str(b, key), out day) && day.Year > 1;
         }
 
         /// <summary>
