@@ -1,7 +1,5 @@
 using System.Threading.Tasks;
 using Plugin.Media.Abstractions;
-using Rg.Plugins.Popup.Pages;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 
 namespace TordaVia.Views
@@ -10,10 +8,8 @@ namespace TordaVia.Views
     /// Shows a picked photo under a title with two buttons; Preview gives true for the ok button, false for the
     /// cancel button or a dismissal.
     /// </summary>
-    public class PopImageViewer : PopupPage
+    public class PopImageViewer : AnswerPopupPage<bool>
     {
-        readonly TaskCompletionSource<bool> _result = new TaskCompletionSource<bool>();
-
         public PopImageViewer(MediaFile file, string ok, string cancel, string title)
         {
             var cancelButton = new Button { Text = cancel };
@@ -30,26 +26,7 @@ namespace TordaVia.Views
 
         public Task<bool> Preview()
         {
-            PopupNavigation.Instance.PushAsync(this);
-            return _result.Task;
-        }
-
-        async void Close(bool ok)
-        {
-            await PopupNavigation.Instance.RemovePageAsync(this);
-            _result.TrySetResult(ok);
-        }
-
-        protected override bool OnBackgroundClicked()
-        {
-            Close(false);
-            return false;
-        }
-
-        protected override bool OnBackButtonPressed()
-        {
-            Close(false);
-            return true;
+            return Ask();
         }
     }
 }

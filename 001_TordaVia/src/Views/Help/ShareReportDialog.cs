@@ -1,7 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Rg.Plugins.Popup.Pages;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 
 namespace TordaVia.Views.Help
@@ -11,9 +9,8 @@ namespace TordaVia.Views.Help
     /// lower than the paid price, the member price in place of the paid one. GetSSMode gives the choice, or null on
     /// BATAL.
     /// </summary>
-    public class ShareReportDialog : PopupPage
+    public class ShareReportDialog : AnswerPopupPage<ShareReportDialog.ShareOptions>
     {
-        readonly TaskCompletionSource<ShareOptions> _result = new TaskCompletionSource<ShareOptions>();
         readonly Switch _booker = new Switch { IsToggled = true };
         readonly Switch _price = new Switch { IsToggled = true };
         readonly Switch _profit = new Switch { IsToggled = false };
@@ -65,26 +62,7 @@ namespace TordaVia.Views.Help
 
         public Task<ShareOptions> GetSSMode()
         {
-            PopupNavigation.Instance.PushAsync(this);
-            return _result.Task;
-        }
-
-        async void Close(ShareOptions options)
-        {
-            await PopupNavigation.Instance.RemovePageAsync(this);
-            _result.TrySetResult(options);
-        }
-
-        protected override bool OnBackgroundClicked()
-        {
-            Close(null);
-            return false;
-        }
-
-        protected override bool OnBackButtonPressed()
-        {
-            Close(null);
-            return true;
+            return Ask();
         }
 
         public class ShareOptions

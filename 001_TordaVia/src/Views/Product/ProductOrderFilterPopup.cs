@@ -1,7 +1,5 @@
 using System.Threading.Tasks;
 using TordaVia.ViewModels.Product;
-using Rg.Plugins.Popup.Pages;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 
 namespace TordaVia.Views.Product
@@ -10,9 +8,8 @@ namespace TordaVia.Views.Product
     /// Asks how to filter the stockist's orders: by who sends them and by their stage. Filter gives the choice, or
     /// null on BATAL.
     /// </summary>
-    public class ProductOrderFilterPopup : PopupPage
+    public class ProductOrderFilterPopup : AnswerPopupPage<OrderFilterModel>
     {
-        readonly TaskCompletionSource<OrderFilterModel> _result = new TaskCompletionSource<OrderFilterModel>();
         readonly Picker pengirim = new Picker { Title = "Pengirim", ItemsSource = new[] { "Semua Pengirim", "Dikirim Pusat", "Dikirim Master" } };
         readonly Picker status = new Picker { Title = "Status", ItemsSource = new[] { "Semua Status", "Menunggu Pembayaran", "Diproses", "Dikirim", "Diterima" } };
 
@@ -45,26 +42,7 @@ namespace TordaVia.Views.Product
         {
             pengirim.SelectedIndex = current?.Filter1 ?? 0;
             status.SelectedIndex = current?.Filter2 ?? 0;
-            PopupNavigation.Instance.PushAsync(this);
-            return _result.Task;
-        }
-
-        async void Close(OrderFilterModel filter)
-        {
-            await PopupNavigation.Instance.RemovePageAsync(this);
-            _result.TrySetResult(filter);
-        }
-
-        protected override bool OnBackgroundClicked()
-        {
-            Close(null);
-            return false;
-        }
-
-        protected override bool OnBackButtonPressed()
-        {
-            Close(null);
-            return true;
+            return Ask();
         }
     }
 }
