@@ -1,9 +1,9 @@
 // Part of the stand-in for the app's REST backend: the product shop. Products, the cart, the saved addresses, courier
 // fares computed from the parcel's weight and destination, orders (from the cart, by courier or picked up at an office)
 // paid with the user's PIN (status 405 asks for it, 404 when no PIN is set) from the deposit, or on the payment
-// gateway's page when the deposit is short, the order's detail, and
-// the stockist's side: its stock with the postage subsidy it grants, the orders it sends, the waybill number that
-// starts the parcel's manifests, and cancelling an unpaid order.
+// gateway's page when the deposit is short, the order's detail, an upgrade order held until its member data is
+// corrected, and the stockist's side: its stock with the postage subsidy it grants, the orders it sends, the waybill
+// number that starts the parcel's manifests, and cancelling an unpaid order.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -179,6 +179,12 @@ namespace GrassApi
                     // The fare again for these lines now (the stock, and so the sender, may have changed).
                     var fare = store.Quote(s.User.Id, lines, quoted.Destination).First(f => f.Courier == quoted.Courier && f.Service == quoted.Service);
                     order = store.NewOrder(s.User.Id, lines, fare, null, receiver, phone, detail, Str(b, "kodepos"), upgrade, DateTimeOffset.Now);
+                    if (upgrade)
+                    {
+                        order.Member = new UpgradeMember { OldRole = s.User.Role, Name = receiver, BankName = Str(b, "name_bank"),
+                            BankBranch = Str(b, "bank_list"), BankNumber = Str(b, "nomor_account"), OwnerName = Str(b, "name_account") };
+                        order.Member.Take(Str(b, "email"), phone);
+                    }
                 }
                 foreach (var l in lines)
                     store.Carts.Remove(l);
@@ -216,6 +222,20 @@ namespace GrassApi
             {
                 var order = store.Orders.FirstOrDefault(o => o.UserId == s.User.Id && o.Id.ToString() == Str(b, "transaction_id"));
                 return order == null ? Reply(404, "Pesanan tidak ditemukan") : Reply(200, "Success get order", OrderJson(store, order));
+            });
+
+            // Body: transaction_id, email, phone. The corrected member data of a held upgrade order releases it.
+            rest.MapSignedIn("/orders/confirmation", store, (s, b, req) =>
+            {
+                var order = store.Orders.FirstOrDefault(o => o.UserId == s.User.Id && o.Id.ToString() == Str(b, "transaction_id"));
+                if (order?.Member == null)
+                    return Reply(404, "Pesanan upgrade tidak ditemukan");
+                if (!order.Member.Held)
+                    return Reply(400, "Data upgrade pesanan ini sudah benar");
+                order.Member.Take(Str(b, "email")?.Trim(), Str(b, "phone")?.Trim());
+                if (order.Member.Held)
+                    return Reply(400, order.Member.ErrorEmail ? "Email tidak valid" : "Nomor telepon tidak valid");
+                return Reply(200, "Data upgrade diterima, pesanan #" + order.Id + " dilanjutkan");
             });
 
             // Body: transaction_id. The buyer cancels an order not paid yet.
@@ -308,6 +328,8 @@ namespace GrassApi
                     return refused;
                 if (o.Status != "order-processes" || o.Sender != 0)
                     return Reply(400, "Nomor resi hanya dapat diinput untuk pesanan yang Anda proses");
+                if (o.Member?.Held == true)
+                    return Reply(400, "Pesanan #" + o.Id + " ditahan sampai data upgrade pembeli diperbaiki");
                 var awb = (Str(b, "awb") ?? "").Trim().ToUpperInvariant();
                 if (awb.Length < 8 || !awb.All(char.IsLetterOrDigit))
                     return Reply(400, "Nomor resi tidak valid");
@@ -522,7 +544,19 @@ namespace GrassApi
             };
             json["courier"] = o.Courier == null ? null : new JsonObject { ["courier"] = o.Courier.Code.ToUpperInvariant(), ["service"] = o.Service.Service };
             json["is_pickup"] = o.Pickup != null ? 1 : 0;
-            json["member"] = null;
+            json["member"] = o.Member == null ? null : new JsonObject
+            {
+                ["old_role"] = o.Member.OldRole,
+                ["name"] = o.Member.Name,
+                ["phone_number"] = o.Member.Phone,
+                ["email"] = o.Member.Email,
+                ["bank_name"] = o.Member.BankName,
+                ["bank_branch"] = o.Member.BankBranch,
+                ["bank_number"] = o.Member.BankNumber,
+                ["owner_name"] = o.Member.OwnerName,
+                ["error_phone"] = o.Member.ErrorPhone ? 1 : 0,
+                ["error_email"] = o.Member.ErrorEmail ? 1 : 0,
+            };
             json["expired"] = o.Expired.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             json["server_time"] = Time(DateTimeOffset.Now);
             json["details"] = new JsonArray(o.Lines.Select((l, i) =>

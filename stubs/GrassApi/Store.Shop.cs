@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 
 namespace GrassApi
 {
@@ -180,6 +181,10 @@ namespace GrassApi
         public long SubdistrictId { get; set; }
         public string Postalcode { get; set; }
         public bool Upgrade { get; set; }
+        /// <summary>
+        /// An upgrade order's member data; the order is held (not sent) while its email or phone fails the check.
+        /// </summary>
+        public UpgradeMember Member { get; set; }
         public string Awb { get; set; }
         public DateTimeOffset? AwbAt { get; set; }
         public DateTimeOffset CreatedAt { get; set; }
@@ -191,6 +196,32 @@ namespace GrassApi
         public string PaymentMethod { get; set; }
         public long Goods => Lines.Sum(l => l.Quantity * l.Price);
         public long Total => Goods + CourierCost;
+    }
+
+    public sealed class UpgradeMember
+    {
+        public string OldRole { get; set; }
+        public string Name { get; set; }
+        public string Email { get; set; }
+        public string Phone { get; set; }
+        public string BankName { get; set; }
+        public string BankBranch { get; set; }
+        public string BankNumber { get; set; }
+        public string OwnerName { get; set; }
+        public bool ErrorEmail { get; set; }
+        public bool ErrorPhone { get; set; }
+        public bool Held => ErrorEmail || ErrorPhone;
+
+        /// <summary>
+        /// Takes the email and phone, each marked wrong when it fails the check.
+        /// </summary>
+        internal void Take(string email, string phone)
+        {
+            Email = email;
+            Phone = phone;
+            ErrorEmail = !Regex.IsMatch(email ?? "", @"^[^@\s]+@[^@\s]+\.[^@\s]+$");
+            ErrorPhone = !Regex.IsMatch(phone ?? "", @"^08\d{8,11}$");
+        }
     }
 
     /// <summary>

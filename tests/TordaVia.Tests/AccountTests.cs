@@ -47,7 +47,8 @@ namespace TordaVia.Tests
             Assert.Equal("246810", User(Budi).Pin);
         }
 
-        // A wrong old PIN gets the server's refusal in the dialog; a repeat that differs is caught before the server.
+        // A wrong old PIN gets the server's refusal and ends the dialog; Ubah PIN again with the right one: a repeat that
+        // differs is caught before the server, then the new PIN is taken.
         [Fact]
         public void AWrongOldPinIsRefusedAndADifferentRepeatIsCaught()
         {
@@ -55,10 +56,17 @@ namespace TordaVia.Tests
             p.Execute("tap Ubah PIN");
             Pin(p, "111111");
             Pin(p, "246810");
-            Assert.Contains("PIN lama salah", Pin(p, "246810"));
+            Assert.Contains("[alert] KESALAHAN: PIN lama salah", Pin(p, "246810"));
+            Assert.DoesNotContain("PinEntry", p.Execute("answer OK"));
+            Assert.Equal("123456", User(Budi).Pin);
+
+            p.Execute("tap Ubah PIN");
+            Pin(p, "123456");
             Pin(p, "222222");
             Assert.Contains("PIN tidak sama", Pin(p, "333333"));
-            Assert.Equal("123456", User(Budi).Pin);
+            Pin(p, "246810");
+            Assert.Contains("[toast] PIN berhasil diubah", Pin(p, "246810"));
+            Assert.Equal("246810", User(Budi).Pin);
         }
 
         // Reset PIN sets a new PIN without the old one; Ubah PIN then takes it as the old PIN.
@@ -214,7 +222,7 @@ namespace TordaVia.Tests
         }
 
         // Profil Saya shows the user; Ubah edits name, birth date, the address through the location selector and its
-        // detail; the profile shows what was saved.
+        // detail; the profile shows what was saved, also after the home balance refresh.
         [Fact]
         public void TheProfileIsEditedAndShowsTheSavedValues()
         {
@@ -237,6 +245,13 @@ namespace TordaVia.Tests
             Assert.Contains("Sukajadi, Bandung, Jawa Barat", profile);
             Assert.Equal("1983-01-02", User(Budi).BirthDate);
             Assert.Equal("Bandung", User(Budi).Address["city"].ToString());
+
+            // The home balance refresh keeps it.
+            p.Execute("back");
+            p.Execute("tap icon_repeat.png");
+            p.Execute("wait 1500");
+            p.Execute("tap Open Menu");
+            Assert.Contains("Jl. Setiabudi No. 5", p.Execute("tap Profil Saya"));
         }
 
         [Fact]
@@ -267,16 +282,10 @@ namespace TordaVia.Tests
             Assert.Contains("TIDAK TERSEDIA UNTUK TIPE AKUN ANDA", p.Execute("tap Associate"));
         }
 
-        // The side menu offers Upgrade Member for Point 100000211 (HomeSlideMenuViewModel.cs:109), the point Dewi has on
-        // the server. Sign-in writes Point as 1000002 or 0 before keeping the login (LoginPageViewModel.cs:284), so the
-        // kept login is given the server's point and the app starts again from it.
+        // The side menu offers Upgrade Member to a user whose login says it may upgrade (Dewi).
         static PhoneDriver OpenUpgrade()
         {
             Phone.SignIn(Dewi);
-            var me = Constants.Me;
-            me.Point = User(Dewi).Point;
-            Constants.UpdateUser(me);
-            Phone.Start(keepData: true, keepBackend: true);
             var p = Phone.Driver;
             Assert.True(p.WaitFor("LIHAT PROMO", TimeSpan.FromSeconds(5)), p.Screen());
             p.Execute("back");

@@ -32,7 +32,7 @@ namespace TordaVia.Tests
         }
 
         // The home tab shows the balance, the banners and the latest news from the backend; the $home campaign pops up;
-        // a news item opens through /supports/news/detail.
+        // the complaint line opens WhatsApp; a news item opens through /supports/news/detail; TOPUP opens the top-up form.
         [Fact]
         public void TheHomeTabShowsBalanceBannersAndNewsAndOpensANewsItem()
         {
@@ -45,9 +45,15 @@ namespace TordaVia.Tests
             Assert.Contains("1.250.000", home);
             Assert.Contains("[Image promo-pesawat.jpg]", home);
 
+            Assert.Contains("[link] https://api.whatsapp.com/send?phone=6285311111010", phone.Execute("tap Nomor WhatsApp Ditjen PKTN 0853-1111-1010"));
+
             var news = phone.Execute("tap Promo Tiket Kereta Mudik Lebaran");
             Assert.Contains("== Berita ==", news);
             Assert.Contains("Pemesanan tiket kereta untuk masa angkutan Lebaran", news);
+
+            phone.Execute("back");
+            var topup = phone.Execute("tap TOPUP");
+            Assert.True(phone.WaitFor("MANDIRI", TimeSpan.FromSeconds(5)), topup + phone.Screen());
         }
 
         // The travel tab lists the services with Pelni last; the deposit tab shows the balance and the VA cards.

@@ -407,21 +407,30 @@ namespace TordaVia.Tests
             Assert.Equal(170000 + 22500, order.Total);
         }
     
-        // The checkout in upgrade mode (a level chosen on Upgrade Member) asks for the bank account: the form lists the
-        // banks of the list at ASSETS_URL, refuses an empty field and hands its account back to the checkout.
+        // Upgrade Member (Dewi) opens the checkout with the user's cart; the bank account comes from its form (the banks
+        // of the list at ASSETS_URL, an empty field refused); the upgrade is ordered with its products and paid from the
+        // deposit with the PIN. Its invalid email holds it: the detail shows the form, whose corrected data releases it.
+        // With the cart empty, the server's message.
         [Fact]
-        public void TheUpgradeCheckoutTakesTheBankAccountFromItsForm()
+        public void TheUpgradeIsOrderedWithTheCartAndTheBankAccountAndAHeldOneIsCorrected()
         {
             const string dewi = "081322223333";
-            Phone.SignIn(dewi);
-            var me = TordaVia.Services.Constants.Me;
-            me.Point = Store.Users.Single(u => u.MemberPhone == dewi).Point;
-            TordaVia.Services.Constants.UpdateUser(me);
-            Phone.Start(keepData: true, keepBackend: true);
-            Assert.True(P.WaitFor("LIHAT PROMO", TimeSpan.FromSeconds(5)), P.Screen());
-            P.Execute("back");
+            SignIn(dewi);
+            var user = Store.Users.Single(u => u.MemberPhone == dewi);
+            lock (Store.Sync)
+            {
+                Store.Carts.Add(new GrassApi.CartLine { Id = 901, UserId = user.Id, ProductId = 2, Quantity = 1 });
+                Store.Carts.Add(new GrassApi.CartLine { Id = 902, UserId = user.Id, ProductId = 3, Quantity = 2 });
+            }
             OpenFromMenu("Upgrade Member", "PLT");
-            Assert.Contains("• Data Upgrade", P.Execute("tap PLT"));
+            var checkout = P.Execute("tap PLT");
+            Assert.True(P.WaitFor("Total Harga (3 barang) IDR 370.000,00", TimeSpan.FromSeconds(5)), checkout + P.Screen());
+            P.Execute("tap Pilih Tipe Pesanan");
+            P.Execute("answer Dikirim Ekspedisi");
+            P.Execute("tap Pilih Kurir");
+            Assert.True(P.WaitFor("Jalur Nugraha Ekakurir (JNE) REG", TimeSpan.FromSeconds(5)), P.Screen());
+            P.Execute("tap Jalur Nugraha Ekakurir (JNE) REG");
+            P.Execute("type EMAIL dewi@@contoh");
             var form = P.Execute("tap ISI DATA");
             Assert.True(P.WaitFor("== Data Rekening ==", TimeSpan.FromSeconds(5)), form + P.Screen());
             P.Execute("type \"NOMOR REKENING\" 1234567890");
@@ -433,6 +442,34 @@ namespace TordaVia.Tests
             var back = P.Execute("tap SIMPAN");
             Assert.Contains("== Ringkasan ==", back);
             Assert.Contains("BSI • 1234567890", back);
+            P.Execute("tap SetujuSyarat");
+            P.Execute("tap Bayar");
+            P.Execute("answer Ya");
+            Assert.Contains("[alert] PEMESANAN BERHASIL", Pin("135790"));
+            P.Execute("answer BAYAR");
+            Assert.True(P.WaitFor("Upgrade akun Anda bermasalah", TimeSpan.FromSeconds(5)), P.Screen());
+            var order = Store.Orders.Single(o => o.UserId == user.Id);
+            Assert.Equal(500000 - 370000 - 22500, user.Balance);
+            Assert.Equal(new long[] { 2, 3 }, order.Lines.Select(l => l.ProductId));
+            Assert.Equal("BSI", order.Member.BankName);
+            Assert.Contains("BIOCE SILVER SPRAY", P.Screen());
+            Assert.True(order.Member.ErrorEmail);
+
+            P.Execute("type Email dewi@contoh");
+            Assert.Contains("[alert] KESALAHAN: Email tidak valid", P.Execute("tap KIRIM"));
+            P.Execute("answer OK");
+            P.Execute("type Email dewi.lestari@contoh.id");
+            P.Execute("type \"No. Telepon\" 081322223333");
+            Assert.Contains("[alert] UPGRADE: Data upgrade diterima", P.Execute("tap KIRIM"));
+            Assert.DoesNotContain("Upgrade akun Anda bermasalah", P.Execute("answer OK"));
+            Assert.False(order.Member.Held);
+            Assert.Equal("dewi.lestari@contoh.id", order.Member.Email);
+
+            P.Execute("back");
+            P.Execute("tap PLT");
+            P.Execute("tap Pilih Tipe Pesanan");
+            P.Execute("answer Dikirim Ekspedisi");
+            Assert.Contains("[alert] KESALAHAN: Keranjang belanja kosong", P.Execute("tap Pilih Kurir"));
         }
     }
 }

@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Threading;
 using TordaVia.Models.APIModels.Product;
 using TordaVia.Services;
 using TordaVia.Services.API;
+using TordaVia.ViewModels.Product;
 using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Navigation;
@@ -13,7 +16,7 @@ namespace TordaVia.ViewModels.Associate
 {
     /// <summary>
     /// The member levels the user can upgrade to, loaded when the page opens. A level tapped opens the product
-    /// checkout, which reads it under KEY_LEVELMEMBER_ID and orders the upgrade.
+    /// checkout with the user's cart; the checkout reads the level under KEY_LEVELMEMBER_ID and orders the upgrade.
     /// </summary>
     public class UpgradeLevelPageVM : BindableBase
     {
@@ -48,9 +51,33 @@ namespace TordaVia.ViewModels.Associate
 
         public DelegateCommand<UserLevelsMember> LevelSelected => _levelSelected ?? (_levelSelected = new DelegateCommand<UserLevelsMember>(OnLevelSelected));
 
+        /// <summary>
+        /// The checkout gets the level with the user's cart, as the cart page hands it on.
+        /// </summary>
         private async void OnLevelSelected(UserLevelsMember level)
         {
-            await _navigationService.NavigateAsync("ProductCheckoutPage", new NavigationParameters { { KEY_LEVELMEMBER_ID, level } });
+            try
+            {
+                IsBusy = true;
+                var res = await _api.GetProductCarts(new { client_id = Constants.ClientId }, Constants.Authorization, CancellationToken.None);
+                IsBusy = false;
+                if (res.Status.Code != 200)
+                {
+                    await _dialogService.DisplayAlertAsync("KESALAHAN", res.Status.Message[0] ?? "", "OK");
+                    return;
+                }
+                await _navigationService.NavigateAsync("ProductCheckoutPage", new NavigationParameters
+                {
+                    { KEY_LEVELMEMBER_ID, level },
+                    { ProductCheckoutPageViewModel.CARTDETAIL, res.Details },
+                    { ProductCheckoutPageViewModel.CARTS, new ObservableCollection<ProductCart>(res.Details.Carts) },
+                });
+            }
+            catch (Exception e)
+            {
+                IsBusy = false;
+                await _dialogService.DisplayAlertAsync("KESALAHAN", "Terjadi kesalahan tak terduga. " + e.Message + ". Coba lagi", "OK");
+            }
         }
 
         private async void LoadLevels()

@@ -106,7 +106,7 @@ namespace TordaVia.ViewModels.Dashboard
             });
 
 
-            if (Constants.Me.Point == 100000211)
+            if (Constants.Me.Point == 1000002)
             {
                 // Inserting at 3 pushes Data Alamat down to position 4.
                 LeftMenus.Insert(3, new MenuCircle

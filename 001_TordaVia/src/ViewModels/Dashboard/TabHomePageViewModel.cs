@@ -38,6 +38,7 @@ namespace TordaVia.ViewModels.Dashboard
             _api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT);
             CurrentUser = Constants.Me;
             LoadBanners();
+            MessagingCenter.Subscribe<Application, User>(this, "updatename", (ss, ee) => CurrentUser = ee);
         }
 
         public User CurrentUser
@@ -116,6 +117,17 @@ namespace TordaVia.ViewModels.Dashboard
             }
             TabHomePage.IsRotateAnimationRunning = false;
         }
+
+        DelegateCommand _goToTopupAction;
+        public DelegateCommand GoToTopupAction => _goToTopupAction ?? (_goToTopupAction = new DelegateCommand(async () =>
+            await _navigationService.NavigateAsync("DepositeTopupPage")));
+
+        /// <summary>
+        /// The consumer-complaint line of Ditjen PKTN (0853-1111-1010) in WhatsApp.
+        /// </summary>
+        DelegateCommand _onPengaduanWAClicked;
+        public DelegateCommand OnPengaduanWAClicked => _onPengaduanWAClicked ?? (_onPengaduanWAClicked = new DelegateCommand(() =>
+            Device.OpenUri(new Uri("https://api.whatsapp.com/send?phone=6285311111010"))));
 
         DelegateCommand _newsRefreshCommand;
         public DelegateCommand NewsRefreshCommand => _newsRefreshCommand ?? (_newsRefreshCommand = new DelegateCommand(GetLatestNews));

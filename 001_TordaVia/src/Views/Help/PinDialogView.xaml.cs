@@ -136,7 +136,7 @@ namespace TordaVia.Views.Help
 
         /// <summary>
         /// Asks for a new PIN twice and saves it: with oldPin through change_pin, with reset through reset_pin,
-        /// else through set_pin. True once the server has taken it, false when the dialog is closed first.
+        /// else through set_pin. True once the server has taken it, false when the dialog is closed first or the server refuses it.
         /// b3 (true where a payment or a phone change found no PIN) and b4 change nothing here.
         /// </summary>
         public static Task<bool> DoSetupPin(string oldPin = null, bool reset = false, bool b3 = false, object b4 = null)
@@ -175,7 +175,11 @@ namespace TordaVia.Views.Help
                             result.TrySetResult(true);
                             return;
                         }
-                        message = r.Status.Message[0];
+                        // The server refused the change: its message, and the dialog ends.
+                        dialog.SetAuthStatus(true);
+                        await Application.Current.MainPage.DisplayAlert("KESALAHAN", r.Status.Message[0], "OK");
+                        result.TrySetResult(false);
+                        return;
                     }
                     catch (Exception ex)
                     {
