@@ -355,8 +355,9 @@ namespace TordaVia.Tests
             Assert.Contains("[alert] GAGAL: Penumpang sudah diajukan refund atau rebook untuk penerbangan JT34", Run("answer Ya"));
         }
 
-        // A QZ leg can't be refunded (the detail turns it off); a rebook of it picks a new date, whose classes of the
-        // same flight the stand-in lists, and is recorded with the new fare.
+        // A QZ leg can't be refunded (the detail turns it off); the rebook page starts with no passenger ticked by the
+        // refund page left; a rebook of it picks a new date, whose classes of the same flight the stand-in lists, and is
+        // recorded with the new fare.
         [Fact]
         public void AQzLegIsNotRefundedButRebooksToANewDate()
         {
@@ -368,8 +369,10 @@ namespace TordaVia.Tests
             Run("answer OK");
             Run("back");
             Assert.Contains("== Rebook Tiket ==", Run("tap Rebook"));
-            Run("tap MR Budi Santoso");
             Run("tap Pergi: QZ7510");
+            Assert.Contains("[alert] KESALAHAN: Pilih penumpang yang akan direbook", Run("tap AJUKAN REBOOK"));
+            Run("answer OK");
+            Run("tap MR Budi Santoso");
             var day = DateTime.Now.AddDays(4);
             Run("type PasswordEntry rahasia123");
             Assert.Contains("[alert] KESALAHAN: Pilih jadwal baru penerbangan pergi", Run("tap AJUKAN REBOOK"));

@@ -36,6 +36,7 @@ namespace TordaVia.Views.Flight
             TrxLabel.Text = $"Kode Booking: {tx.Pnr} · No. Transaksi: {tx.Id}";
             foreach (var p in tx.Passengers)
             {
+                p.IsChecked = false;
                 var check = new CheckBox();
                 check.CheckedChanged += (s, e) => p.IsChecked = e.Value;
                 PassengerList.Children.Add(Row(check, $"{p.Title} {p.FullName} ({p.Umur})"));
