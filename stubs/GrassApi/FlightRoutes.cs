@@ -165,7 +165,10 @@ namespace GrassApi
                 if (tx.Status != "booking")
                     return Reply(400, "Booking dengan status " + tx.Status + " tidak dapat dibatalkan");
                 tx.Status = "canceled";
+                if ((string)tx.Payment?["payment_service_id"] == "grass")
+                    store.Credit(s.User, (decimal)tx.Payment["total_payment"], "flight|Pembatalan tiket pesawat " + tx.Pnr + "|" + tx.Id);
                 tx.Payment = null;
+                store.CancelPayment(tx.Id.ToString());
                 return Reply(200, "OK", Message("0", "Booking " + tx.Pnr + " berhasil dibatalkan"));
             });
 

@@ -291,16 +291,24 @@ namespace TordaVia.Tests
             Assert.True(Phone.Driver.WaitFor("Pembayaran diterima: Grass Pay", TimeSpan.FromSeconds(6)), Phone.Driver.Screen());
         }
 
-        // Batalkan asks first, then cancels the held booking through the stand-in; the detail reloads canceled.
+        // Batalkan asks first, then cancels the held booking through the stand-in; the detail reloads canceled, and the
+        // deposit that paid it has its money back.
         [Fact]
         public void CancelingAHeldBooking()
         {
-            Book("07:00 LT");
+            Book("09:30 LT");
+            Run("tap PILIH METODE PEMBAYARAN");
+            Assert.True(Phone.Driver.WaitFor("IDR 1.250.000", TimeSpan.FromSeconds(5)), Phone.Driver.Screen());
+            Run("tap BAYAR");
+            Run("answer Ya");
+            Assert.True(Phone.Driver.WaitFor("Pembayaran diterima: Saldo Deposit", TimeSpan.FromSeconds(6)), Phone.Driver.Screen());
             Assert.Contains("[alert] CANCEL BOOKING: Yakin ingin membatalkan booking?", Run("tap Batalkan"));
             Assert.Contains("[alert] CANCEL BOOKING: Booking TV0001 berhasil dibatalkan", Run("answer YA"));
             Run("answer OK");
             Assert.True(Phone.Driver.WaitFor("Status: canceled", TimeSpan.FromSeconds(5)), Phone.Driver.Screen());
             Assert.Equal("canceled", Phone.Backend.Store.FlightTransactions.Single().Status);
+            Assert.Equal(1250000m, Phone.Backend.Store.Users[0].Balance);
+            Assert.Equal("flight|Pembatalan tiket pesawat TV0001|24001", Phone.Backend.Store.Movements.Last().Description);
         }
 
         // A QZ fare is booked through /airlines/booking_issued and issued at once from the deposit; the issued booking's
