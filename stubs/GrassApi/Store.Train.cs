@@ -215,7 +215,7 @@ namespace GrassApi
             }
             var total = trips.Sum(t => TrainPrice(t.Fare, adt, chd, inf));
             var route = string.Join(", ", trips.Select(t => $"{t.Train.TrainName} {t.Train.Org}-{t.Train.Des} {t.Date:dd-MM-yyyy}"));
-            if (!Charge(user, total, "Tiket kereta " + route))
+            if (!Charge(user, total, $"train|Tiket kereta {route}|{7000001 + TrainTransactions.Count}"))
             {
                 error = "Saldo deposit tidak mencukupi untuk pembayaran " + Wire.Rupiah(total);
                 return null;

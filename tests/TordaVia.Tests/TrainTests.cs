@@ -193,6 +193,7 @@ namespace TordaVia.Tests
                 pnr = Phone.Backend.Store.TrainTransactions.Single().Legs[0].Pnr;
             Assert.Contains("[alert] BERHASIL: Tiket berhasil diterbitkan. Kode booking " + pnr, issued);
             Assert.Equal(1250000 - 257500, user.Balance);
+            Assert.Matches(@"^train\|Tiket kereta ARGO PARAHYANGAN .+\|7000001$", Phone.Backend.Store.Movements.Last().Description);
             var ticket = Until(phone, "answer OK", "Kursi: EKS-1-3C");
             Assert.Contains("== Detail Tiket Kereta ==", ticket);
             Assert.Contains("ANDI PRATAMA", ticket);
