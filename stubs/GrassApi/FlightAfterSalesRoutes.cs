@@ -138,7 +138,7 @@ namespace GrassApi
             return new JsonObject
             {
                 ["id"] = r.Id,
-                ["server_time"] = Store.JakartaNow.ToString("yyyy-MM-dd HH:mm:ss"),
+                ["server_time"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                 ["airlines_transaction_id"] = tx.Id,
                 [(refund ? "refund" : "rebook") + "_id"] = Code(r, refund),
                 ["total_amount"] = decimal.Round(tx.TotalFare),

@@ -30,7 +30,7 @@ namespace GrassApi
                     return Reply(400, "Permintaan jadwal tidak lengkap");
                 if (org == des)
                     return Reply(400, "Bandara asal dan tujuan tidak boleh sama");
-                if (dep < Store.JakartaNow.Date)
+                if (dep < DateTime.Now.Date)
                     return Reply(400, "Tanggal keberangkatan sudah lewat");
                 var roundTrip = Str(b, "flight") != "OneWay";
                 DateTime ret = default;
@@ -152,7 +152,7 @@ namespace GrassApi
                 return Reply(200, "OK", new JsonObject
                 {
                     ["transactions"] = Transaction(store, tx),
-                    ["time1"] = Store.JakartaNow.ToString("yyyy-MM-dd HH:mm:ss"),
+                    ["time1"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                     ["time2"] = tx.Expired.ToString("yyyy-MM-dd HH:mm:ss"),
                 });
             });
@@ -406,7 +406,7 @@ namespace GrassApi
             {
                 if (store.SeatsLeft(x.Leg, x.Fare, x.Etd) < adt + chd)
                     return $"Kursi kelas {x.Fare.Sub} penerbangan {x.Leg.No} tidak mencukupi";
-                if (x.Etd < Store.JakartaNow)
+                if (x.Etd < DateTime.Now)
                     return $"Penerbangan {x.Leg.No} sudah berangkat";
             }
             return null;
@@ -439,7 +439,7 @@ namespace GrassApi
                 return Reply(400, "Nama penumpang harus diisi");
             if (string.IsNullOrWhiteSpace(Str(b, "contact_name")) || string.IsNullOrWhiteSpace(Str(b, "contact_phone")))
                 return Reply(400, "Data pemesan harus diisi");
-            var now = Store.JakartaNow;
+            var now = DateTime.Now;
             var tx = new FlightTransaction
             {
                 Id = 24001 + store.FlightTransactions.Count,
@@ -474,7 +474,7 @@ namespace GrassApi
         {
             if (tx.Status != "booking")
                 return "Transaksi dengan status " + tx.Status + " tidak dapat diissued";
-            if (tx.Expired <= Store.JakartaNow)
+            if (tx.Expired <= DateTime.Now)
                 return "Batas waktu pembayaran booking sudah lewat";
             if ((string)tx.Payment?["status"] != "payment-success" && !store.Charge(tx.User, tx.Nta, "flight|Issued tiket pesawat " + tx.Pnr + "|" + tx.Id))
                 return "Saldo tidak mencukupi";
@@ -492,7 +492,7 @@ namespace GrassApi
         {
             if (tx.Status != "booking")
                 return "Transaksi dengan status " + tx.Status + " tidak dapat dibayar";
-            if (tx.Expired <= Store.JakartaNow)
+            if (tx.Expired <= DateTime.Now)
                 return "Batas waktu pembayaran booking sudah lewat";
             return (string)tx.Payment?["status"] == "payment-success" ? "Transaksi sudah dibayar" : null;
         }
@@ -511,7 +511,7 @@ namespace GrassApi
                 ["total_payment"] = price + admin,
                 ["admin"] = admin,
                 ["status"] = paid ? "payment-success" : "waiting-payment",
-                ["created_date"] = Store.JakartaNow.ToString("yyyy-MM-dd HH:mm:ss"),
+                ["created_date"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                 ["expired_at"] = tx.Expired.ToString("yyyy-MM-dd HH:mm:ss"),
                 ["name"] = name,
                 ["bank"] = bank == null ? null : new JsonObject { ["bank_name"] = bank.BankName, ["number"] = bank.Number, ["owner_name"] = bank.OwnerName },
@@ -540,7 +540,7 @@ namespace GrassApi
             if (tx.Status != "issued")
                 return Reply(400, "Hanya tiket yang sudah issued yang dapat di" + word);
             var list = refund ? store.FlightRefunds : store.FlightRebooks;
-            var request = new FlightRequestRecord { Id = (refund ? 5001 : 7001) + list.Count, TransactionId = tx.Id, Created = Store.JakartaNow };
+            var request = new FlightRequestRecord { Id = (refund ? 5001 : 7001) + list.Count, TransactionId = tx.Id, Created = DateTime.Now };
             var rebooked = new List<string>();
             foreach (var (dir, legs, key) in new[] { ("d", tx.Departure, "departure"), ("r", tx.Return, "return") })
             {
@@ -567,7 +567,7 @@ namespace GrassApi
                     if (segments.Any(x => x == null) || string.Join(",", segments.Select(x => x.Leg.No)) != nos)
                         return Reply(400, "Jadwal baru penerbangan " + nos + " tidak ditemukan");
                     var seats = pids.Count(pid => Str(tx.Passengers[(int)(pid - tx.Id * 10 - 1)] as JsonObject, "type") != "inf");
-                    var full = segments.FirstOrDefault(x => x.Etd < Store.JakartaNow || store.SeatsLeft(x.Leg, x.Fare, x.Etd) < seats);
+                    var full = segments.FirstOrDefault(x => x.Etd < DateTime.Now || store.SeatsLeft(x.Leg, x.Fare, x.Etd) < seats);
                     if (full != null)
                         return Reply(400, $"Kursi kelas {full.Fare.Sub} penerbangan {full.Leg.No} tidak tersedia");
                     rebooked.AddRange(segments.Select(x => $"{x.Leg.No} kelas {x.Fare.Sub} {x.Etd:dd MMM yyyy HH:mm}"));
@@ -670,7 +670,7 @@ namespace GrassApi
                 ["inf"] = tx.Inf.ToString(),
                 ["total_fare"] = decimal.Round(tx.TotalFare).ToString(CultureInfo.InvariantCulture),
                 ["expired"] = tx.Expired.ToString("yyyy-MM-dd HH:mm:ss"),
-                ["server_time"] = Store.JakartaNow.ToString("yyyy-MM-dd HH:mm:ss"),
+                ["server_time"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                 ["device"] = "android",
                 ["buyer_id"] = tx.User.Id,
                 ["created_at"] = tx.Created.ToString("yyyy-MM-dd HH:mm:ss"),

@@ -87,11 +87,6 @@ namespace GrassApi
         /// </summary>
         public TimeSpan FlightTimeLimit { get; set; } = TimeSpan.FromHours(3);
 
-        /// <summary>
-        /// The backend's clock (Jakarta time), the one the app compares a booking's time limit with.
-        /// </summary>
-        public static DateTime JakartaNow => DateTime.UtcNow.AddHours(7);
-
         internal bool IsDomesticAirport(string code)
         {
             return Flight.Airports.Any(a => (string)a["id"] == code && (string)a["country"] == "Indonesia");

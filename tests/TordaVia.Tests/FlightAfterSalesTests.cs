@@ -63,7 +63,7 @@ namespace TordaVia.Tests
                 TotalFare = 4200000, Created = DateTime.Now.AddDays(-12),
             };
             store.FlightTransactions.Add(tx);
-            var now = Store.JakartaNow;
+            var now = DateTime.Now;
             store.FlightRefunds.Add(new FlightRequestRecord { Id = 1, TransactionId = tx.Id, Passengers = { tx.Id * 10 + 1 }, Legs = { "d" }, Reason = "Sakit", Created = now });
             store.FlightRebooks.Add(new FlightRequestRecord { Id = 2, TransactionId = tx.Id, Passengers = { tx.Id * 10 + 1, tx.Id * 10 + 2 }, Legs = { "d", "r" }, Reason = "GA404,GA405", Created = now });
             store.FlightRefunds.Add(new FlightRequestRecord { Id = 3, TransactionId = tx.Id, Passengers = { tx.Id * 10 + 2 }, Legs = { "r" }, Reason = "Batal", Status = "refunded", Created = now.AddDays(-10) });

@@ -252,13 +252,14 @@ namespace TordaVia.Tests
         }
 
         // The deposit, the method checked first, pays at once: the balance gives the NTA (in the balance book as a flight
-        // payment) and ISSUED takes nothing more.
+        // payment) and ISSUED takes nothing more. The page's time limit is the detail's countdown.
         [Fact]
         public void TheDepositPaysAtOnceAndIssues()
         {
             Book("09:30 LT");
             Run("tap PILIH METODE PEMBAYARAN");
             Assert.True(Phone.Driver.WaitFor("IDR 1.250.000", TimeSpan.FromSeconds(5)), Phone.Driver.Screen());
+            Assert.True(Phone.Driver.WaitFor("02:59:", TimeSpan.FromSeconds(3)), Phone.Driver.Screen());
             Run("tap BAYAR");
             Run("answer Ya");
             Assert.True(Phone.Driver.WaitFor("Pembayaran diterima: Saldo Deposit", TimeSpan.FromSeconds(6)), Phone.Driver.Screen());
