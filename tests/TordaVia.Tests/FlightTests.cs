@@ -252,13 +252,14 @@ namespace TordaVia.Tests
         }
 
         // The deposit, the method checked first, pays at once: the balance gives the NTA (in the balance book as a flight
-        // payment) and ISSUED takes nothing more.
+        // payment) and ISSUED takes nothing more. The page's time limit is the detail's countdown.
         [Fact]
         public void TheDepositPaysAtOnceAndIssues()
         {
             Book("09:30 LT");
             Run("tap PILIH METODE PEMBAYARAN");
             Assert.True(Phone.Driver.WaitFor("IDR 1.250.000", TimeSpan.FromSeconds(5)), Phone.Driver.Screen());
+            Assert.True(Phone.Driver.WaitFor("02:59:", TimeSpan.FromSeconds(3)), Phone.Driver.Screen());
             Run("tap BAYAR");
             Run("answer Ya");
             Assert.True(Phone.Driver.WaitFor("Pembayaran diterima: Saldo Deposit", TimeSpan.FromSeconds(6)), Phone.Driver.Screen());
@@ -291,16 +292,24 @@ namespace TordaVia.Tests
             Assert.True(Phone.Driver.WaitFor("Pembayaran diterima: Grass Pay", TimeSpan.FromSeconds(6)), Phone.Driver.Screen());
         }
 
-        // Batalkan asks first, then cancels the held booking through the stand-in; the detail reloads canceled.
+        // Batalkan asks first, then cancels the held booking through the stand-in; the detail reloads canceled, and the
+        // deposit that paid it has its money back.
         [Fact]
         public void CancelingAHeldBooking()
         {
-            Book("07:00 LT");
+            Book("09:30 LT");
+            Run("tap PILIH METODE PEMBAYARAN");
+            Assert.True(Phone.Driver.WaitFor("IDR 1.250.000", TimeSpan.FromSeconds(5)), Phone.Driver.Screen());
+            Run("tap BAYAR");
+            Run("answer Ya");
+            Assert.True(Phone.Driver.WaitFor("Pembayaran diterima: Saldo Deposit", TimeSpan.FromSeconds(6)), Phone.Driver.Screen());
             Assert.Contains("[alert] CANCEL BOOKING: Yakin ingin membatalkan booking?", Run("tap Batalkan"));
             Assert.Contains("[alert] CANCEL BOOKING: Booking TV0001 berhasil dibatalkan", Run("answer YA"));
             Run("answer OK");
             Assert.True(Phone.Driver.WaitFor("Status: canceled", TimeSpan.FromSeconds(5)), Phone.Driver.Screen());
             Assert.Equal("canceled", Phone.Backend.Store.FlightTransactions.Single().Status);
+            Assert.Equal(1250000m, Phone.Backend.Store.Users[0].Balance);
+            Assert.Equal("flight|Pembatalan tiket pesawat TV0001|24001", Phone.Backend.Store.Movements.Last().Description);
         }
 
         // A QZ fare is booked through /airlines/booking_issued and issued at once from the deposit; the issued booking's
@@ -355,8 +364,9 @@ namespace TordaVia.Tests
             Assert.Contains("[alert] GAGAL: Penumpang sudah diajukan refund atau rebook untuk penerbangan JT34", Run("answer Ya"));
         }
 
-        // A QZ leg can't be refunded (the detail turns it off); a rebook of it picks a new date, whose classes of the
-        // same flight the stand-in lists, and is recorded with the new fare.
+        // A QZ leg can't be refunded (the detail turns it off); the rebook page starts with no passenger ticked by the
+        // refund page left; a rebook of it picks a new date, whose classes of the same flight the stand-in lists, and is
+        // recorded with the new fare.
         [Fact]
         public void AQzLegIsNotRefundedButRebooksToANewDate()
         {
@@ -368,8 +378,10 @@ namespace TordaVia.Tests
             Run("answer OK");
             Run("back");
             Assert.Contains("== Rebook Tiket ==", Run("tap Rebook"));
-            Run("tap MR Budi Santoso");
             Run("tap Pergi: QZ7510");
+            Assert.Contains("[alert] KESALAHAN: Pilih penumpang yang akan direbook", Run("tap AJUKAN REBOOK"));
+            Run("answer OK");
+            Run("tap MR Budi Santoso");
             var day = DateTime.Now.AddDays(4);
             Run("type PasswordEntry rahasia123");
             Assert.Contains("[alert] KESALAHAN: Pilih jadwal baru penerbangan pergi", Run("tap AJUKAN REBOOK"));
