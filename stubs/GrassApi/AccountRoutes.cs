@@ -84,7 +84,7 @@ namespace GrassApi
                 if (Str(b, "new_mobile_number") == null)
                     return Reply(402, "PIN benar, masukkan nomor telepon baru");
                 var phone = Store.NormalizePhone(Str(b, "new_mobile_number"));
-                if (!Regex.IsMatch(phone, @"^08\d{8,11}$"))
+                if (!IsPhone(phone))
                     return Reply(400, "Nomor telepon tidak valid");
                 if (phone == Store.NormalizePhone(s.User.MemberPhone))
                     return Reply(400, "Nomor telepon baru sama dengan nomor saat ini");

@@ -137,7 +137,7 @@ namespace GrassApi
             // what it holds.
             var texts = new[] { "member_phone", "phone", "email", "username", "name" }.Select(k => Str(b, k)?.Trim()).ToList();
             var phone = texts.FirstOrDefault(t => t != null && Regex.IsMatch(t, @"^\+?\d[\d\s-]{5,}$"));
-            var email = texts.FirstOrDefault(t => t != null && Regex.IsMatch(t, @"^[^@\s]+@[^@\s]+\.[^@\s]+$"));
+            var email = texts.FirstOrDefault(IsEmail);
             var username = Str(b, "username")?.Trim();
             var password = Str(b, "password");
             var referral = Str(b, "refferal")?.Trim();

@@ -9,6 +9,7 @@ using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -194,6 +195,16 @@ namespace GrassApi
         {
             return DateTime.TryParseExact(s, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out d);
         }
+
+        /// <summary>
+        /// name@host.domain; false for null.
+        /// </summary>
+        public static bool IsEmail(string s) => s != null && Regex.IsMatch(s, @"^[^@\s]+@[^@\s]+\.[^@\s]+$");
+
+        /// <summary>
+        /// A mobile number as 08 and 8 to 11 digits; false for null.
+        /// </summary>
+        public static bool IsPhone(string s) => s != null && Regex.IsMatch(s, @"^08\d{8,11}$");
 
         /// <summary>
         /// 1250000 as "Rp 1.250.000".

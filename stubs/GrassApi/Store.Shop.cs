@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
-using System.Text.RegularExpressions;
 
 namespace GrassApi
 {
@@ -219,8 +218,8 @@ namespace GrassApi
         {
             Email = email;
             Phone = phone;
-            ErrorEmail = !Regex.IsMatch(email ?? "", @"^[^@\s]+@[^@\s]+\.[^@\s]+$");
-            ErrorPhone = !Regex.IsMatch(phone ?? "", @"^08\d{8,11}$");
+            ErrorEmail = !Wire.IsEmail(email);
+            ErrorPhone = !Wire.IsPhone(phone);
         }
     }
 
