@@ -74,7 +74,20 @@ namespace TordaVia.Models.APIModels.Flight
             object existingValue,
             JsonSerializer serializer)
         {
-            DateTime? fetchedDate = reader.ReadAsDateTime();
+            object rawValue = reader.Value;
+            DateTime? fetchedDate;
+            if (rawValue == null || string.Empty.Equals(rawValue))
+            {
+                fetchedDate = null;
+            }
+            else if (rawValue is DateTimeOffset)
+            {
+                fetchedDate = ((DateTimeOffset)rawValue).DateTime;
+            }
+            else
+            {
+                fetchedDate = Convert.ToDateTime(rawValue, reader.Culture);
+            }
             if (fetchedDate == null)
             {
                 // A null or missing date comes back as MinValue, so callers see the same "unset"
