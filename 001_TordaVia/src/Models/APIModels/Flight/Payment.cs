@@ -80,6 +80,7 @@ namespace TordaVia.Models.APIModels.Flight {
                 CheckedImg = value ? "icon_check_fill.png" : "icon_check_null.png";
                 _isChecked = value;
                 OnPropertyChanged(nameof(IsChecked));
+                OnPropertyChanged(nameof(CheckedImg));
             }
         }
 
