@@ -113,8 +113,8 @@ namespace TordaVia.Models.APIModels.Flight
         [JsonProperty("EstimationPrice")]public long EstimationPrice { get; set; }
         [JsonProperty("NTA"),      JsonConverter(typeof(ParseStringConverter))]       public long Nta { get; set; }
         /// <summary>
-        /// Accepts a number or numeric string; anything else throws, and null is returned as null,
-        /// which a long property cannot take.
+        /// Accepts a number or numeric string; anything else throws, and null is read as the
+        /// default value of long.
         /// </summary>
         [JsonProperty("price_return")] [JsonConverter(typeof(DecodingChoiceConverter))]  public long PriceReturn { get; set; }
     }
@@ -178,9 +178,9 @@ namespace TordaVia.Models.APIModels.Flight
 
         public override object ReadJson(JsonReader reader, Type t, object existingValue, JsonSerializer serializer)
         {
-            // A JSON null becomes null; for a plain long target this cannot be stored and the read
-            // fails.
-            if (reader.TokenType == JsonToken.Null) return null;
+            // A JSON null becomes null; for a plain long target it becomes the default value of
+            // long.
+            if (reader.TokenType == JsonToken.Null) return t == typeof(long) ? (object)default(long) : null;
             switch (reader.TokenType)
             {
                 case JsonToken.Integer:
