@@ -313,7 +313,8 @@ namespace TordaVia.Tests
             Assert.Contains("[alert] KESALAHAN: Anda sudah berada di level member tertinggi", p.Execute("tap Upgrade Member"));
         }
 
-        // Sub Reseller lists the user's sub-agents as the rows show them; a user without any is told so.
+        // Sub Reseller lists the user's sub-agents as the rows show them, with their initials; a user without any is told
+        // so.
         [Fact]
         public void SubResellerListsTheSubAgentsOrSaysThereAreNone()
         {
@@ -323,6 +324,15 @@ namespace TordaVia.Tests
             Assert.Contains("sitirahma", list);
             Assert.Contains("085712345678", list);
             Assert.DoesNotContain("Belum ada sub agen", list);
+
+            // A one-word name of one letter gives that letter.
+            Phone.Backend.Store.Users.Single(u => u.Username == "rinawati").Name = "R";
+            var p = Phone.Driver;
+            p.Execute("back");
+            p.Execute("tap Open Menu");
+            list = p.Execute("tap Sub Reseller");
+            Assert.Contains("sitirahma", list);
+            Assert.DoesNotContain("Rina Wati", list);
 
             Assert.Contains("Belum ada sub agen", Open(Dewi, "Sub Reseller").Execute("show"));
         }

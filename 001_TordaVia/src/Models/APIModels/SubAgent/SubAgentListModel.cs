@@ -50,9 +50,10 @@ namespace TordaVia.Models.APIModels.SubAgent
                 }
                 else if (theStrArray.Length == 1)
                 {
-                    // Takes the first two letters of a single word, so a one-letter name such as
-                    // "A" throws.
-                    return Utils.Utils.TrimSpacesBetweenString(Name).Substring(0, 2).ToUpper();
+                    // Takes up to the first two letters of a single word, so a one-letter name such
+                    // as "A" gives "A".
+                    var theSingleName = Utils.Utils.TrimSpacesBetweenString(Name);
+                    return theSingleName.Substring(0, Math.Min(2, theSingleName.Length)).ToUpper();
                 }
                 else
                 {
