@@ -609,7 +609,7 @@ namespace TordaVia.Services.API
         );
 
         //Confirm Transfer and Upload
-        [Headers("Content-Type: multipart/form-data; boundary=--------------------------932644658010049892990")]
+        [Headers("Content-Type: multipart/form-data; boundary=----MyGreatBoundary")]
         [Multipart("----MyGreatBoundary")]
         [Post("/deposits/ticket/transfer")]
         Task<HttpResponseMessage> ConfirmTransferAndUpload(
