@@ -87,7 +87,7 @@ namespace TordaVia.ViewModels.Dashboard
                     // The index is |hash| % 3, so it always falls in 0–2. For example, a hash of
                     // -7 gives 7 % 3 = 1, which is "#0ead69". The same bank name gets the same
                     // colour within one run.
-                    x.CardColor = Color.FromHex(colors[Math.Abs(x.BankName.GetHashCode()) % (colors.Count - 1)]);
+                    x.CardColor = Color.FromHex(colors[Math.Abs((x.BankName ?? "").GetHashCode()) % (colors.Count - 1)]);
                     return x;
                 }));
             }
