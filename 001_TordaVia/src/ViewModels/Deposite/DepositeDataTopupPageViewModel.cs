@@ -405,9 +405,9 @@ namespace TordaVia.ViewModels.Deposite
 				if (cancelDeposite.Status.Code == 200)
 				{
 					await _dialogService.DisplayAlertAsync("BERHASIL", $"Konfirmasi Transfer sudah dikirim", "OK");
-					// This reload always sends the form dates, even if the pickers were never
-					// changed, unlike the reload after a cancel.
-					LoadTranscReports();
+					// This reload uses the same date rule as pull-to-refresh and the reload after a
+					// cancel.
+					LoadTranscReports(!IsEndDateChanged || !IsStartDateChanged);
 				}
 				else
 				{
