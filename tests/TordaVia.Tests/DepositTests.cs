@@ -92,6 +92,9 @@ namespace TordaVia.Tests
             phone.Execute("type EntryNominal 50.000");
             Assert.Contains("[alert] KESALAHAN: Nominal yang Anda masukan tidak valid", phone.Execute("tap LANJUTKAN"));
             phone.Execute("answer Kembali");
+            phone.Execute("type EntryNominal 99999999999999999999");
+            Assert.Contains("[alert] KESALAHAN: Nominal yang Anda masukan tidak valid", phone.Execute("tap LANJUTKAN"));
+            phone.Execute("answer Kembali");
             phone.Execute("type EntryNominal 120000");
             Assert.Contains("dan kelipatannya", phone.Execute("tap LANJUTKAN"));
             phone.Execute("answer Kembali");
