@@ -190,7 +190,7 @@ namespace TordaVia.ViewModels.Flight
         {
             // This class sets FlightSearchPage.AirportsMaster only after a fetch succeeds, so
             // searching is ignored while loading.
-            if (IsBusy)
+            if (IsBusy || FlightSearchPage.AirportsMaster == null)
             {
                 return;
             }
