@@ -462,7 +462,9 @@ namespace TordaVia.ViewModels.Flight
                 Console.WriteLine("API ERROR: " + e.Content);
                 await _dialogService.DisplayAlertAsync("KESALAHAN", e.Content ?? "", "OK");
             } catch (TaskCanceledException) {
+                DependencyService.Get<IMessage>().Hide();
                 IsBusy = false;
+                await _dialogService.DisplayAlertAsync("KESALAHAN", "Tidak dapat terhubung ke Internet. Periksa koneksi internet dan coba lagi.", "OK");
             } catch (HttpRequestException e) {
                 Utils.Utils.SendErrReport(e);
                 DependencyService.Get<IMessage>().Hide();
