@@ -123,6 +123,7 @@ namespace TordaVia.ViewModels.Flight
 				Console.WriteLine("RESP REPORT: " + JsonConvert.SerializeObject(resp));
 				// Sorted by CreatedAt descending, so the newest request is at the top.
 				ReportData = new ObservableCollection<FlightRefundReportDetail>(resp.Details.OrderByDescending(x => x.CreatedAt));
+				IsNoData = ReportData.Count < 1;
 
 			}
 			catch (ApiException ex)
