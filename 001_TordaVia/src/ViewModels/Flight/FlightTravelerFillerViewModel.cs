@@ -546,14 +546,16 @@ namespace TordaVia.ViewModels.Flight
         public DelegateCommand<FlightTraveler> SavedTravelerSelected => _savedTravelerSelected ?? (_savedTravelerSelected = new DelegateCommand<FlightTraveler>(SavedTravelerSelectedCommand));
 
         /// <summary>
-        /// Unlike OnSelectPassenger, this keeps Age from the saved passenger and writes Ids onto
-        /// the passed object itself before cloning it.
+        /// Like OnSelectPassenger, this keeps Age from the slot being filled, but it writes Ids
+        /// onto the passed object itself before cloning it.
         /// </summary>
         void SavedTravelerSelectedCommand(FlightTraveler flightTraveler)
         {
             flightTraveler.Ids = CurrentTraveler.Ids;
             CurrentTitleIndex = flightTraveler.Title;
-            CurrentTraveler = FlightSearchPageViewModel.Clone<FlightTraveler>(flightTraveler);
+            var z = FlightSearchPageViewModel.Clone<FlightTraveler>(flightTraveler);
+            z.Age = CurrentTraveler.Age;
+            CurrentTraveler = z;
         }
 
         public bool IsNikRequired
@@ -807,11 +809,11 @@ namespace TordaVia.ViewModels.Flight
             IsNikRequired = requirednik;
 
 
-            // These dates come from the flightTraveler argument and overwrite the default
-            // birthdays set above on CurrentTraveler.
+            // The birthday comes from CurrentTraveler, so the default birthdays set above are
+            // kept.
             TravelerPasExp = flightTraveler.PassValidity;
             
-            TravelerPasBirth = flightTraveler.Birthday;
+            TravelerPasBirth = CurrentTraveler.Birthday;
 
             TravelerIsNonAsing = !flightTraveler.IsWnaIds;
             TravelerIsAsing = flightTraveler.IsWnaIds;
