@@ -301,22 +301,31 @@ namespace TordaVia.ViewModels.Hotel
                     
                     // Creates the payment URL for this transaction with fixed payment_type and
                     // payment_service_id values. Its result opens in the web payment page.
-                    var res = await _api.CreateUriForPaymentHotel(
-                        new { payment_type = 1, payment_service_id = 249, product = "hotel", transaction_id = CurrentTransaction.Id },
-                        Constants.Authorization);
-                    
-                    UserDialogs.Instance.HideLoading();
-                    if (res.Status.Code == 200)
+                    try
                     {
-                        var wbPay = new GrassWebPaymentPage(res.Details.Url);
-                        var isSuccess = await wbPay.WaitingForPayment(true);
-                        Console.WriteLine("bayar: "+isSuccess);
-                        // A reload after a successful payment, or after a method change, refreshes
-                        // the status, the flags and the countdown.
-                        if (mode == 5 || isSuccess)
+                        var res = await _api.CreateUriForPaymentHotel(
+                            new { payment_type = 1, payment_service_id = 249, product = "hotel", transaction_id = CurrentTransaction.Id },
+                            Constants.Authorization);
+                        
+                        UserDialogs.Instance.HideLoading();
+                        if (res.Status.Code == 200)
                         {
-                            LoadDetailReport(this.CurrentTransaction.Id.ToString()??"");                            
+                            var wbPay = new GrassWebPaymentPage(res.Details.Url);
+                            var isSuccess = await wbPay.WaitingForPayment(true);
+                            Console.WriteLine("bayar: "+isSuccess);
+                            // A reload after a successful payment, or after a method change, refreshes
+                            // the status, the flags and the countdown.
+                            if (mode == 5 || isSuccess)
+                            {
+                                LoadDetailReport(this.CurrentTransaction.Id.ToString()??"");                            
+                            }
                         }
+                    }
+                    catch (Exception exp)
+                    {
+                        TordaVia.Utils.Utils.SendErrReport(exp);
+                        UserDialogs.Instance.HideLoading();
+                        await _dialogService.DisplayAlertAsync("KESALAHAN", "Tidak dapat terhubung ke Internet. " + exp.Message, "OK");
                     }
                 });
             }
