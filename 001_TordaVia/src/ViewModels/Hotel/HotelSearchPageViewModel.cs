@@ -492,7 +492,7 @@ namespace TordaVia.ViewModels.Hotel
                 // Storage is rewritten only when something was pruned.
                 if (hasChanged)
                 {
-                    jsonhss = JsonConvert.SerializeObject(hss);
+                    jsonhss = JsonConvert.SerializeObject(Enumerable.Reverse(hss));
 
                     Preferences.Set("hotelsearch", jsonhss);
                 }
