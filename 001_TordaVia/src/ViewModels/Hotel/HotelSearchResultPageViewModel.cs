@@ -358,6 +358,8 @@ namespace TordaVia.ViewModels.Hotel
                 HotelResult = new ObservableCollection<HotelItem>();
             if (!fromloadmore)
                 IsBusy = true;
+            if (!fromloadmore)
+                CurPage = 1;
             // The filtersort argument is never null here, so LoadingHotel2 keeps the current sort
             // and filter lists instead of replacing them with the server's defaults.
             LoadingHotel2(HotelQuery, HotelSearchKeyword, page, filtersort, fromloadmore);
@@ -739,6 +741,13 @@ namespace TordaVia.ViewModels.Hotel
             }
             catch (Exception ex)
             {
+                IsBusy = false;
+                LoadmoreLoadingVisible = false;
+                if (fromnext)
+                {
+                    CurPage--;
+                    CanLoadMore = true;
+                }
                 await _dialogService.DisplayAlertAsync("KESALAHAN", "Tidak dapat memuat hotel, " + ex.Message, "OK");
             }
 
@@ -1079,7 +1088,11 @@ namespace TordaVia.ViewModels.Hotel
         {
             ResetSortFiler(false);
             if (string.IsNullOrEmpty(HotelSearchKeyword))
+            {
+                HotelResult.Clear();
+                CurPage = 1;
                 LoadingHotel2(HotelQuery, "", CurPage);
+            }
             else
             {
                 // Keywords shorter than 3 characters, and submits made while a load is running,
