@@ -276,7 +276,7 @@ namespace TordaVia.ViewModels.Hotel
 			if (cityGrouped == null)
 				return;
 
-			IsNotFound = cityGrouped.ToList().Count <= 0;
+			IsNotFound = !cityGrouped.Any(g => g.Any());
 			HotelList = new ObservableCollection<HotelGrouped>(cityGrouped);
 		}
 
