@@ -157,11 +157,16 @@ namespace TordaVia.ViewModels
                 // shown.
                 if (apiEx.HasContent)
                 {
-                    var errRes = apiEx.GetContentAs<ProductCartModel>();
+                    ProductCartModel errRes = null;
+                    try { errRes = apiEx.GetContentAs<ProductCartModel>(); } catch (JsonException) { }
+                    var firstMsg = errRes?.Status?.Message?.FirstOrDefault();
 
-                    await _dialogService.DisplayAlertAsync("KESALAHAN", errRes.Status.Message[0] ?? "", "OK");
-                    IsBusy = false;
-                    return;
+                    if (firstMsg != null)
+                    {
+                        await _dialogService.DisplayAlertAsync("KESALAHAN", firstMsg, "OK");
+                        IsBusy = false;
+                        return;
+                    }
                 }
                 Utils.Utils.SendErrReport(apiEx);
                 IsBusy = false;
@@ -200,6 +205,7 @@ namespace TordaVia.ViewModels
         void OnOnSearchbarChangedExecuted(object oo)
         {
             string str = (string) oo;
+            if (ThisLocationsClone == null) return;
             if (string.IsNullOrEmpty(str))
             {
                 ThisLocations = new ObservableCollection<LocationSelectorModel>(ThisLocationsClone);
