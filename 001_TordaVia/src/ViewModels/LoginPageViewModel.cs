@@ -233,6 +233,9 @@ namespace TordaVia.ViewModels
             catch (TaskCanceledException)
             {
                 // the API timed out
+                IsBusy = false;
+                DependencyService.Get<IMessage>().Hide();
+                await _dialogService.DisplayAlertAsync("KESALAHAN", "Tidak dapat terhubung ke jaringn. Periksa koneksi internet dan coba lagi.", "OK");
             }
             catch (HttpRequestException ex)
             {
