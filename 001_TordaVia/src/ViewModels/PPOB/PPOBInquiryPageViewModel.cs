@@ -245,7 +245,7 @@ namespace TordaVia.ViewModels.PPOB
             }
             // This check relies on the bound selector writing -1 when nothing is chosen. The
             // backing field itself starts at 0.
-            if (IsGameService && CurrentNominalIndex == -1)
+            if (IsGameService && (CurrentNominalIndex < 0 || !NominalSelectorVisible || GameNominal == null || CurrentNominalIndex >= GameNominal.Count))
             {
                 await _dialogService.DisplayAlertAsync("KESALAHAN", "Pilih nominal terlebih dahulu", "OK");
                 return;
