@@ -171,6 +171,7 @@ namespace TordaVia.ViewModels.PPOB
 			{
 				apiException.SendErrReport();
 				IsBusy = false;
+				UserDialogs.Instance.HideLoading();
 
 				Console.WriteLine("API ERROR: " + apiException.Content);
 				await _navigationService.ClearPopupStackAsync(null, true);
@@ -179,11 +180,13 @@ namespace TordaVia.ViewModels.PPOB
 			catch (TaskCanceledException)
 			{
 				IsBusy = false;
+				UserDialogs.Instance.HideLoading();
 			}
 			catch (HttpRequestException hre)
 			{
 				hre.SendErrReport();
 				IsBusy = false;
+				UserDialogs.Instance.HideLoading();
 
 				Console.WriteLine("HTTP ERROR: " + hre.Message);
 				await _navigationService.ClearPopupStackAsync(null, true);
@@ -191,6 +194,8 @@ namespace TordaVia.ViewModels.PPOB
 			}
 			catch (Exception e)
 			{
+				IsBusy = false;
+				UserDialogs.Instance.HideLoading();
 				await _dialogService.DisplayAlertAsync("KESALAHAN", " " + e.Message, "OK");
 			}
 		}
