@@ -95,11 +95,21 @@ namespace TordaVia.ViewModels
 
             DependencyService.Get<IMessage>().Show($"Please wait...");
 
-            var outpath = await DependencyService.Get<ILocalFileProvider>().SaveFileToDisk(sp.ImageUri, filename);
+            string outs;
+            try
+            {
+                var outpath = await DependencyService.Get<ILocalFileProvider>().SaveFileToDisk(sp.ImageUri, filename);
 
-            var outs = outpath;
-
-            DependencyService.Get<IMessage>().Hide();
+                outs = outpath;
+            }
+            catch (System.Exception)
+            {
+                return;
+            }
+            finally
+            {
+                DependencyService.Get<IMessage>().Hide();
+            }
 
             // Sharing starts half a second after the wait message is hidden, and runs once because
             // the callback returns false.
