@@ -145,8 +145,8 @@ namespace TordaVia.ViewModels.Product
         /// Switching between pickup and courier rebuilds all of the address and price state.
         /// SubTotal is the goods total alone for pickup, or when no courier is chosen yet. It adds
         /// the courier fare only when shipping with a courier set. For example, 4 x 99000 plus a
-        /// 17000 fare gives 413000. Needs CartDetail with at least one pickup address, because
-        /// First() is read for both modes.
+        /// 17000 fare gives 413000. Needs CartDetail, and pickup mode needs at least one pickup
+        /// address.
         /// </summary>
         public bool IsPickupSelected
         {
@@ -175,7 +175,7 @@ namespace TordaVia.ViewModels.Product
                 Console.WriteLine("step7");
                 // The pickup id is reset to the first office on every switch, even when courier is
                 // chosen. OnOrderNowExecuted reads it only for pickup orders.
-                PickupAddressId = (CartDetail.pickupable.address.First().id.ToString() ?? "");
+                PickupAddressId = (CartDetail.pickupable.address.FirstOrDefault()?.id.ToString() ?? "");
                 Console.WriteLine("step8");
                 // With courier chosen, the location counts as set only when a saved address has
                 // been picked.
@@ -508,7 +508,7 @@ namespace TordaVia.ViewModels.Product
             // the user confirms.
             if (IsForUpgrade)
             {
-                data = new { client_id = Constants.ClientId, carts = cartss, fare_courier_id = MyCourier.FareCourierId,
+                data = new { client_id = Constants.ClientId, carts = cartss, fare_courier_id = MyCourier?.FareCourierId,
                         address = DetailAddr, receiver = BuyerName, phone =BuyerPhone, note = "", kodepos=KodePos,name_account = BankData.Number,bank_list = BankData.BranchOffice,
                                     nomor_account= BankData.OwnerName,name_bank = BankData.BankName, email = BuyerEmail,order_mode = "upgrade"};
             }
@@ -625,8 +625,8 @@ namespace TordaVia.ViewModels.Product
         /// Second step of checkout: asks the server for a payment URL for an order that already
         /// exists. Status 405 means the PIN is wrong or missing, so a PIN dialog is shown and this
         /// method calls itself again with the entered PIN. Status 404 means no PIN is set up yet,
-        /// so setup runs first and then the request is repeated without a PIN. Any other code is
-        /// taken as success and opens the web payment page.
+        /// so setup runs first and then the request is repeated without a PIN. Code 200 opens the
+        /// web payment page, and any other code shows the server message.
         /// </summary>
         private async void DoPaymentHandle(Dictionary<string, Object> param_payment,ProductReportDetailModel res,string pin = null)
         {
@@ -642,7 +642,24 @@ namespace TordaVia.ViewModels.Product
             UserDialogs.Instance.ShowLoading("Memproses pembayaran...");
             // Uses the token source created by Orderproduct. Starting a new order cancels it,
             // which also aborts a payment request still in flight for the earlier order.
-            var res_create_payment = await _api.CreateOrderProductUrl(param_payment, Constants.Authorization, _ct.Token);
+            var payTask = _api.CreateOrderProductUrl(param_payment, Constants.Authorization, _ct.Token);
+            try
+            {
+                await payTask;
+            }
+            catch (OperationCanceledException)
+            {
+                UserDialogs.Instance.HideLoading();
+                return;
+            }
+            catch (Exception ex)
+            {
+                Utils.Utils.SendErrReport(ex);
+                UserDialogs.Instance.HideLoading();
+                await _dialogService.DisplayAlertAsync("KESALAHAN", "Tidak dapat memproses pembayaran. " + ex.Message, "OK");
+                return;
+            }
+            var res_create_payment = payTask.Result;
             UserDialogs.Instance.HideLoading();
             
             if (res_create_payment.Status.Code == 405)
@@ -685,8 +702,13 @@ namespace TordaVia.ViewModels.Product
                 return;
             }
 
-           // Reached for every status other than 405 and 404, so Details.Url is read without
-           // checking the code.
+            if (res_create_payment.Status.Code != 200)
+            {
+                await _dialogService.DisplayAlertAsync("KESALAHAN", res_create_payment.Status.Message?.FirstOrDefault() ?? "", "OK");
+                return;
+            }
+
+           // Reached only for status 200, so Details.Url is read here.
            await _dialogService.DisplayAlertAsync("PEMESANAN BERHASIL","Pemesanan produk telah kami terima, akan segera kami proses setelah anda menyelesaikan pembayaran.", "BAYAR");
 
 
