@@ -208,8 +208,9 @@ namespace TordaVia.Tests
             Assert.Equal(100000, user.Balance);
         }
 
-        // The search page's history lists this run's bookings, by the chosen dates too; a row opens the detail, whose
-        // e-receipt is the stand-in's PDF of the booking and whose share sends the ticket's image with the booking code.
+        // The search page's history lists this run's bookings, by the chosen dates too, and says when there are none; a
+        // row opens the detail, whose e-receipt is the stand-in's PDF of the booking and whose share sends the ticket's
+        // image with the booking code.
         [Fact]
         public async Task TheReportsListTheBookingsAndTheDetailGivesTheReceiptAndShares()
         {
@@ -225,9 +226,13 @@ namespace TordaVia.Tests
             Assert.Contains("IDR " + Idr(242500), list);
             phone.Execute("date TanggalDari " + DateTime.Today.AddDays(-7).ToString("yyyy-MM-dd"));
             phone.Execute("date TanggalKe " + DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"));
-            Assert.DoesNotContain("TANJUNG PRIOK → SURABAYA", phone.Execute("wait 1500"));
+            var none = phone.Execute("wait 1500");
+            Assert.DoesNotContain("TANJUNG PRIOK → SURABAYA", none);
+            Assert.Contains("TIDAK ADA DATA", none);
             phone.Execute("date TanggalKe " + DateTime.Today.ToString("yyyy-MM-dd"));
-            Assert.Contains("TANJUNG PRIOK → SURABAYA", phone.Execute("wait 1500"));
+            var found = phone.Execute("wait 1500");
+            Assert.Contains("TANJUNG PRIOK → SURABAYA", found);
+            Assert.DoesNotContain("TIDAK ADA DATA", found);
 
             var detail = phone.Execute("tap TANJUNG PRIOK");
             Assert.Contains(tx.Pnr, detail);

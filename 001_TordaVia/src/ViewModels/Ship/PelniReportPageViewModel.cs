@@ -153,6 +153,7 @@ namespace TordaVia.ViewModels.Ship
                 }
                 // Sorted here so the list is newest first whatever order the service sends.
                 ReportData = new ObservableCollection<ShipModel.ShipReportDetail>(res.Details.OrderByDescending(x => x.CreatedAt));
+                IsNoData = ReportData == null || ReportData.Count < 1;
             }
             // Api exception
             catch (ApiException e)
