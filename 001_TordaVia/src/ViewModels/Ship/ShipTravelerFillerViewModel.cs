@@ -140,9 +140,9 @@ namespace TordaVia.ViewModels.Ship
                 newItem.IsFemale = CurrentTraveler.IsFemale;
                 CurrentTraveler = newItem;
                 var _t = newItem.Title;
-                // Clamps the saved title index to at most 1, so a third entry such as Mrs (index
-                // 2) still falls inside a two-entry list.
-                CurrentTitleIndex = _t > 1 ? 1 : _t;
+                // Clamps the saved title index to the last entry of the current title list, so it
+                // always falls inside that list.
+                CurrentTitleIndex = _t > TitleList.Count - 1 ? TitleList.Count - 1 : _t;
            }
         }
         #endregion
