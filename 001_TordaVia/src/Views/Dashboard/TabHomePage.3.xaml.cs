@@ -144,6 +144,7 @@ namespace TordaVia.Views.Dashboard
                 rot_image.RotateTo(0, 0);
             });
             System.Console.WriteLine("ROT RESETED");
+            OnFinish();
         }
 
         private DataTemplate CreateBannerTemplate()
