@@ -10,6 +10,7 @@ namespace TordaVia.Tests
     public class DashboardTests
     {
         const string Reseller = "081234567890";
+        const string SubAgent = "081399990000";
 
         // A reseller without OTP signs in and lands on the dashboard; the stored login opens it again at the next start.
         [Fact]
@@ -32,7 +33,8 @@ namespace TordaVia.Tests
         }
 
         // The home tab shows the balance, the banners and the latest news from the backend; the $home campaign pops up;
-        // the complaint line opens WhatsApp; a news item opens through /supports/news/detail; TOPUP opens the top-up form.
+        // the complaint line opens WhatsApp, and so does the mentor's number, kept in local form ("0812…"), with 62 in
+        // place of the 0; a news item opens through /supports/news/detail; TOPUP opens the top-up form.
         [Fact]
         public void TheHomeTabShowsBalanceBannersAndNewsAndOpensANewsItem()
         {
@@ -54,6 +56,13 @@ namespace TordaVia.Tests
             phone.Execute("back");
             var topup = phone.Execute("tap TOPUP");
             Assert.True(phone.WaitFor("MANDIRI", TimeSpan.FromSeconds(5)), topup + phone.Screen());
+
+            // Rina's mentor is Budi.
+            Phone.SignIn(SubAgent);
+            Assert.True(phone.WaitFor("LIHAT PROMO", TimeSpan.FromSeconds(5)), phone.Screen());
+            phone.Execute("back");
+            Assert.Contains("[sheet] Kontak Mentor", phone.Execute("tap Budi Santoso"));
+            Assert.Contains("[link] https://api.whatsapp.com/send?phone=6281234567890", phone.Execute("answer WA"));
         }
 
         // The travel tab lists the services with Pelni last; the deposit tab shows the balance and the VA cards.

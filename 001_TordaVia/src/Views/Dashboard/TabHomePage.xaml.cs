@@ -103,14 +103,14 @@ namespace TordaVia.Views.Dashboard
         }
 
         /// <summary>
-        /// Keeps only digits, then rewrites a leading "628" to "8" before prefixing "62", so a
+        /// Keeps only digits, then rewrites a leading "628" or "08" to "8" before prefixing "62", so a
         /// number arrives once with the 62 code. Example: "+62 812-3456" gives digits "628123456",
         /// then "8123456", then "628123456".
         /// </summary>
         private string GetNumbers(string input)
         {
             var numbers = new string(input.Where(c => char.IsDigit(c)).ToArray());
-            var regex =new Regex("^628");
+            var regex =new Regex("^(62|0)8");
 
             return "62" + regex.Replace(numbers.Replace("+",""),"8");
         }
