@@ -41,6 +41,7 @@ namespace TordaVia.Views.Flight
 
                 if (child == 0)
                 {
+                    StepperChild.IsEnabled = false;
                 }
                 else if (baby == 0 || baby == 1)
                 {
