@@ -62,22 +62,23 @@ namespace TordaVia.Views.Flight
                 FabScrollUP.TranslateTo(0, 100, 300, Easing.CubicInOut);
             }
             // Reaching the first item always restores the filter bar, whatever the scroll
-            // direction.
+            // direction. Scrolling down past the first screen hides it, and scrolling up shows it
+            // again; the rows that appear as a list loads leave it in place.
             if (item == 0)
             {
                 FilterBottom.TranslateTo(0, 0, 400, Easing.SinIn);
                 HasHidden = false;
             }
-            else if (item > _lastItemAppearedIdx)
+            else if (item > _lastItemAppearedIdx && item > 10)
             {
                 if (!HasHidden)
-                    FilterBottom.TranslateTo(0, 0, 400, Easing.CubicIn);
+                    FilterBottom.TranslateTo(0, -100, 400, Easing.CubicIn);
                 HasHidden = true;
             }
             else
             {
                 if (HasHidden)
-                    FilterBottom.TranslateTo(0, -100, 400, Easing.CubicOut);
+                    FilterBottom.TranslateTo(0, 0, 400, Easing.CubicOut);
                 HasHidden = false;
             }
 
