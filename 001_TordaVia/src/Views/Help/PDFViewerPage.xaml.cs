@@ -67,8 +67,19 @@ namespace TordaVia.Views.Help
             using (var wc = new WebClient())
             {
                 UserDialogs.Instance.ShowLoading("Loading...");
-                await wc.DownloadFileTaskAsync(this.basepdfurl, DownloadFileName);
-                UserDialogs.Instance.HideLoading();
+                try
+                {
+                    await wc.DownloadFileTaskAsync(this.basepdfurl, DownloadFileName);
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine("download pdf failed: " + ex.Message);
+                    return;
+                }
+                finally
+                {
+                    UserDialogs.Instance.HideLoading();
+                }
 
                 if (open)
                 {
