@@ -243,9 +243,11 @@ namespace TordaVia.Views.Help
             }
             catch (Exception)
             {
-                // On any failure the spinner is hidden and the list stays empty. No message is
+                // On any failure the spinner is hidden, the list stays empty and a message is
                 // shown.
                 BusyIndicator.IsVisible = false;
+                vm.SetData(new List<PaymentPayment>());
+                await DisplayAlert("KESALAHAN", "Gagal memuat metode pembayaran.", "OK");
             }
 
         }
@@ -380,9 +382,14 @@ namespace TordaVia.Views.Help
                         {
                             return;
                         }
-                        // This assumes a service is checked. SetPaymentMethod and
-                        // LoadPaymentMethod preselect the IsGrass services.
-                        var cmethod = _payments.FirstOrDefault(xc => xc.Services.Any(c => c.IsChecked)).Services.FirstOrDefault(c => c.IsChecked);
+                        // SetPaymentMethod and LoadPaymentMethod preselect the IsGrass services.
+                        // If none is checked, the agent is asked to choose a method.
+                        var cmethod = _payments?.FirstOrDefault(xc => xc.Services.Any(c => c.IsChecked))?.Services.FirstOrDefault(c => c.IsChecked);
+                        if (cmethod == null)
+                        {
+                            await Application.Current.MainPage.DisplayAlert("KESALAHAN", "Silakan pilih metode pembayaran.", "OK");
+                            return;
+                        }
                         // The same switch rule as in PaywithGrasspay picks the status passed to
                         // the payment page.
                         await Application.Current.MainPage.Navigation.PushAsync(new PaymentWebPage(_trxid, cmethod.Id, _serviceid, ((Switch)_p3).IsToggled ? "paxpaid" : "nta"));
@@ -416,7 +423,6 @@ namespace TordaVia.Views.Help
                         {
                             return;
                         }
-                        ((Switch)_p3).IsToggled = false;
                         // The paxpaid option is offered only when the service has a second price
                         // entry.
                         _p2.IsVisible = xo.PriceServicePayment.Count > 1;
@@ -445,6 +451,7 @@ namespace TordaVia.Views.Help
                                 i.Services.Insert(itm, xo);
                             }
                         }
+                        ((Switch)_p3).IsToggled = false;
                     });
                 }
             }
