@@ -91,7 +91,7 @@ namespace TordaVia.Views.Help
                 // A URL containing "success=" is expected to carry the parameter, and only the
                 // exact lowercase value "true" counts as paid. Any other value alerts the user and
                 // pops this page.
-                if (!HttpUtility.ParseQueryString(uri.Query).Get("success").Equals("true"))
+                if (!"true".Equals(HttpUtility.ParseQueryString(uri.Query).Get("success")))
                 {
                     await DisplayAlert("KESALAHAN", "Gagal membuat pembayaran, silahkan ulangi lagi. ", "Kembali");
                     await Navigation.PopAsync();
