@@ -97,6 +97,8 @@ namespace TordaVia.Views.Hotel
                 return new Command(async(c) =>
                 {
                     UserDialogs.Instance.ShowLoading("mohon tunggu...");
+                    try
+                    {
                     var r = await _api.CreateUriForPaymentHotel(new { PaymentGetwayId = 1, PaymentMethodId = 249, type = "hotel", TransactionRef = BookingDetail.Id }, Constants.Authorization);
 
                     UserDialogs.Instance.HideLoading();
@@ -135,6 +137,13 @@ namespace TordaVia.Views.Hotel
                         var isSuccess = await new GrassWebPaymentPage(r.Details.Url).WaitingForPayment(true);
                         System.Console.WriteLine("bayar: " + isSuccess);
                         await App.Current.MainPage.Navigation.PushAsync(new HotelReportDetailPage(BookingDetail.Id ?? ""));
+                    }
+                    }
+                    catch (Exception exp)
+                    {
+                        TordaVia.Utils.Utils.SendErrReport(exp);
+                        UserDialogs.Instance.HideLoading();
+                        await App.Current.MainPage.DisplayAlert("KESALAHAN", "Tidak dapat terhubung ke Internet. " + exp.Message, "OK");
                     }
                 });
             }
