@@ -90,6 +90,11 @@ namespace TordaVia.Views.Hotel
             }
             else
             {
+                stim.Stop();
+                if (allowtxtempty)
+                {
+                    return;
+                }
                 // Short or empty text shows the init list again, and SetInitlist also cancels any
                 // search still running.
                 lst.IsVisible = false;
@@ -293,8 +298,18 @@ namespace TordaVia.Views.Hotel
                     return false;
                 }
             }
+            catch (OperationCanceledException)
+            {
+                return false;
+            }
             catch
             {
+                icload.IsRunning = false;
+                IsSearchingBusy = false;
+                if (!saveres)
+                {
+                    await DisplayAlert("PERHATIAN", "Terjadi kesalahan dalam pencarian.", "OK");
+                }
                 return false;
             }
         }
