@@ -86,8 +86,8 @@ namespace TordaVia.Views.Hotel
         private System.Threading.Tasks.TaskCompletionSource<HotelRoom> _taskCompletion;
         /// <summary>
         /// Call this before the user can tap a room. Each call replaces the pending source, so a
-        /// task returned by an earlier call never completes. The task also never completes if the
-        /// page is closed without a tap.
+        /// task returned by an earlier call never completes. If the page is closed without a tap,
+        /// the task completes with null.
         /// </summary>
         public System.Threading.Tasks.Task<HotelRoom> SelectRoom()
         {
@@ -98,6 +98,8 @@ namespace TordaVia.Views.Hotel
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            if (!Navigation.NavigationStack.Contains(this) && !Navigation.ModalStack.Contains(this))
+                _taskCompletion?.TrySetResult(null);
         }
     }
 }
