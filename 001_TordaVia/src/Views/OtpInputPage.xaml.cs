@@ -336,9 +336,9 @@ namespace TordaVia.Views
                 // Defaults to SMS only when the response had no options. If options exist but none
                 // is checked, FirstOrDefault returns null and the Via line below throws.
                 var selopt = new OtpLoginOption() { Id = "sms" };
-                if (_obj.Details != null && _obj.Details.Options != null)
+                if (OtpOptions != null)
                 {
-                    selopt = _obj.Details.Options.FirstOrDefault(x => x.IsChecked);
+                    selopt = OtpOptions.FirstOrDefault(x => x.IsChecked);
                 }
 
                 try
@@ -396,11 +396,11 @@ namespace TordaVia.Views
         {
             if (resendbtn.Opacity >= 1)
             {
-                // First throws if OtpOptions is null or empty, which happens when no response has
-                // carried options.
-                string otpid = OtpOptions.First().Id;
+                // Defaults to SMS when OtpOptions is null or empty, which happens when no response
+                // has carried options.
+                string otpid = OtpOptions?.FirstOrDefault()?.Id ?? "sms";
 
-                if (OtpOptions.Count > 1)
+                if (OtpOptions != null && OtpOptions.Count > 1)
                 {
                     var res = await this.DisplayActionSheet("Pilih Metode OTP", "Batal", null, OtpOptions.Select(xx => xx.Name).ToArray());
 
