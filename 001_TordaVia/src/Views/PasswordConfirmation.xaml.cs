@@ -30,9 +30,9 @@ namespace TordaVia.Views
                 Navigation.PopPopupAsync();
             };
             BtnConform.Clicked += (sender, arg) => {
-                // Not guarded like cancel: a second tap before the popup closes throws, since the
-                // task is already completed.
-                _result.SetResult(PassInput.Text);
+                // A second tap before the popup closes is ignored, since the task is already
+                // completed.
+                _result.TrySetResult(PassInput.Text);
                 Navigation.PopPopupAsync();
             };
         }
@@ -49,7 +49,7 @@ namespace TordaVia.Views
                 Navigation.PopPopupAsync();
             };
             BtnConform.Clicked += (sender, arg) => {
-                _result.SetResult(PassInput.Text);
+                _result.TrySetResult(PassInput.Text);
                 Navigation.PopPopupAsync();
             };
             if (label != null)
@@ -82,7 +82,7 @@ namespace TordaVia.Views
                 // Both fields are joined with "||||"; with inputs "abc" and "xyz" the result is
                 // "abc||||xyz", so callers must split on that marker, and a password containing it
                 // cannot be split back.
-                _result.SetResult(PassInput.Text + "||||" + PassInput2.Text);
+                _result.TrySetResult(PassInput.Text + "||||" + PassInput2.Text);
                 Navigation.PopPopupAsync();
             };
             if (label != null)
@@ -102,7 +102,7 @@ namespace TordaVia.Views
 
         protected override bool OnBackButtonPressed()
         {
-            return false;
+            return true;
         }
 
         public string SetLabel { set { Label.Text = value; } }
