@@ -128,7 +128,17 @@ namespace TordaVia.Views
                     pdv.AuthCallback += async (sss, eee) => {
                         if (string.IsNullOrEmpty(eee.Pin)) return;
 
-                        LoginModel rmp = await _api.ChangePhoneNumber(new { pin_validation = eee.Pin }, Constants.Authorization);
+                        LoginModel rmp;
+                        try
+                        {
+                            rmp = await _api.ChangePhoneNumber(new { pin_validation = eee.Pin }, Constants.Authorization);
+                        }
+                        catch (Exception)
+                        {
+                            eee.PinDialog.SetAuthStatus(false, false);
+                            await DisplayAlert("ERROR", "Tidak dapat terhubung, coba lagi.", "OK");
+                            return;
+                        }
                         if (rmp.Status.Code == 402) // otp sent, success
                         {
                             // matikan popupotp, krn setelah callback ini status loading akan berubah u popup berikutnya
