@@ -81,10 +81,11 @@ namespace Xamarin.Essentials
 
     public readonly struct DisplayInfo
     {
-        public DisplayInfo(double width, double height)
+        public DisplayInfo(double width, double height, double density)
         {
             Width = width;
             Height = height;
+            Density = density;
         }
 
         /// <summary>Width in pixels.</summary>
@@ -92,11 +93,14 @@ namespace Xamarin.Essentials
 
         /// <summary>Height in pixels.</summary>
         public double Height { get; }
+
+        /// <summary>Pixels per layout unit.</summary>
+        public double Density { get; }
     }
 
     public static class DeviceDisplay
     {
-        public static DisplayInfo MainDisplayInfo => new DisplayInfo(1080, 1920);
+        public static DisplayInfo MainDisplayInfo => new DisplayInfo(1080, 1920, 3);
     }
 
     public enum GeolocationAccuracy

@@ -13,7 +13,7 @@ namespace TordaVia.Views.Ship
 
             // TitleViewO is the custom title grid; sizing it to the screen width lets its centered
             // labels center across the bar.
-            TitleViewO.WidthRequest = DeviceDisplay.MainDisplayInfo.Width;
+            TitleViewO.WidthRequest = DeviceDisplay.MainDisplayInfo.Width / DeviceDisplay.MainDisplayInfo.Density;
         }
     }
 }

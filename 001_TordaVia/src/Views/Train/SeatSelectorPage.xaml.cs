@@ -37,7 +37,7 @@ namespace TordaVia.Views.Train
             // With AutowireViewModel, Prism sets the binding context during InitializeComponent,
             // so bc is read only after that call.
             bc = BindingContext as SeatSelectorPageViewModel;
-            titleView.WidthRequest = DeviceDisplay.MainDisplayInfo.Width;
+            titleView.WidthRequest = DeviceDisplay.MainDisplayInfo.Width / DeviceDisplay.MainDisplayInfo.Density;
 
             LoadingLabel.IsVisible = false;
             LoadingContainer.IsVisible = false;
@@ -89,7 +89,7 @@ namespace TordaVia.Views.Train
                 LoadingContainer.IsVisible = false;
             });
 
-            titleView.WidthRequest = DeviceDisplay.MainDisplayInfo.Width;
+            titleView.WidthRequest = DeviceDisplay.MainDisplayInfo.Width / DeviceDisplay.MainDisplayInfo.Density;
             // Seats load once after a 500 ms delay; returning false stops the timer from
             // repeating.
             Device.StartTimer(TimeSpan.FromMilliseconds(500), () =>
