@@ -86,10 +86,15 @@ namespace TordaVia.Droid.Renderer
 
                 if (source is UriImageSource)
                 {
-                    using (HttpClient client = new HttpClient())
+                    try
                     {
-                        b = await client.GetByteArrayAsync(((UriImageSource)source).Uri);
+                        using (HttpClient client = new HttpClient())
+                        {
+                            b = await client.GetByteArrayAsync(((UriImageSource)source).Uri);
+                        }
                     }
+                    catch (Exception)
+                    { }
                 }
                 else if (source is StreamImageSource)
                 {
@@ -98,7 +103,12 @@ namespace TordaVia.Droid.Renderer
                 }
                 else if (source is FileImageSource)
                 {
-                    b = await GetBytesFromStreamAsync(File.OpenRead(((FileImageSource)source).File));
+                    try
+                    {
+                        b = await GetBytesFromStreamAsync(File.OpenRead(((FileImageSource)source).File));
+                    }
+                    catch (Exception)
+                    { }
                 }
 
                 // Other source types and empty data leave the current animation untouched.
