@@ -140,6 +140,8 @@ namespace Android.Media
         public void Pause() => AndroidHost.Show("[audio] pause " + _source);
 
         public void Stop() => AndroidHost.Show("[audio] stop " + _source);
+
+        public void Release() => _source = null;
     }
 }
 

@@ -54,6 +54,8 @@ namespace TordaVia.Droid.Services
         public bool Stop(bool val)
         {
             player?.Stop();
+            player?.Release();
+            player = null;
             clicks = 0;
             return true;
         }
