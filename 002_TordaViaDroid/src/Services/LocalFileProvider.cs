@@ -397,8 +397,8 @@ namespace TordaVia.Droid.Services
 
         public void OnInstallReferrerSetupFinished(int responseCode)
         {
-            // Any response code not listed here never completes the task, so the awaiting caller
-            // waits forever.
+            // Any response code not listed here completes the task with null, like the other
+            // failures.
             switch (responseCode)
             {
                 case Com.Android.Installreferrer.Api.InstallReferrerResponse.Ok:
@@ -414,6 +414,10 @@ namespace TordaVia.Droid.Services
                     break;
                 case Com.Android.Installreferrer.Api.InstallReferrerResponse.ServiceUnavailable:
                     _completionSource.SetResult(null);
+                    _installReferrerClient.EndConnection();
+                    break;
+                default:
+                    _completionSource.TrySetResult(null);
                     _installReferrerClient.EndConnection();
                     break;
             }
