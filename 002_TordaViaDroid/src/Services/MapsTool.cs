@@ -38,7 +38,7 @@ namespace TordaVia.Droid.Services
 
         public void SearchMap(string keyword, bool navigation = false, string label = null)
         {
-            var enstr = System.Uri.EscapeUriString(keyword);
+            var enstr = System.Uri.EscapeDataString(keyword);
             if (IsMapsInstalled())
             {
                 // The navigation flag picks geo: when true and google.navigation: when false,
