@@ -169,6 +169,8 @@ namespace Android.Print
 
     public class PrintDocumentInfo : Java.Lang.Object
     {
+        public const int PageCountUnknown = -1;
+
         PrintDocumentInfo(string name, int pages)
         {
             Name = name;

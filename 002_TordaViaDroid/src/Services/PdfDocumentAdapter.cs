@@ -27,12 +27,12 @@ namespace TordaVia.Droid.Services
                 return;
             }
             PrintDocumentInfo.Builder builder = new PrintDocumentInfo.Builder(new File(pathName).Name);
-            // The page count is fixed at 3 whatever the file holds, and the Build result here is
-            // discarded.
-            builder.SetContentType(PrintContentType.Document).SetPageCount(3).Build();
+            // The page count is left unknown so the print system reads it from the file, and the
+            // Build result here is discarded.
+            builder.SetContentType(PrintContentType.Document).SetPageCount(PrintDocumentInfo.PageCountUnknown).Build();
 
             // Asks for a new layout only when the print attributes changed.
-            callback.OnLayoutFinished(builder.Build(), !oldAttributes.Equals(newAttributes));
+            callback.OnLayoutFinished(builder.Build(), !newAttributes.Equals(oldAttributes));
         }
 
         public override void OnWrite(PageRange[] pages, ParcelFileDescriptor destination, CancellationSignal cancellationSignal, PrintDocumentAdapter.WriteResultCallback callback)
