@@ -25,9 +25,9 @@ namespace Java.Interop {
 			if (t == null)
 				return null;
 	
-			// Type.GetType resolves the name as written. If the type cannot be loaded, this
-			// returns null.
-			return Type.GetType (t);
+			// Type.GetType expects '+' for nested types, so '/' is converted first. If the type
+			// cannot be loaded, this returns null.
+			return Type.GetType (t.Replace ('/', '+'));
 		}
 	
 		static Type lookup_com_garsaro_rangedatepicker_package (string klass)
