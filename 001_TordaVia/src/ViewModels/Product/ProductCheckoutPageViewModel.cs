@@ -585,16 +585,22 @@ namespace TordaVia.ViewModels.Product
             catch(ApiException apiexc)
             {
                 // An HTTP error body is parsed with the cart model only to read Status.Message.
-                // The loader is hidden after the alert has been closed.
+                // The loader is hidden after the alert has been closed. A body without a message
+                // is reported and shown as it is, below.
                 if (apiexc.HasContent)
                 {
-                    var res = apiexc.GetContentAs<ProductCartModel>();
-                    await _dialogService.DisplayAlertAsync("KESALAHAN", res.Status.Message[0] ?? "", "OK");
-                    UserDialogs.Instance.HideLoading();
-                    return;
+                    ProductCartModel res = null;
+                    try { res = apiexc.GetContentAs<ProductCartModel>(); } catch (JsonException) { }
+                    var firstMsg = res?.Status?.Message?.FirstOrDefault();
+
+                    if (firstMsg != null)
+                    {
+                        await _dialogService.DisplayAlertAsync("KESALAHAN", firstMsg, "OK");
+                        UserDialogs.Instance.HideLoading();
+                        return;
+                    }
                 }
-                // Errors with no body are reported, and the raw content, which may be empty, is
-                // shown.
+                // Other errors are reported, and the raw content, which may be empty, is shown.
                 Utils.Utils.SendErrReport(apiexc);
                 UserDialogs.Instance.HideLoading();
                 System.Console.WriteLine("API ERROR: " + apiexc.Content);
