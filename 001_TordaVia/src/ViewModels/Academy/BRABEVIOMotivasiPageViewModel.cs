@@ -134,7 +134,7 @@ namespace TordaVia.ViewModels.Academy
 
         /// <summary>
         /// Saves each checked image to a local file, then shares all the files in one request. With
-        /// nothing checked, nothing is shared.
+        /// nothing checked, or when a download fails, nothing is shared.
         /// </summary>
         async void OnShareActionExecuted()
         {
@@ -142,10 +142,19 @@ namespace TordaVia.ViewModels.Academy
             
             DependencyService.Get<IMessage>().Show("Please wait...");
 
-            foreach(Motivasi m in Motivasi.Where(x => x.Checked))
-                _all.Add(await DependencyService.Get<ILocalFileProvider>().SaveFileToDisk(m.Image, $"kmj_image_{m.Image.GetHashCode()}.jpg"));
-            
-            DependencyService.Get<IMessage>().Hide();
+            try
+            {
+                foreach(Motivasi m in Motivasi.Where(x => x.Checked))
+                    _all.Add(await DependencyService.Get<ILocalFileProvider>().SaveFileToDisk(m.Image, $"kmj_image_{m.Image.GetHashCode()}.jpg"));
+            }
+            catch (Exception)
+            {
+                return;
+            }
+            finally
+            {
+                DependencyService.Get<IMessage>().Hide();
+            }
             
             // Runs once, because it returns false, half a second after the wait message is hidden.
             Device.StartTimer(TimeSpan.FromSeconds(0.5), () => {
