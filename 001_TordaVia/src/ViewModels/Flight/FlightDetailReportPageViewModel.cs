@@ -382,6 +382,10 @@ namespace TordaVia.ViewModels.Flight
                         return;
                     }
                 }
+                if (payment.Status.Code != 200) {
+                    await _dialogService.DisplayAlertAsync("KESALAHAN", payment.Status.Message?.FirstOrDefault() ?? "", "OK");
+                    return;
+                }
                 var grassWebPaymentPage = new GrassWebPaymentPage(payment.Details.Url);
                 var res = await grassWebPaymentPage.WaitingForPayment(true);
                 if(fromCancelPayment || res) {
