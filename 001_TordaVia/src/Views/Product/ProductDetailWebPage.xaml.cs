@@ -243,10 +243,20 @@ namespace TordaVia.Views.Product
                 }
 
                 WebClient wc = new WebClient();
-                // Only the first product image is downloaded and shared.
-                await wc.DownloadFileTaskAsync(Product.Imgs[0], filepath);
-
-                DependencyService.Get<TordaVia.Services.IMessage>().Hide();
+                // Only the first product image is downloaded and shared; a failed download shares
+                // nothing.
+                try
+                {
+                    await wc.DownloadFileTaskAsync(Product.Imgs[0], filepath);
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                finally
+                {
+                    DependencyService.Get<TordaVia.Services.IMessage>().Hide();
+                }
                 await Task.Delay(500);
                 // Combines the product name, the text from the map, the price and the user's
                 // share-channel URL into the share caption.
