@@ -415,11 +415,11 @@ namespace TordaVia.Views.Help
                         _p1.Text = ToRupiah(xo.PriceServicePayment[0].Price + xo.PriceServicePayment[0].Admin);
                         _adminfee.Text = ToRupiah(xo.PriceServicePayment[0].Admin);
                         IsFeeShow = xo.PriceServicePayment[0].Admin > 0 ? 0.8 : 0;
-                        var cmethod = _payments.FirstOrDefault(x => x.Services.Any(c => c.IsChecked)).Services.FirstOrDefault(c => c.IsChecked);
+                        var cmethod = _payments.FirstOrDefault(x => x.Services.Any(c => c.IsChecked))?.Services.FirstOrDefault(c => c.IsChecked);
                         // Tapping the service that is already selected refreshes the price labels
                         // and stops here. The paxpaid switch and the check marks keep their
                         // current state.
-                        if (cmethod.PaymentMethodId.Equals(xo.PaymentMethodId))
+                        if (cmethod != null && cmethod.PaymentMethodId.Equals(xo.PaymentMethodId))
                         {
                             return;
                         }
