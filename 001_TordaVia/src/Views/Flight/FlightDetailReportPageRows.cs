@@ -7,7 +7,7 @@ using Xamarin.Forms;
 namespace TordaVia.Views.Flight
 {
     /// <summary>
-    /// The rows of the detail: FlightItemTemplate for the itineraries, anc (FlightDetailReportPage.3) for the
+    /// The rows of the detail: FlightItemTemplate for the itineraries, anc (FlightDetailReportPage.PassengerRow) for the
     /// passengers, BaggageItemTemplate for a leg's extra baggage; the page opened on a paid transaction, and the way to
     /// the payment methods.
     /// </summary>
