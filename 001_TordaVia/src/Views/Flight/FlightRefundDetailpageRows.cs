@@ -3,8 +3,8 @@ using Xamarin.Forms;
 namespace TordaVia.Views.Flight
 {
     /// <summary>
-    /// The rows of a refund or rebook detail: anl (FlightRefundDetailpage.3) for the departure legs, anm
-    /// (FlightRefundDetailpage.5) for the return legs, CreatePassengerTemplate (FlightRefundDetailpage.6) for the
+    /// The rows of a refund or rebook detail: anl (FlightRefundDetailpage.DepartureRow) for the departure legs, anm
+    /// (FlightRefundDetailpage.ReturnRow) for the return legs, CreatePassengerTemplate (FlightRefundDetailpage.PassengerRow) for the
     /// passengers.
     /// </summary>
     public partial class FlightRefundDetailpage
