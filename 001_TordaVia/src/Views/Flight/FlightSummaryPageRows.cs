@@ -3,7 +3,7 @@ using Xamarin.Forms;
 namespace TordaVia.Views.Flight
 {
     /// <summary>
-    /// The traveler rows of the summary: TravelerHeaderTemplate (FlightSummaryPage.2), a tap on a row asks the view
+    /// The traveler rows of the summary: TravelerHeaderTemplate (FlightSummaryPage.TravelerHeader), a tap on a row asks the view
     /// model to fill that traveler.
     /// </summary>
     public partial class FlightSummaryPage
