@@ -3,8 +3,8 @@ namespace TordaVia.Views.Ship
     public partial class PelniReportDetail
     {
         /// <summary>
-        /// The loader of the ticket's passenger rows (PelniReportDetail.2): each row is made from PassengerTemplate
-        /// (PelniReportDetail.3).
+        /// The loader of the ticket's passenger rows (PelniReportDetail.Layout): each row is made from PassengerTemplate
+        /// (PelniReportDetail.PassengersTicket).
         /// </summary>
         private sealed class PassengerItemTemplate
         {
