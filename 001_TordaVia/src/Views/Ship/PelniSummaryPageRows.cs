@@ -3,8 +3,8 @@ using Xamarin.Forms;
 namespace TordaVia.Views.Ship
 {
     /// <summary>
-    /// The page's XAML is loaded at run time (PelniSummaryPage.2); the passenger rows of RepeatLayout come from the
-    /// template loader adj (PelniSummaryPage.3), a tap on a row asks the view model to fill that traveler.
+    /// The page's XAML is loaded at run time (PelniSummaryPage.XamlLoader); the passenger rows of RepeatLayout come from the
+    /// template loader adj (PelniSummaryPage.PassengerRow), a tap on a row asks the view model to fill that traveler.
     /// </summary>
     public partial class PelniSummaryPage
     {
