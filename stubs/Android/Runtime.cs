@@ -1,5 +1,5 @@
 // Stands in for Android.Runtime of Mono.Android: the binding attributes and the type manager that generated
-// binding code (003_Com, 004_JavaInterop, Resource.Designer.cs) calls.
+// binding code (Com, Java.Interop, Resource.Designer.cs) calls.
 using System;
 using System.Collections.Generic;
 

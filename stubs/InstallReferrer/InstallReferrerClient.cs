@@ -1,5 +1,5 @@
 // Stands in for the rest of the Play Install Referrer binding (InstallReferrerClient with its Builder,
-// ReferrerDetails, InstallReferrerResponse). StartConnection takes the binding's listener interface (003_Com), which
+// ReferrerDetails, InstallReferrerResponse). StartConnection takes the binding's listener interface (Com), which
 // is compiled into the head assembly, so the head's project compiles this file too rather than stubs/Android.
 // The Play Store of the phone played here keeps no referrer for the app: setup ends with SERVICE_UNAVAILABLE.
 namespace Com.Android.Installreferrer.Api;
