@@ -7,7 +7,7 @@ using Xamarin.Forms.Internals;
 namespace TordaVia.Views.Flight {
     [global::Xamarin.Forms.Xaml.XamlFilePathAttribute("Views/Flight/ClassSelectorPage.xaml")]
     public partial class ClassSelectorPage : global::Xamarin.Forms.ContentPage {
-        private sealed partial class amh {
+        private sealed partial class DepartureRow {
             /// <summary>
             /// Builds one fare row from scratch on every call, so each row gets its own elements,
             /// its own name scope and its own bindings. The row inherits its binding context from
@@ -145,7 +145,7 @@ namespace TordaVia.Views.Flight {
                 __xmlnamespaceresolver0.Add("layouts", "clr-namespace:AiForms.Layouts;assembly=AiForms.Layouts");
                 __xmlnamespaceresolver0.Add("controls", "clr-namespace:TordaVia.Controls;assembly=TordaVia");
                 __xmlnamespaceresolver0.Add("prism", "clr-namespace:Prism.Mvvm;assembly=Prism.Forms");
-                __intermediateService0.Add(__targetprovidertype0, new Xamarin.Forms.Xaml.Internals.XamlTypeResolver(__xmlnamespaceresolver0, typeof(global::TordaVia.Views.Flight.ClassSelectorPage.amh).GetTypeInfo().Assembly));
+                __intermediateService0.Add(__targetprovidertype0, new Xamarin.Forms.Xaml.Internals.XamlTypeResolver(__xmlnamespaceresolver0, typeof(global::TordaVia.Views.Flight.ClassSelectorPage.DepartureRow).GetTypeInfo().Assembly));
                 // This position is only reported in conversion errors. It does not affect the
                 // resulting value.
                 __serviceProvider0.Add(typeof(global::Xamarin.Forms.Xaml.IXmlLineInfoProvider), new Xamarin.Forms.Xaml.Internals.XmlLineInfoProvider(new Xamarin.Forms.Xaml.XmlLineInfo(46, 93)));
@@ -235,7 +235,7 @@ namespace TordaVia.Views.Flight {
                 __xmlnamespaceresolver2.Add("layouts", "clr-namespace:AiForms.Layouts;assembly=AiForms.Layouts");
                 __xmlnamespaceresolver2.Add("controls", "clr-namespace:TordaVia.Controls;assembly=TordaVia");
                 __xmlnamespaceresolver2.Add("prism", "clr-namespace:Prism.Mvvm;assembly=Prism.Forms");
-                __intermediateService2.Add(__targetprovidertype2, new Xamarin.Forms.Xaml.Internals.XamlTypeResolver(__xmlnamespaceresolver2, typeof(global::TordaVia.Views.Flight.ClassSelectorPage.amh).GetTypeInfo().Assembly));
+                __intermediateService2.Add(__targetprovidertype2, new Xamarin.Forms.Xaml.Internals.XamlTypeResolver(__xmlnamespaceresolver2, typeof(global::TordaVia.Views.Flight.ClassSelectorPage.DepartureRow).GetTypeInfo().Assembly));
                 __serviceProvider1.Add(typeof(global::Xamarin.Forms.Xaml.IXmlLineInfoProvider), new Xamarin.Forms.Xaml.Internals.XmlLineInfoProvider(new Xamarin.Forms.Xaml.XmlLineInfo(68, 56)));
                 __Label3AB.SetValue(__Label3ABProp, ((global::Xamarin.Forms.IExtendedTypeConverter)__Label3ABPropConv).ConvertFromInvariantString(__Label3ABPropVal, __serviceProvider1));
                 // A mid grey at 40% per channel, fully opaque. It marks the flight number as
@@ -288,7 +288,7 @@ namespace TordaVia.Views.Flight {
                 __xmlnamespaceresolver4.Add("layouts", "clr-namespace:AiForms.Layouts;assembly=AiForms.Layouts");
                 __xmlnamespaceresolver4.Add("controls", "clr-namespace:TordaVia.Controls;assembly=TordaVia");
                 __xmlnamespaceresolver4.Add("prism", "clr-namespace:Prism.Mvvm;assembly=Prism.Forms");
-                __intermediateService4.Add(__targetprovidertype4, new Xamarin.Forms.Xaml.Internals.XamlTypeResolver(__xmlnamespaceresolver4, typeof(global::TordaVia.Views.Flight.ClassSelectorPage.amh).GetTypeInfo().Assembly));
+                __intermediateService4.Add(__targetprovidertype4, new Xamarin.Forms.Xaml.Internals.XamlTypeResolver(__xmlnamespaceresolver4, typeof(global::TordaVia.Views.Flight.ClassSelectorPage.DepartureRow).GetTypeInfo().Assembly));
                 __serviceProvider2.Add(typeof(global::Xamarin.Forms.Xaml.IXmlLineInfoProvider), new Xamarin.Forms.Xaml.Internals.XmlLineInfoProvider(new Xamarin.Forms.Xaml.XmlLineInfo(75, 56)));
                 var __StaticResourceExtension01Val = __StaticResourceExtension01.ProvideValue(__serviceProvider2);
                 __BindingExtension7.Converter = (global::Xamarin.Forms.IValueConverter)__StaticResourceExtension01Val;
@@ -332,7 +332,7 @@ namespace TordaVia.Views.Flight {
                 __xmlnamespaceresolver6.Add("layouts", "clr-namespace:AiForms.Layouts;assembly=AiForms.Layouts");
                 __xmlnamespaceresolver6.Add("controls", "clr-namespace:TordaVia.Controls;assembly=TordaVia");
                 __xmlnamespaceresolver6.Add("prism", "clr-namespace:Prism.Mvvm;assembly=Prism.Forms");
-                __intermediateService6.Add(__targetprovidertype6, new Xamarin.Forms.Xaml.Internals.XamlTypeResolver(__xmlnamespaceresolver6, typeof(global::TordaVia.Views.Flight.ClassSelectorPage.amh).GetTypeInfo().Assembly));
+                __intermediateService6.Add(__targetprovidertype6, new Xamarin.Forms.Xaml.Internals.XamlTypeResolver(__xmlnamespaceresolver6, typeof(global::TordaVia.Views.Flight.ClassSelectorPage.DepartureRow).GetTypeInfo().Assembly));
                 __serviceProvider3.Add(typeof(global::Xamarin.Forms.Xaml.IXmlLineInfoProvider), new Xamarin.Forms.Xaml.Internals.XmlLineInfoProvider(new Xamarin.Forms.Xaml.XmlLineInfo(75, 143)));
                 var __StaticResourceExtension02Val = __StaticResourceExtension02.ProvideValue(__serviceProvider3);
                 __BindingExtension8.Converter = (global::Xamarin.Forms.IValueConverter)__StaticResourceExtension02Val;
@@ -402,7 +402,7 @@ namespace TordaVia.Views.Flight {
                 __xmlnamespaceresolver8.Add("layouts", "clr-namespace:AiForms.Layouts;assembly=AiForms.Layouts");
                 __xmlnamespaceresolver8.Add("controls", "clr-namespace:TordaVia.Controls;assembly=TordaVia");
                 __xmlnamespaceresolver8.Add("prism", "clr-namespace:Prism.Mvvm;assembly=Prism.Forms");
-                __intermediateService8.Add(__targetprovidertype8, new Xamarin.Forms.Xaml.Internals.XamlTypeResolver(__xmlnamespaceresolver8, typeof(global::TordaVia.Views.Flight.ClassSelectorPage.amh).GetTypeInfo().Assembly));
+                __intermediateService8.Add(__targetprovidertype8, new Xamarin.Forms.Xaml.Internals.XamlTypeResolver(__xmlnamespaceresolver8, typeof(global::TordaVia.Views.Flight.ClassSelectorPage.DepartureRow).GetTypeInfo().Assembly));
                 __serviceProvider4.Add(typeof(global::Xamarin.Forms.Xaml.IXmlLineInfoProvider), new Xamarin.Forms.Xaml.Internals.XmlLineInfoProvider(new Xamarin.Forms.Xaml.XmlLineInfo(81, 100)));
                 var __ReferenceExtension01Val = __ReferenceExtension01.ProvideValue(__serviceProvider4);
                 __BindingExtension11.Source = __ReferenceExtension01Val;
@@ -455,7 +455,7 @@ namespace TordaVia.Views.Flight {
                 __xmlnamespaceresolver10.Add("layouts", "clr-namespace:AiForms.Layouts;assembly=AiForms.Layouts");
                 __xmlnamespaceresolver10.Add("controls", "clr-namespace:TordaVia.Controls;assembly=TordaVia");
                 __xmlnamespaceresolver10.Add("prism", "clr-namespace:Prism.Mvvm;assembly=Prism.Forms");
-                __intermediateService10.Add(__targetprovidertype10, new Xamarin.Forms.Xaml.Internals.XamlTypeResolver(__xmlnamespaceresolver10, typeof(global::TordaVia.Views.Flight.ClassSelectorPage.amh).GetTypeInfo().Assembly));
+                __intermediateService10.Add(__targetprovidertype10, new Xamarin.Forms.Xaml.Internals.XamlTypeResolver(__xmlnamespaceresolver10, typeof(global::TordaVia.Views.Flight.ClassSelectorPage.DepartureRow).GetTypeInfo().Assembly));
                 __serviceProvider5.Add(typeof(global::Xamarin.Forms.Xaml.IXmlLineInfoProvider), new Xamarin.Forms.Xaml.Internals.XmlLineInfoProvider(new Xamarin.Forms.Xaml.XmlLineInfo(83, 134)));
                 var __ReferenceExtension02Val = __ReferenceExtension02.ProvideValue(__serviceProvider5);
                 __BindingExtension13.Source = __ReferenceExtension02Val;
@@ -467,7 +467,7 @@ namespace TordaVia.Views.Flight {
                 // The inner template gets the DataTemplate first, then the strip's elements, then
                 // this row's parent chain. Fare views can therefore resolve resources and "Root"
                 // through the same path as the row.
-                ClassSelectorPage.amh.ami __template1 = new ClassSelectorPage.amh.ami();
+                ClassSelectorPage.DepartureRow.FareChip __template1 = new ClassSelectorPage.DepartureRow.FareChip();
                 var __parentVals12 = this.parentValues;
                 var __valuesSize12 = __parentVals12.Length;
                 var __vals12 = new object[__valuesSize12+4];

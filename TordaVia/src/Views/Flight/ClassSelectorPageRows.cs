@@ -4,20 +4,20 @@ using Xamarin.Forms;
 namespace TordaVia.Views.Flight
 {
     /// <summary>
-    /// The rows InitializeComponent names: the departure row is the amh template (ClassSelectorPage.cs), the return
+    /// The rows InitializeComponent names: the departure row is the DepartureRow template (ClassSelectorPage.cs), the return
     /// row CreateFlightClassTemplate; both show their classes with the fare chip. "Root" is the page, in its name
-    /// scope, where amh's bindings find it.
+    /// scope, where DepartureRow's bindings find it.
     /// </summary>
     public partial class ClassSelectorPage
     {
         private ClassSelectorPage Root;
 
-        private sealed partial class amh
+        private sealed partial class DepartureRow
         {
             internal object[] parentValues;
             internal ClassSelectorPage root;
 
-            internal sealed class ami
+            internal sealed class FareChip
             {
                 internal object[] parentValues;
                 internal ClassSelectorPage root;
@@ -33,7 +33,7 @@ namespace TordaVia.Views.Flight
                 Xamarin.Forms.Internals.NameScope.SetNameScope(this, scope);
                 ((Xamarin.Forms.Internals.INameScope)scope).RegisterName("Root", this);
             }
-            return (View)new amh { parentValues = new object[] { this }, root = this }.LoadDataTemplate();
+            return (View)new DepartureRow { parentValues = new object[] { this }, root = this }.LoadDataTemplate();
         }
 
         private View CreateReturnFlightItemView() => CreateFlightClassTemplate();

@@ -6,7 +6,7 @@ namespace TordaVia.Views.Flight
 {
     public partial class FlightDetailReportPage : ContentPage
     {
-        private sealed partial class anc
+        private sealed partial class PassengerRow
         {
             /// <summary>
             /// Builds one passenger row: a header with title, name and leg icons, then ticket

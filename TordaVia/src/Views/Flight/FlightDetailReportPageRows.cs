@@ -7,7 +7,7 @@ using Xamarin.Forms;
 namespace TordaVia.Views.Flight
 {
     /// <summary>
-    /// The rows of the detail: FlightItemTemplate for the itineraries, anc (FlightDetailReportPage.PassengerRow) for the
+    /// The rows of the detail: FlightItemTemplate for the itineraries, PassengerRow (FlightDetailReportPage.PassengerRow) for the
     /// passengers, BaggageItemTemplate for a leg's extra baggage; the page opened on a paid transaction, and the way to
     /// the payment methods.
     /// </summary>
@@ -32,7 +32,7 @@ namespace TordaVia.Views.Flight
             await Navigation.PushAsync(selector);
         }
 
-        private sealed partial class anc
+        private sealed partial class PassengerRow
         {
             internal object[] parentValues;
         }
@@ -56,7 +56,7 @@ namespace TordaVia.Views.Flight
                 return;
             BindableLayout.SetItemTemplate(dep, new DataTemplate(new FlightItemTemplate().LoadDataTemplate));
             BindableLayout.SetItemTemplate(this.FindByName<StackLayout>("RetList"), new DataTemplate(new FlightItemTemplate().LoadDataTemplate));
-            BindableLayout.SetItemTemplate(this.FindByName<StackLayout>("PassengerList"), new DataTemplate(new anc { parentValues = new object[] { this } }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(this.FindByName<StackLayout>("PassengerList"), new DataTemplate(new PassengerRow { parentValues = new object[] { this } }.LoadDataTemplate));
         }
     }
 }

@@ -4,7 +4,7 @@ namespace TordaVia.Views.Flight
 {
     public partial class FlightRefundDetailpage : ContentPage
     {
-        private sealed partial class anl
+        private sealed partial class DepartureLegRow
         {
             /// <summary>
             /// Builds one flight card per bound item; every binding path below is resolved against

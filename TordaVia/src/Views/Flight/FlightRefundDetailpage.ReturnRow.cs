@@ -5,7 +5,7 @@ namespace TordaVia.Views.Flight
 {
 	public partial class FlightRefundDetailpage : ContentPage
 	{
-		private sealed partial class anm
+		private sealed partial class ReturnLegRow
 		{
 			/// <summary>
 			/// Builds a new view tree on every call, so each templated item gets its own views.

@@ -3,7 +3,7 @@ using Xamarin.Forms;
 namespace TordaVia.Views.Flight
 {
     /// <summary>
-    /// The rows of a refund or rebook detail: anl (FlightRefundDetailpage.DepartureRow) for the departure legs, anm
+    /// The rows of a refund or rebook detail: DepartureLegRow (FlightRefundDetailpage.DepartureRow) for the departure legs, ReturnLegRow
     /// (FlightRefundDetailpage.ReturnRow) for the return legs, CreatePassengerTemplate (FlightRefundDetailpage.PassengerRow) for the
     /// passengers.
     /// </summary>
@@ -14,8 +14,8 @@ namespace TordaVia.Views.Flight
             base.OnBindingContextChanged();
             if (BindableLayout.GetItemTemplate(DepList) != null)
                 return;
-            BindableLayout.SetItemTemplate(DepList, new DataTemplate(new anl().LoadDataTemplate));
-            BindableLayout.SetItemTemplate(RetList, new DataTemplate(new anm().LoadDataTemplate));
+            BindableLayout.SetItemTemplate(DepList, new DataTemplate(new DepartureLegRow().LoadDataTemplate));
+            BindableLayout.SetItemTemplate(RetList, new DataTemplate(new ReturnLegRow().LoadDataTemplate));
             BindableLayout.SetItemTemplate(PassengerList, CreatePassengerTemplate());
         }
     }

@@ -8,7 +8,7 @@ namespace TordaVia.Views.Flight {
 
     public partial class FlightSearchResult : ContentPage {
 
-        private sealed partial class aoc {
+        private sealed partial class TicketRow {
 
             /// <summary>
             /// Builds one search-result row as a ViewCell; every binding without an explicit source

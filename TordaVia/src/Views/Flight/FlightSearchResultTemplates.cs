@@ -5,12 +5,12 @@ namespace TordaVia.Views.Flight
 {
     /// <summary>
     /// The row templates InitializeComponent names, each made by the template code of the page's other pieces: the
-    /// quick date chip (CreateDateTemplate), the ticket row (aoc), the filter chips (CreateSelectableItemTemplate)
+    /// quick date chip (CreateDateTemplate), the ticket row (TicketRow), the filter chips (CreateSelectableItemTemplate)
     /// and the sort option row.
     /// </summary>
     public partial class FlightSearchResult
     {
-        private sealed partial class aoc
+        private sealed partial class TicketRow
         {
             internal object[] parentValues;
         }
@@ -24,7 +24,7 @@ namespace TordaVia.Views.Flight
         private sealed class TicketTemplate
         {
             internal FlightSearchResult root;
-            internal object LoadDataTemplate() => new aoc { parentValues = new object[] { root } }.LoadDataTemplate();
+            internal object LoadDataTemplate() => new TicketRow { parentValues = new object[] { root } }.LoadDataTemplate();
         }
 
         private sealed class AirlineFilterTemplate

@@ -8,7 +8,7 @@ namespace TordaVia.Views.Ship
 {
     public partial class PelniSummaryPage : ContentPage
     {
-        private sealed partial class adj
+        private sealed partial class PassengerRow
         {
             /// <summary>
             /// Builds one passenger row: the index label fills the star column, while the fill
