@@ -85,7 +85,7 @@ namespace TordaVia.ViewModels.Associate
             try
             {
                 IsBusy = true;
-                var response = await _api.GetAvailableUpgradeLevel(new aa<string>(Constants.ClientId), Constants.Authorization);
+                var response = await _api.GetAvailableUpgradeLevel(new ClientIdBody<string>(Constants.ClientId), Constants.Authorization);
                 IsBusy = false;
                 if (response.Status.Code == 200)
                 {

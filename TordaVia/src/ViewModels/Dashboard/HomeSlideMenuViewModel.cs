@@ -167,7 +167,7 @@ namespace TordaVia.ViewModels.Dashboard
 
             try
             {
-                aa<string> cc = new aa<string>(Constants.ClientId);
+                ClientIdBody<string> cc = new ClientIdBody<string>(Constants.ClientId);
                 await this._api.Logout(cc, Constants.Authorization);
 
                 // The success path and the error path do the same thing, so the user always ends

@@ -156,7 +156,7 @@ namespace TordaVia.ViewModels.Dashboard
         {
             try
             {
-                var cc = new aa<string>(Constants.ClientId);
+                var cc = new ClientIdBody<string>(Constants.ClientId);
                 var result = await _api.CheckDeposite(cc, Constants.Authorization);
                 System.Console.WriteLine("NEW SALDO: " + result.Details.Deposit);
                 // The refresh works on a clone, and only DepositTotal is copied from the response.

@@ -105,7 +105,7 @@ namespace TordaVia.ViewModels.Dashboard
         {
             try
             {
-                var result = await _api.CheckDeposite(new aa<string>(Constants.ClientId), Constants.Authorization);
+                var result = await _api.CheckDeposite(new ClientIdBody<string>(Constants.ClientId), Constants.Authorization);
                 var tUser = FlightSearchPageViewModel.Clone(CurrentUser);
                 tUser.DepositTotal = result.Details.DepositTotal;
                 Constants.UpdateUser(tUser);

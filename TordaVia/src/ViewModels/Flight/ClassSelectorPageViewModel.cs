@@ -414,7 +414,7 @@ namespace TordaVia.ViewModels.Flight
             var api = RestService.For<IGrassAPI>(Constants.API_ENDPOINT);
             try
             {
-                var h = new aa<string>(Constants.ClientId);
+                var h = new ClientIdBody<string>(Constants.ClientId);
                 var res = await api.GetTravelers(h, Constants.Authorization);
                 if (res.Status.Code == 200)
                 {

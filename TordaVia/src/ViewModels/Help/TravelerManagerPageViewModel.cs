@@ -250,7 +250,7 @@ namespace TordaVia.ViewModels.Help
             IsBusy = true;
             try
             {
-                var auth = new aa<string>(Constants.ClientId);
+                var auth = new ClientIdBody<string>(Constants.ClientId);
                 TravelerDataModel getTraveler = await _api.GetTravelers(auth, Constants.Authorization);
                 // Cleared before the status check so the busy indicator is gone before any alert
                 // appears.

@@ -148,10 +148,10 @@ namespace TordaVia.ViewModels.Product
         {
             if (x is ProductItem productItem)
             {
-                // The product id is wrapped in bl<string> before it is passed to the detail call.
+                // The product id is wrapped in ProductIdBody<string> before it is passed to the detail call.
                 // Since Id.ToString() on a value never returns null, the fallback to an empty
                 // string does not take effect.
-                bl<string> pid = new bl<string>(productItem.Id.ToString() ?? "");
+                ProductIdBody<string> pid = new ProductIdBody<string>(productItem.Id.ToString() ?? "");
                 try
                 {
                     Acr.UserDialogs.UserDialogs.Instance.ShowLoading("memuat...");

@@ -51,7 +51,7 @@ namespace TordaVia.ViewModels.SubAgent
             try
             {
                 IsBusy = true;
-                var response = await _api.GetSubAgentList(new aa<string>(Constants.ClientId), Constants.Authorization, CancellationToken.None);
+                var response = await _api.GetSubAgentList(new ClientIdBody<string>(Constants.ClientId), Constants.Authorization, CancellationToken.None);
                 IsBusy = false;
                 if (response.Status.Code == 200)
                 {

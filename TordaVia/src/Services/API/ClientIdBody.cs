@@ -5,9 +5,9 @@ namespace TordaVia.Services.API
     /// <summary>
     /// A request body holding only the client id, where other callers send new { client_id = ... }.
     /// </summary>
-    public class aa<T>
+    public class ClientIdBody<T>
     {
-        public aa(T clientId)
+        public ClientIdBody(T clientId)
         {
             ClientId = clientId;
         }

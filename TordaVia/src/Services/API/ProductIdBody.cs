@@ -5,9 +5,9 @@ namespace TordaVia.Services.API
     /// <summary>
     /// A request body holding only a product id, as the stockist product detail call sends it.
     /// </summary>
-    public class bl<T>
+    public class ProductIdBody<T>
     {
-        public bl(T productId)
+        public ProductIdBody(T productId)
         {
             ProductId = productId;
         }
