@@ -35,7 +35,7 @@ namespace TordaVia.Droid.Renderer
           // the next layout; the exception is logged and layout continues.
           if(!_isShiftModeSet) {
       
-                    var viewGroup = (ViewGroup)ViewGroup;
+                    var viewGroup = ViewGroup;
                     var allViewsWithinViewGroup = GetAllChildViews(viewGroup);
 
                 _isShiftModeSet = true;

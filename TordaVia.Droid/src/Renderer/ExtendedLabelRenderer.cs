@@ -27,7 +27,7 @@ namespace TordaVia.Droid.Renderer
             var view = (ExtendedLabel)Element;
             var control = Control;
 
-            UpdateUi(view, (control as TextView));
+            UpdateUi(view, control);
         }
 
         void UpdateUi(ExtendedLabel view, TextView control)
