@@ -409,11 +409,11 @@ namespace TordaVia.ViewModels
            
             // A one-shot timer, because the callback returns false. Device.StartTimer calls back
             // on the UI thread, which the permission prompt in RequestLocation needs.
-            Device.StartTimer(TimeSpan.FromSeconds(2), (Func<bool>)(() =>
+            Device.StartTimer(TimeSpan.FromSeconds(2), () =>
             {
                 RequestLocation();
                 return false; // True = Repeat again, False = Stop the timer
-            }));
+            });
         }
     }
 }

@@ -113,11 +113,11 @@ namespace TordaVia.ViewModels
 
             // Sharing starts half a second after the wait message is hidden, and runs once because
             // the callback returns false.
-            Device.StartTimer(System.TimeSpan.FromSeconds(0.5), (System.Func<bool>)(() =>
+            Device.StartTimer(System.TimeSpan.FromSeconds(0.5), () =>
             {
                 DependencyService.Get<ILocalFileProvider>().ShareImage(outs, "");
                 return false;
-            }));
+            });
         }
 
         public void OnNavigatedFrom(INavigationParameters parameters)

@@ -559,7 +559,7 @@ namespace TordaVia.ViewModels.Dashboard
                         // gives 5. From 10,000,000 it is 5, 8,000,000 gives 4, 5,000,000 gives 3,
                         // 3,000,000 gives 2, 1,000,000 gives 1, and anything lower gives 0.
                         // 7,500,000 gives 3.
-                        var x = (int)0;
+                        var x = 0;
                         if (loginres.Details.User.DepositTotal > 20000000)
                         {
                             x = 6;

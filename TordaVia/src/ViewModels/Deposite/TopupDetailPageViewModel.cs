@@ -292,10 +292,10 @@ namespace TordaVia.ViewModels.Deposite
                         // loop. Every page whose title contains "Topup" is removed, for example
                         // the form titled "Topup Saldo", so going back does not return to the form
                         // or to this ticket.
-                        foreach (var page in ((Xamarin.Forms.Application)Prism.PrismApplicationBase.Current).MainPage.Navigation.NavigationStack.ToList())
+                        foreach (var page in Prism.PrismApplicationBase.Current.MainPage.Navigation.NavigationStack.ToList())
                         {
                             if (page.Title.Contains("Topup"))
-                                ((Xamarin.Forms.Application)Prism.PrismApplicationBase.Current).MainPage.Navigation.RemovePage(page);
+                                Prism.PrismApplicationBase.Current.MainPage.Navigation.RemovePage(page);
                         }
                         await _navigationService.NavigateAsync("DepositeDataTopupPage");
                     }

@@ -311,7 +311,7 @@ namespace TordaVia.ViewModels.Flight
             {
                 // Works on a clone so AcDep, the ids and the cleared AirlineCode never leak into
                 // FlightQuery, which is passed unchanged to the summary page.
-                var postReq = (SearchDomestic)FlightSearchPageViewModel.Clone(FlightQuery);
+                var postReq = FlightSearchPageViewModel.Clone(FlightQuery);
                 postReq.AcDep = Ticket.FlightOriAc;
                 System.Console.WriteLine("SELECTED: " + Ticket.FlightOriAc);
                 if (FlightsReturn != null) postReq.AcRet = TicketReturn.FlightOriAc;
@@ -554,13 +554,13 @@ namespace TordaVia.ViewModels.Flight
             {
                 // Passes a clone so the ticket object from the navigation parameters is not
                 // changed. Mode 1 requests outbound classes.
-                var addtionals = await GetClassesForGaruda((FlightTicket)FlightSearchPageViewModel.Clone(flightModel), 1);
+                var addtionals = await GetClassesForGaruda(FlightSearchPageViewModel.Clone(flightModel), 1);
                 // Flights and Ticket are assigned on the main thread because they are bound to the
                 // view.
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     Flights = new CustomObservableCollection<FlightDom>(addtionals.FlightsDom);
-                    Ticket = (FlightTicket)FlightSearchPageViewModel.Clone(flightModel);
+                    Ticket = FlightSearchPageViewModel.Clone(flightModel);
                 });
 
             }

@@ -756,7 +756,7 @@ namespace TordaVia.ViewModels.Flight
             }
 
             // Example: an adult with Index 0 gets the title "Data Dewasa 1".
-            Title = string.Format("Data {0} {1}", age, (int)(flightTraveler.Index+1));
+            Title = string.Format("Data {0} {1}", age, flightTraveler.Index+1);
             
             // https://stackoverflow.com/questions/11308482/how-to-deep-clone-an-object-in-c/11308879#11308879
             CurrentTraveler = FlightSearchPageViewModel.Clone<FlightTraveler>(flightTraveler);

@@ -37,7 +37,7 @@ namespace TordaVia.ViewModels.Help
         private async void OnStartChatExecuted()
         {
             // Pushed modally on MainPage's own navigation rather than through Prism navigation.
-            await ((Application)Prism.PrismApplicationBase.Current).MainPage.Navigation.PushModalAsync(new NavigationPage(new ChatWithCSPage()));
+            await Prism.PrismApplicationBase.Current.MainPage.Navigation.PushModalAsync(new NavigationPage(new ChatWithCSPage()));
         }
 
         private DelegateCommand _tapFeedbackAction;
@@ -79,7 +79,7 @@ namespace TordaVia.ViewModels.Help
             }
             else if (contact.Equals("chat"))
             {
-                await ((Application)Prism.PrismApplicationBase.Current).MainPage.Navigation.PushModalAsync(new NavigationPage(new ChatWithCSPage()));
+                await Prism.PrismApplicationBase.Current.MainPage.Navigation.PushModalAsync(new NavigationPage(new ChatWithCSPage()));
             }
         }
     }

@@ -210,10 +210,10 @@ namespace TordaVia.ViewModels.PPOB
 		/// </summary>
 		public void OnNavigatedTo(INavigationParameters parameters)
 		{
-			var detail = (InquiryDetails)parameters.GetValue<InquiryDetails>(PAY_DETAIL);
-			var service = (PProduct)parameters.GetValue<PProduct>(PAY_SERVICE);
-			var product = (PProduct)parameters.GetValue<PProduct>(PAY_PRODUCT);
-			var user_number = (string)parameters.GetValue<string>(PAY_NUMBER);
+			var detail = parameters.GetValue<InquiryDetails>(PAY_DETAIL);
+			var service = parameters.GetValue<PProduct>(PAY_SERVICE);
+			var product = parameters.GetValue<PProduct>(PAY_PRODUCT);
+			var user_number = parameters.GetValue<string>(PAY_NUMBER);
 			if (detail != null && service != null && product != null)
 			{
 				PaymentDetail = detail;

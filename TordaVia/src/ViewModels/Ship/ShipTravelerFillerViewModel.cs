@@ -120,7 +120,7 @@ namespace TordaVia.ViewModels.Ship
             var item = await new PassengerSelectorPage().Ask("all");
             if (item != null)
             {
-                var newItem = (FlightTraveler)FlightSearchPageViewModel.Clone(item);
+                var newItem = FlightSearchPageViewModel.Clone(item);
 
                 // Keeps this slot's Ids and Age, so the picked passenger fills this slot and keeps
                 // its age group.

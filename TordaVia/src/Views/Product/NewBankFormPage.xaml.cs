@@ -130,7 +130,7 @@ namespace TordaVia.Views.Product
                     // UserId holds the picker index from the last submit, so it can only be
                     // restored once ItemsSource is set, and only while the hosted list keeps the
                     // same order.
-                    pickrbank.SelectedIndex = (int)CurrentData.UserId;
+                    pickrbank.SelectedIndex = CurrentData.UserId;
                 }
             }
             catch (Exception ex)
