@@ -25,9 +25,7 @@ namespace TordaVia.Droid.Renderer
 
             // The cast relies on this renderer being registered only for ExtendedLabel.
             var view = (ExtendedLabel)Element;
-            var control = Control;
-
-            UpdateUi(view, control);
+            UpdateUi(view, Control);
         }
 
         void UpdateUi(ExtendedLabel view, TextView control)

@@ -98,9 +98,7 @@ namespace TordaVia.ViewModels
             string outs;
             try
             {
-                var outpath = await DependencyService.Get<ILocalFileProvider>().SaveFileToDisk(sp.ImageUri, filename);
-
-                outs = outpath;
+                outs = await DependencyService.Get<ILocalFileProvider>().SaveFileToDisk(sp.ImageUri, filename);
             }
             catch (System.Exception)
             {

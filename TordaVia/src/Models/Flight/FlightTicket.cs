@@ -203,8 +203,7 @@ namespace TordaVia.Models.Flight
             catch (Exception)
             {
             }
-            var tspn = TimeSpan.FromMinutes(totalDur);
-            return tspn;
+            return TimeSpan.FromMinutes(totalDur);
         }
         /// <summary>
         /// The result always equals flight.Dur minutes.
@@ -218,8 +217,7 @@ namespace TordaVia.Models.Flight
             var dar = dar1 - flight.Dur;
             var teffd = (int)(dtFinish - dtStart).TotalMinutes;
             totalDur += teffd - dar;
-            var tspn = TimeSpan.FromMinutes(totalDur);
-            return tspn;
+            return TimeSpan.FromMinutes(totalDur);
         }
 
         public DateTime BoardingTime { get; set; }
