@@ -27,9 +27,7 @@ namespace TordaVia.Droid.Renderer
 
                 var label = Control;
 
-                // The font is looked up by a numeric compiled resource id, which only holds for
-                // the build that generated it.
-                Typeface tf = ResourcesCompat.GetFont(ctx, 2131296256);
+                Typeface tf = ResourcesCompat.GetFont(ctx, Resource.Font.app_font);
 
 
             }

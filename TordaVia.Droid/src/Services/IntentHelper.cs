@@ -66,8 +66,7 @@ namespace TordaVia.Droid.Services
 			_callback = callback;
             Intent contactPickerIntent = new Intent(Intent.ActionPick);
             contactPickerIntent.SetType(ContactsContract.CommonDataKinds.Phone.ContentType);
-            // This literal must equal RequestCodes.ContactPicker, or the result never matches.
-            MainActivity.InstanceActivity.StartActivityForResult(contactPickerIntent, 101);
+            MainActivity.InstanceActivity.StartActivityForResult(contactPickerIntent, RequestCodes.ContactPicker);
 		}
 	}
 }
