@@ -356,13 +356,18 @@ namespace TordaVia.Views.Help
                 }
             }
 
+            /// <summary>
+            /// The selected service: the first checked one found across all groups, or null when
+            /// none is checked.
+            /// </summary>
+            PaymentService CheckedService => _payments?.FirstOrDefault(x => x.Services.Any(c => c.IsChecked))?.Services.FirstOrDefault(c => c.IsChecked);
+
             internal void PaxpaidSwitch(bool value)
             {
-                // The selected service is the first checked one found across all groups. Its
-                // paxpaid price sits at index 1 and its nta price at index 0, but the admin fee is
-                // always read from index 0. For example, with index 0 at 500000/admin 5000 and
-                // index 1 at 550000, switching on shows IDR 555.000.
-                var cmethod = _payments.FirstOrDefault(x => x.Services.Any(c => c.IsChecked)).Services.FirstOrDefault(c => c.IsChecked);
+                // The selected service's paxpaid price sits at index 1 and its nta price at index
+                // 0, but the admin fee is always read from index 0. For example, with index 0 at
+                // 500000/admin 5000 and index 1 at 550000, switching on shows IDR 555.000.
+                var cmethod = CheckedService;
                 _p1.Text = ToRupiah(cmethod.PriceServicePayment[value ? 1 : 0].Price + cmethod.PriceServicePayment[0].Admin);
                 _adminfee.Text = ToRupiah(cmethod.PriceServicePayment[0].Admin);
                 // The fee row is dimmed to 0.8 when there is a fee and hidden with opacity 0
@@ -384,7 +389,7 @@ namespace TordaVia.Views.Help
                         }
                         // SetPaymentMethod and LoadPaymentMethod preselect the IsGrass services.
                         // If none is checked, the agent is asked to choose a method.
-                        var cmethod = _payments?.FirstOrDefault(xc => xc.Services.Any(c => c.IsChecked))?.Services.FirstOrDefault(c => c.IsChecked);
+                        var cmethod = CheckedService;
                         if (cmethod == null)
                         {
                             await Application.Current.MainPage.DisplayAlert("KESALAHAN", "Silakan pilih metode pembayaran.", "OK");
@@ -415,7 +420,7 @@ namespace TordaVia.Views.Help
                         _p1.Text = ToRupiah(xo.PriceServicePayment[0].Price + xo.PriceServicePayment[0].Admin);
                         _adminfee.Text = ToRupiah(xo.PriceServicePayment[0].Admin);
                         IsFeeShow = xo.PriceServicePayment[0].Admin > 0 ? 0.8 : 0;
-                        var cmethod = _payments.FirstOrDefault(x => x.Services.Any(c => c.IsChecked))?.Services.FirstOrDefault(c => c.IsChecked);
+                        var cmethod = CheckedService;
                         // Tapping the service that is already selected refreshes the price labels
                         // and stops here. The paxpaid switch and the check marks keep their
                         // current state.
