@@ -331,7 +331,8 @@ namespace TordaVia.Tests
             P.Execute("answer Dikirim Ekspedisi");
             P.Execute("tap Pilih Kurir");
             P.WaitFor("Jalur Nugraha Ekakurir (JNE) REG", TimeSpan.FromSeconds(5));
-            Assert.Contains("Saldo tidak mencukupi", P.Execute("tap Jalur Nugraha Ekakurir (JNE) REG"));
+            P.Execute("tap Jalur Nugraha Ekakurir (JNE) REG");
+            Assert.True(P.WaitFor("Saldo tidak mencukupi", TimeSpan.FromSeconds(5)), P.Screen());
             var topup = P.Execute("tap TOPUP");
             Assert.True(P.WaitFor("MANDIRI", TimeSpan.FromSeconds(5)), topup + P.Screen());
             P.Execute("back");
