@@ -184,7 +184,7 @@ namespace TordaVia.ViewModels.Deposite
 
             // Empty text, signs, spaces and separators all fail here, so the conversions below
             // only see digit strings.
-            if (!Regex.IsMatch(@Nominal, @"^[0-9]+$") || !long.TryParse(Nominal, NumberStyles.None, CultureInfo.InvariantCulture, out _))
+            if (!Regex.IsMatch(@Nominal, @"^\d+$") || !long.TryParse(Nominal, NumberStyles.None, CultureInfo.InvariantCulture, out _))
             {
                 await _dialogService.DisplayAlertAsync("KESALAHAN", "Nominal yang Anda masukan tidak valid", "Kembali");
                 return;

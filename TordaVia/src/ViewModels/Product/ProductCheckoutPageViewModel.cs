@@ -648,10 +648,10 @@ namespace TordaVia.ViewModels.Product
             UserDialogs.Instance.ShowLoading("Memproses pembayaran...");
             // Uses the token source created by Orderproduct. Starting a new order cancels it,
             // which also aborts a payment request still in flight for the earlier order.
-            var payTask = _api.CreateOrderProductUrl(param_payment, Constants.Authorization, _ct.Token);
+            PaymentUrisResponse res_create_payment;
             try
             {
-                await payTask;
+                res_create_payment = await _api.CreateOrderProductUrl(param_payment, Constants.Authorization, _ct.Token);
             }
             catch (OperationCanceledException)
             {
@@ -665,7 +665,6 @@ namespace TordaVia.ViewModels.Product
                 await _dialogService.DisplayAlertAsync("KESALAHAN", "Tidak dapat memproses pembayaran. " + ex.Message, "OK");
                 return;
             }
-            var res_create_payment = payTask.Result;
             UserDialogs.Instance.HideLoading();
             
             if (res_create_payment.Status.Code == 405)
