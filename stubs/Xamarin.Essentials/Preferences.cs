@@ -15,8 +15,6 @@ namespace Xamarin.Essentials
 
         internal static string DataDirectory => Environment.GetEnvironmentVariable("DEVICE_DATA_DIR") ?? Path.Combine(Path.GetTempPath(), "tordavia-device");
 
-        private static string FilePath => Path.Combine(DataDirectory, "preferences.json");
-
         public static bool ContainsKey(string key)
         {
             lock (Gate)
@@ -72,17 +70,18 @@ namespace Xamarin.Essentials
             }
         }
 
-        private static Dictionary<string, string> Load()
+        internal static Dictionary<string, string> Load(string file = "preferences.json")
         {
-            return File.Exists(FilePath)
-                ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath))
+            var path = Path.Combine(DataDirectory, file);
+            return File.Exists(path)
+                ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path))
                 : new Dictionary<string, string>();
         }
 
-        private static void Save(Dictionary<string, string> values)
+        internal static void Save(Dictionary<string, string> values, string file = "preferences.json")
         {
             Directory.CreateDirectory(DataDirectory);
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(values));
+            File.WriteAllText(Path.Combine(DataDirectory, file), JsonSerializer.Serialize(values));
         }
     }
 }

@@ -198,6 +198,7 @@ namespace TordaVia.Tests
             Assert.Contains("[alert] BERHASIL", Pin(p, "123456"));
             Assert.Contains("Matikan Fingerprint", p.Execute("answer OK"));
             Assert.NotEqual("123456", Preferences.Get("sec_fp", "123456"));
+            Assert.False(Preferences.ContainsKey("anuu"));
 
             p.Execute("tap Matikan Fingerprint");
             Assert.Contains("Aktifkan Fingerprint", p.Execute("answer Ya"));

@@ -66,17 +66,18 @@ namespace TordaVia.Services
         }
 
         /// <summary>
-        /// Key for the PIN kept on this device; made once per device and kept in Preferences.
+        /// Key for the PIN kept on this device; made once per device and kept in SecureStorage, apart
+        /// from the Preferences that hold the encrypted PIN.
         /// </summary>
         public static string ANUU
         {
             get
             {
-                var key = Preferences.Get("anuu", (string)null);
+                var key = SecureStorage.GetAsync("anuu").GetAwaiter().GetResult();
                 if (string.IsNullOrEmpty(key))
                 {
                     key = Guid.NewGuid().ToString("N");
-                    Preferences.Set("anuu", key);
+                    SecureStorage.SetAsync("anuu", key).GetAwaiter().GetResult();
                 }
                 return key;
             }
