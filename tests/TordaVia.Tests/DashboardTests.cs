@@ -133,8 +133,19 @@ namespace TordaVia.Tests
             Phone.SignIn(Reseller);
             App.IsFirstLogin = false; // as 5 s after the home tab is built
             Preferences.Set("lastrefresh", DateTime.Now.AddDays(-2).ToString());
-            Assert.Contains("Tabs:", Phone.Start(keepData: true, keepBackend: true));
-            Assert.True(SpinWait.SpinUntil(() => DateTime.Now - DateTime.Parse(Preferences.Get("lastrefresh", "")) < TimeSpan.FromMinutes(1), TimeSpan.FromSeconds(5)));
+            // With the phone's location off, the refresh has no location to send.
+            Environment.SetEnvironmentVariable("DEVICE_LOCATION", null);
+            try
+            {
+                Assert.Contains("Tabs:", Phone.Start(keepData: true, keepBackend: true));
+                Assert.True(SpinWait.SpinUntil(() => DateTime.Now - DateTime.Parse(Preferences.Get("lastrefresh", "")) < TimeSpan.FromMinutes(1), TimeSpan.FromSeconds(5)));
+                Phone.Driver.Execute("wait 1000");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("DEVICE_LOCATION", "-6.2,106.8");
+            }
+            Assert.NotEqual("0", Phone.Backend.Store.Users.Single(u => u.MemberPhone == Reseller).Latitude);
 
             Preferences.Set("lastrefresh", DateTime.Now.AddDays(-2).ToString());
             Phone.Start(keepData: true);

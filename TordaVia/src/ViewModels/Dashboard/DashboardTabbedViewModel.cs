@@ -140,7 +140,7 @@ namespace TordaVia.ViewModels.Dashboard
             });
             try {
 
-                LoginModel res = await api.GetHome(Constants.Authorization, Constants.UserCfg.Refreshtoken == null ? null : Constants.UserCfg.Refreshtoken.Code);
+                LoginModel res = await api.GetHome(Constants.Authorization, Constants.UserCfg?.Refreshtoken?.Code);
               
                 if (res.Status.Code == 200)
                 {
@@ -355,7 +355,7 @@ namespace TordaVia.ViewModels.Dashboard
             FuncGetLatestNews = func;
         }
 
-        static Location _globalLoc = new Location() { Latitude = 0, Longitude = 0 };
+        static Location _globalLoc;
 
         public static Location GlobalLocation
         {
@@ -518,7 +518,7 @@ namespace TordaVia.ViewModels.Dashboard
                 };
                 UserLogin data = send;
 				data.DeviceId = DependencyService.Get<ILocalFileProvider>().DeviceId();
-                Console.WriteLine("REQ: " + Newtonsoft.Json.JsonConvert.SerializeObject(data));
+                Console.WriteLine("REQ: " + data.GrantType);
                 var loginres = await api.RefreshToken(data, Constants.Authorization);
 
                 if (loginres.Status.Code == 200)
@@ -699,9 +699,10 @@ namespace TordaVia.ViewModels.Dashboard
             }
             catch (TaskCanceledException e)
             {
-                // A cancelled request, such as an HTTP timeout, only resets the flag and shows
-                // nothing.
+                // A cancelled request, such as an HTTP timeout, resets the flag and hides the
+                // loading, and shows nothing.
                 App.IsRefreshTokenRunning = false;
+                UserDialogs.Instance.HideLoading();
             }
             catch (Exception e)
             {
