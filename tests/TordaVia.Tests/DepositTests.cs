@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Xunit;
 
 namespace TordaVia.Tests
@@ -214,6 +215,12 @@ namespace TordaVia.Tests
             var book = phone.Screen();
             Assert.Contains("Kredit IDR " + Idr(ticket.Nominal), book);
             Assert.Contains("Saldo IDR " + Idr(balance), book);
+
+            // A refresh that fails stops its spinner too.
+            phone.Execute("back");
+            Phone.EndSessionElsewhere();
+            phone.Execute("tap icon_repeat.png");
+            Assert.True(SpinWait.SpinUntil(() => !TordaVia.Views.Dashboard.TabDepositPage.IsRotateAnimationRunning, TimeSpan.FromSeconds(5)));
         }
     }
 }

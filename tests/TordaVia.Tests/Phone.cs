@@ -67,5 +67,13 @@ namespace TordaVia.Tests
             Driver.Execute("tap MASUK");
             Assert.True(Driver.WaitFor("Tabs:", TimeSpan.FromSeconds(10)), Driver.Screen());
         }
+
+        /// <summary>Refreshes the phone's session from elsewhere, so the access token the app holds is refused.</summary>
+        public static void EndSessionElsewhere()
+        {
+            using var client = new System.Net.Http.HttpClient();
+            var body = "{\"grant_type\":\"refresh_token\",\"refresh_token\":\"" + Constants.RefreshToken + "\"}";
+            client.PostAsync(Backend.ApiUrl + "/refresh_token", new System.Net.Http.StringContent(body, System.Text.Encoding.UTF8, "application/json")).GetAwaiter().GetResult().EnsureSuccessStatusCode();
+        }
     }
 }

@@ -166,14 +166,15 @@ namespace TordaVia.ViewModels.Dashboard
                 tUser.DepositTotal = result.Details.DepositTotal;
                 Constants.UpdateUser(tUser);
                 CurrentUser = tUser;
-                // The refresh spinner stops only on success. On failure the error is logged and
-                // reported, and the spinner is left as it is.
+                // The refresh spinner stops on success, and on failure after the error is logged
+                // and reported.
                 TabDepositPage.IsRotateAnimationRunning = false;
             }
             catch (Exception ERR)
             {
                 System.Console.WriteLine("Error refresh deposit: " + ERR.Message);
                 Utils.Utils.SendErrReport(ERR);
+                TabDepositPage.IsRotateAnimationRunning = false;
             }
         }
 
