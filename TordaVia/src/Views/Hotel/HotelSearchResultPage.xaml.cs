@@ -524,10 +524,10 @@ namespace TordaVia.Views.Hotel
 
         private void Button_Clicked_2(object sender, EventArgs e)
         {
-            // Reset in the filter sheet runs CloseFilterCommand, the same command as the close
-            // area above the sheet.
+            // Reset in the filter sheet puts the sheet's sort and filters back to the server's
+            // original ones; Terapkan applies them.
             if (BindingContext != null && BindingContext is HotelSearchResultPageViewModel)
-                (BindingContext as HotelSearchResultPageViewModel).CloseFilterCommand?.Execute(null);
+                (BindingContext as HotelSearchResultPageViewModel).ResetSortFiler(false, true);
         }
 
         private void Button_Clicked_3(object sender, EventArgs e)
