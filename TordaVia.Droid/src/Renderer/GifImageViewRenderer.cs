@@ -68,7 +68,7 @@ namespace TordaVia.Droid.Renderer
             return null;
         }
 
-        protected GifImageViewRenderer(Context context) : base(context)
+        public GifImageViewRenderer(Context context) : base(context)
         {
             this.context = context;
         }
