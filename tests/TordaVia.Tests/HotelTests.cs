@@ -120,6 +120,9 @@ namespace TordaVia.Tests
             var sorted = phone.Execute("tap Terapkan");
             Assert.DoesNotContain("Dago Hill Resort", sorted);
             Assert.True(sorted.IndexOf("Hotel Braga Asri") < sorted.IndexOf("Lembang Valley Lodge"), sorted);
+            phone.Execute("tap Sort & Filter");
+            phone.Execute("tap Reset");
+            Assert.Contains("Dago Hill Resort", phone.Execute("tap Terapkan"));
 
             var byName = phone.Execute("type Searchbar dago");
             Assert.Contains("Dago Hill Resort", byName);
@@ -278,6 +281,16 @@ namespace TordaVia.Tests
             Assert.Contains("• expired", reports);
             phone.Execute("back");
             Assert.Contains("Double - Bed and Breakfast", phone.Execute("tap CARI"));
+
+            // A summary left before the time is up says nothing when it is.
+            lock (Phone.Backend.Store.Sync)
+                Phone.Backend.Store.HotelPayLimit = TimeSpan.FromSeconds(6);
+            phone.Execute("tap DELUXE");
+            phone.Execute("type \"Nama Tamu\" Andi Wijaya");
+            phone.Execute("type \"Nomor Telepon\" 081299887766");
+            Assert.Contains("== Review Pesanan ==", phone.Execute("tap PESAN"));
+            Assert.DoesNotContain("Waktu Habis", phone.Execute("back"));
+            Assert.False(phone.WaitFor("[alert] Waktu Habis", TimeSpan.FromSeconds(8)), phone.Screen());
         }
     }
 }

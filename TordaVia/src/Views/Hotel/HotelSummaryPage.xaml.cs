@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using Xamarin.Forms;
 
 namespace TordaVia.Views.Hotel
@@ -11,6 +13,14 @@ namespace TordaVia.Views.Hotel
         {
             InitializeComponent();
             BindingContext = vm;
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            // Once the page is left for good, its view model's time-up no longer shows.
+            if (!Navigation.NavigationStack.Contains(this))
+                MessagingCenter.Unsubscribe<Application, TimeSpan>(Prism.PrismApplicationBase.Current, "hoteltimer");
         }
     }
 }
