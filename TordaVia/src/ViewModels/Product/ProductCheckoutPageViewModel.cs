@@ -509,8 +509,8 @@ namespace TordaVia.ViewModels.Product
             if (IsForUpgrade)
             {
                 data = new { client_id = Constants.ClientId, carts = cartss, fare_courier_id = MyCourier?.FareCourierId,
-                        address = DetailAddr, receiver = BuyerName, phone =BuyerPhone, note = "", kodepos=KodePos,name_account = BankData.Number,bank_list = BankData.BranchOffice,
-                                    nomor_account= BankData.OwnerName,name_bank = BankData.BankName, email = BuyerEmail,order_mode = "upgrade"};
+                        address = DetailAddr, receiver = BuyerName, phone =BuyerPhone, note = "", kodepos=KodePos,name_account = BankData.OwnerName,bank_list = BankData.BranchOffice,
+                                    nomor_account= BankData.Number,name_bank = BankData.BankName, email = BuyerEmail,order_mode = "upgrade"};
             }
            
             if (!await _dialogService.DisplayAlertAsync("KONFIRMASI PEMBELIAN", "Pastikan produk yang Anda pesan sudah sesuai.", "Ya", "Kembali"))
