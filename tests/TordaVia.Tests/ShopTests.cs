@@ -99,6 +99,16 @@ namespace TordaVia.Tests
             Assert.Contains(DateTime.Today.AddDays(-1).ToString("dd/MM/yyyy"), period);
             Assert.Contains("- #7002", period);
             Assert.DoesNotContain("- #7001", period);
+
+            // A list that fails to load says so, and the filter then narrows an empty list.
+            P.Execute("back");
+            Phone.EndSessionElsewhere();
+            P.Execute("tap Kelola Orderan");
+            Assert.True(P.WaitFor("[alert] KESALAHAN: Terjadi kesalahan tak terduga", TimeSpan.FromSeconds(5)), P.Screen());
+            P.Execute("answer OK");
+            P.Execute("tap \uF232");
+            P.Execute("pick Status Diproses");
+            Assert.DoesNotContain("[crash]", P.Execute("tap TERAPKAN"));
         }
 
         // A waybill number too short is refused; a good one sends the order and starts its manifests, which the
@@ -453,6 +463,8 @@ namespace TordaVia.Tests
             Assert.Equal(500000 - 370000 - 22500, user.Balance);
             Assert.Equal(new long[] { 2, 3 }, order.Lines.Select(l => l.ProductId));
             Assert.Equal("BSI", order.Member.BankName);
+            Assert.Equal("1234567890", order.Member.BankNumber);
+            Assert.Equal("Dewi Lestari", order.Member.OwnerName);
             Assert.Contains("BIOCE SILVER SPRAY", P.Screen());
             Assert.True(order.Member.ErrorEmail);
 

@@ -46,8 +46,6 @@ namespace TordaVia.ViewModels.Product
             try
             {
                 IsBusy = true;
-                // If the request throws, IsBusy stays true, because the reset below is skipped and
-                // the catch does nothing.
                 ProductReportModel prmodel = await _api.GetStockiestOrders(new { }, Constants.Authorization);
                 IsBusy = false;
                 // This keeps the unfiltered list that OnFilterCommand filters from, and showing
@@ -55,8 +53,10 @@ namespace TordaVia.ViewModels.Product
                 __oridata = prmodel.Details;
                 Orders = new ObservableCollection<OrderDetail>(__oridata);
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                IsBusy = false;
+                await _dialogService.DisplayAlertAsync("KESALAHAN", "Terjadi kesalahan tak terduga. " + e.Message, "OK");
             }
 
         }
@@ -86,8 +86,10 @@ namespace TordaVia.ViewModels.Product
                 __oridata = prmodel.Details;
                 Orders = new ObservableCollection<OrderDetail>(__oridata);
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                IsBusy = false;
+                await _dialogService.DisplayAlertAsync("KESALAHAN", "Terjadi kesalahan tak terduga. " + e.Message, "OK");
             }
         }
 
@@ -309,9 +311,10 @@ namespace TordaVia.ViewModels.Product
                     Console.WriteLine("FILTER 1 ===== " + data.Filter1);
                     Console.WriteLine("FILTER 2 ===== " + data.Filter2);
                     // Filtering always starts again from the last full list loaded by GetDataOrder
-                    // or FetchData, never from the currently shown Orders. The two switches
-                    // therefore stack, role first and then status, on that unfiltered source.
-                    IEnumerable<OrderDetail> temp = __oridata;
+                    // or FetchData, or passed in through navigation (none loaded: an empty one),
+                    // never from the currently shown Orders. The two switches therefore stack, role
+                    // first and then status, on that unfiltered source.
+                    IEnumerable<OrderDetail> temp = __oridata ?? new List<OrderDetail>();
                     switch (data.Filter1)
                     {
                         case 0:
@@ -459,11 +462,12 @@ namespace TordaVia.ViewModels.Product
 
         public void OnNavigatedTo(INavigationParameters parameters)
         {
-            // A list passed in under "data" replaces the displayed orders. It does not replace the
-            // unfiltered source that filtering uses.
+            // A list passed in under "data" replaces the displayed orders and the unfiltered
+            // source that filtering uses.
             var order = parameters.GetValue<List<OrderDetail>>("data");
             if (order != null)
             {
+                __oridata = order;
                 Orders = new ObservableCollection<OrderDetail>(order);
                 IsBusy = false;
             }
