@@ -112,7 +112,8 @@ namespace TordaVia.Views.Hotel
                         {
                             _result.SetResult(true);
                         }
-                        // Paying ends the countdown, and this page's time-up goes with it.
+                        // With the payment link the detail page stops the countdown, and this
+                        // page's time-up goes with it.
                         MessagingCenter.Unsubscribe<Application, TimeSpan>(Prism.PrismApplicationBase.Current, "hoteltimer");
 
                         //try to remove all review/detail/room
